@@ -1,0 +1,29 @@
+using UnityEngine;
+
+namespace QuateVia.map {
+    public class BillboardPlane : MonoBehaviour
+    {
+        public Camera facingCamera;
+
+        private void OnEnable()
+        {
+            // Defaults to the main camera when none is assigned.
+            if (facingCamera == null)
+                facingCamera = Camera.main;
+        }
+
+        /// <summary>
+        /// Runs in LateUpdate so it uses camera and object positions after this frame's movement.
+        /// </summary>
+        private void LateUpdate()
+        {
+            if (facingCamera != null)
+            {
+                Vector3 v = this.transform.position - facingCamera.transform.position;
+                v.y = this.transform.position.y;
+                // Forward points from the camera towards the plane.
+                this.transform.forward = v;
+            }
+        }
+    }
+}
