@@ -10,7 +10,6 @@ public class Dissolve : MonoBehaviour {
     public bool dissolving { get; set; }
 
     float value;
-    float speed;
 
     /// <summary>
     /// A property block changes this renderer's value without making a new material instance.
@@ -21,10 +20,6 @@ public class Dissolve : MonoBehaviour {
         sliceAmountID = Shader.PropertyToID("_SliceAmount");
         mpb = new MaterialPropertyBlock();
         SetDissolveValue(0);
-
-        // Read only once, here. time 0.5 gives 2 per second, and changes to time after Awake are
-        // ignored.
-        speed = 1 / time;
     }
 
     public void Reset() {
@@ -34,9 +29,9 @@ public class Dissolve : MonoBehaviour {
     }
     
     void Update() {
-        // Advances from 0 toward 1 and stops by itself when it reaches 1.
+        // Advances from 0 toward 1 over time seconds, read each frame, and stops by itself at 1.
         if (dissolving) {
-            value += Time.deltaTime * speed;
+            value += Time.deltaTime / time;
             if (value >= 1) {
                 dissolving = false;
                 return;

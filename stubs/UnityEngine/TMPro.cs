@@ -1,0 +1,174 @@
+// Stand-in for TextMesh Pro: text components as state, <link> tags parsed into textInfo, and a
+// plain fixed-grid layout (one cell per visible character) so a point can be hit-tested.
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    public enum TextAlignmentOptions { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight, Midline, Justified }
+    [Flags] public enum FontStyles { Normal = 0, Bold = 1, Italic = 2, Underline = 4, LowerCase = 8, UpperCase = 16, SmallCaps = 32 }
+    public class TMP_FontAsset : ScriptableObject { }
+
+    public struct TMP_LinkInfo
+    {
+        public TMP_Text textComponent;
+        public int linkIdFirstCharacterIndex, linkIdLength, linkTextfirstCharacterIndex, linkTextLength;
+        internal string id, linkText;
+        public string GetLinkID() { return id; }
+        public string GetLinkText() { return linkText; }
+    }
+
+    public class TMP_TextInfo
+    {
+        public TMP_LinkInfo[] linkInfo = new TMP_LinkInfo[0];
+        public int linkCount;
+        public int characterCount;
+        public int lineCount;
+        public TMP_Text textComponent;
+    }
+
+    public class TMP_Text : MaskableGraphic
+    {
+        static readonly Regex tag = new Regex("<(/?)([a-zA-Z-]+)(?:=\"?([^\">]*)\"?)?[^>]*>");
+        string raw = "";
+        TMP_TextInfo info;
+
+        public virtual string text { get { return raw; } set { raw = value ?? ""; info = null; } }
+        public float fontSize { get; set; } = 36;
+        public FontStyles fontStyle { get; set; }
+        public TextAlignmentOptions alignment { get; set; }
+        public TMP_FontAsset font { get; set; }
+        public bool enableWordWrapping { get; set; } = true;
+        public bool richText { get; set; } = true;
+        public Color faceColor { get { return color; } set { color = value; } }
+        public string GetParsedText() { return TextInfo.characterCount >= 0 ? Parse(out _) : ""; }
+        public void SetText(string value) { text = value; }
+        public void ForceMeshUpdate() { info = null; }
+        public float preferredWidth { get { return GetParsedText().Length * CellWidth; } }
+        public float preferredHeight { get { return LineHeight; } }
+
+        internal float CellWidth { get { return fontSize * 0.5f; } }
+        internal float LineHeight { get { return fontSize; } }
+
+        public TMP_TextInfo textInfo
+        {
+            get { return TextInfo; }
+        }
+
+        TMP_TextInfo TextInfo
+        {
+            get
+            {
+                if (info != null) return info;
+                Parse(out List<TMP_LinkInfo> links);
+                info = new TMP_TextInfo { textComponent = this, linkInfo = links.ToArray(), linkCount = links.Count };
+                info.characterCount = Parse(out _).Length;
+                return info;
+            }
+        }
+
+        /// <summary>The visible characters, with the links found among them.</summary>
+        string Parse(out List<TMP_LinkInfo> links)
+        {
+            links = new List<TMP_LinkInfo>();
+            var visible = new StringBuilder();
+            int pos = 0;
+            TMP_LinkInfo open = default;
+            bool inLink = false;
+            foreach (Match m in tag.Matches(raw))
+            {
+                visible.Append(raw, pos, m.Index - pos);
+                pos = m.Index + m.Length;
+                if (m.Groups[2].Value != "link") continue;
+                if (m.Groups[1].Value == "")
+                {
+                    open = new TMP_LinkInfo { textComponent = this, id = m.Groups[3].Value, linkIdFirstCharacterIndex = m.Index + 6, linkIdLength = m.Groups[3].Length, linkTextfirstCharacterIndex = visible.Length };
+                    inLink = true;
+                }
+                else if (inLink)
+                {
+                    open.linkTextLength = visible.Length - open.linkTextfirstCharacterIndex;
+                    open.linkText = visible.ToString(open.linkTextfirstCharacterIndex, open.linkTextLength);
+                    links.Add(open);
+                    inLink = false;
+                }
+            }
+            visible.Append(raw, pos, raw.Length - pos);
+            return visible.ToString();
+        }
+
+        /// <summary>The index of the visible character whose grid cell holds the local point, or -1.
+        /// Characters fill rows of the rect from its top left corner; a row ends at the rect's width or at a new line.</summary>
+        internal int CharacterAt(Vector2 local)
+        {
+            Rect r = rectTransform.rect;
+            int perLine = Math.Max(1, (int)(r.width / CellWidth));
+            string visible = Parse(out _);
+            int line = 0, column = 0;
+            for (int i = 0; i < visible.Length; i++)
+            {
+                if (visible[i] == '\n') { line++; column = 0; continue; }
+                if (column >= perLine) { line++; column = 0; }
+                var cell = new Rect(r.xMin + column * CellWidth, r.yMax - (line + 1) * LineHeight, CellWidth, LineHeight);
+                if (cell.Contains(local)) return i;
+                column++;
+            }
+            return -1;
+        }
+    }
+
+    public class TextMeshProUGUI : TMP_Text { }
+    public class TextMeshPro : TMP_Text { }
+
+    public static class TMP_TextUtilities
+    {
+        /// <summary>The index in textInfo.linkInfo of the link under the screen position, or -1.</summary>
+        public static int FindIntersectingLink(TMP_Text text, Vector3 position, Camera camera)
+        {
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(text.rectTransform, position, camera, out Vector2 local);
+            int character = text.CharacterAt(local);
+            if (character < 0) return -1;
+            TMP_LinkInfo[] links = text.textInfo.linkInfo;
+            for (int i = 0; i < links.Length; i++)
+                if (character >= links[i].linkTextfirstCharacterIndex && character < links[i].linkTextfirstCharacterIndex + links[i].linkTextLength)
+                    return i;
+            return -1;
+        }
+    }
+
+    public class TMP_InputField : Selectable
+    {
+        [Serializable] public class SubmitEvent : UnityEvent<string> { }
+        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
+        public SubmitEvent onEndEdit = new SubmitEvent();
+        public SubmitEvent onSubmit = new SubmitEvent();
+        public OnChangeEvent onValueChanged = new OnChangeEvent();
+        string current = "";
+        public string text { get { return current; } set { value = value ?? ""; if (value != current) { current = value; onValueChanged.Invoke(value); } } }
+        public TMP_Text textComponent { get; set; }
+        public Graphic placeholder { get; set; }
+        public int characterLimit { get; set; }
+        public bool isFocused { get; set; }
+        public void ActivateInputField() { isFocused = true; }
+        public void DeactivateInputField() { isFocused = false; }
+        public void Select() { isFocused = true; }
+    }
+
+    public class TMP_Dropdown : Selectable
+    {
+        [Serializable] public class DropdownEvent : UnityEvent<int> { }
+        public class OptionData { public string text; public OptionData(string text) { this.text = text; } }
+        public DropdownEvent onValueChanged = new DropdownEvent();
+        public List<OptionData> options = new List<OptionData>();
+        int current;
+        public int value { get { return current; } set { if (value != current) { current = value; onValueChanged.Invoke(value); } } }
+        public void ClearOptions() { options.Clear(); }
+        public void AddOptions(List<string> items) { foreach (string s in items) options.Add(new OptionData(s)); }
+        public void RefreshShownValue() { }
+    }
+}
