@@ -188,32 +188,33 @@ namespace UnityEngine
             loadedScenes.Remove(name);
         }
 
-        public static T Build<T>(string name = null, Transform parent = null) where T : Component
+        public static T Build<T>(string name = null, Transform parent = null, Action<T> configure = null) where T : Component
         {
-            return (T)Build(typeof(T), name, parent);
+            return (T)Build(typeof(T), name, parent, configure == null ? null : c => configure((T)c));
         }
 
         /// <summary>Creates an object holding the component, as a scene or prefab holds it: every
         /// serialized reference field of a GameObject, component or ScriptableObject type gets a blank
-        /// placeholder (a child object carrying that component, filled the same way); then the object
-        /// wakes up.</summary>
-        public static Component Build(Type type, string name = null, Transform parent = null)
+        /// placeholder (a child object carrying that component, filled the same way); configure sets
+        /// what the scene would hold; then the object wakes up.</summary>
+        public static Component Build(Type type, string name = null, Transform parent = null, Action<Component> configure = null)
         {
             var go = new GameObject(name ?? type.Name);
             go.activeSelfFlag = false;
             if (parent != null) go.transform.SetParent(parent, false);
             Component c = go.AddComponent(type);
             Fill(c, 0);
+            configure?.Invoke(c);
             go.SetActive(true);
             return c;
         }
 
         /// <summary>Builds a prefab or menu asset: like Build, but outside the scene, for Instantiate.</summary>
-        public static Component BuildAsset(Type type, string name = null)
+        public static Component BuildAsset(Type type, string name = null, Action<Component> configure = null)
         {
             bool was = BuildingAsset;
             BuildingAsset = true;
-            try { return Build(type, name); }
+            try { return Build(type, name, null, configure); }
             finally { BuildingAsset = was; }
         }
 

@@ -1,0 +1,64 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace QuateVia.Start
+{
+    /// <summary>
+    /// Starts the game as Unity would: builds the first scene with the game's start component, runs
+    /// frames, and turns each line typed on standard input into a click: `Component.Method [arguments]`
+    /// calls that public method on the active component of that type, then frames run on.
+    /// `wait SECONDS` runs frames for that long. End of input quits.
+    /// </summary>
+    public static class Program
+    {
+        const float FrameTime = 1 / 30f;
+
+        public static int Main(string[] args)
+        {
+            Host.SceneBuilder = SceneTable.BuildScene;
+            Host.AssetLoader = SceneTable.LoadAsset;
+            SceneTable.StartGame(args.Length > 0 ? args[0] : null);
+            Host.Run(1, FrameTime);
+            string line;
+            while (!Application.isQuitting && (line = Console.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line.Length == 0 || line.StartsWith("#")) continue;
+                Console.WriteLine("> " + line);
+                string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                if (words[0] == "wait") Host.Run(float.Parse(words[1], CultureInfo.InvariantCulture), FrameTime);
+                else { Click(words); Host.Run(0.5f, FrameTime); }
+            }
+            Application.Quit();
+            return 0;
+        }
+
+        /// <summary>Calls the public method on the first active component of the named type.</summary>
+        static void Click(string[] words)
+        {
+            int dot = words[0].LastIndexOf('.');
+            if (dot < 0) { Console.WriteLine("Type Component.Method [arguments]"); return; }
+            string typeName = words[0].Substring(0, dot), methodName = words[0].Substring(dot + 1);
+            Component target = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(c => c.GetType().Name == typeName);
+            if (target == null) { Console.WriteLine("No active " + typeName); return; }
+            string[] given = words.Skip(1).ToArray();
+            MethodInfo method = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= given.Length && m.GetParameters().Length >= given.Length);
+            if (method == null) { Console.WriteLine("No method " + methodName + " with " + given.Length + " arguments on " + typeName); return; }
+            ParameterInfo[] parameters = method.GetParameters();
+            object[] values = parameters.Select((p, i) => i < given.Length ? Convert(given[i], p.ParameterType) : p.DefaultValue).ToArray();
+            object result = method.Invoke(target, values);
+            if (result is System.Collections.IEnumerator routine) ((MonoBehaviour)target).StartCoroutine(routine);
+        }
+
+        static object Convert(string text, Type type)
+        {
+            if (type.IsEnum) return Enum.Parse(type, text, true);
+            if (type == typeof(string)) return text;
+            return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+        }
+    }
+}

@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace QuateVia.Start
+{
+    /// <summary>
+    /// The host's scene and prefab table: each scene name and each prefab or menu name the game loads,
+    /// mapped to the component that scene or prefab holds. The builder (Host.Build) makes the object
+    /// with that component and blank placeholders in its serialized reference fields.
+    /// </summary>
+    public static class SceneTable
+    {
+        static readonly Dictionary<string, Type> scenes = new Dictionary<string, Type>
+        {
+        };
+
+        static readonly Dictionary<string, Type> prefabs = new Dictionary<string, Type>
+        {
+        };
+
+        /// <summary>Builds the first scene with the game's start component for the given game ID.</summary>
+        public static void StartGame(string gameID)
+        {
+            Debug.LogError("The game's start component is not in the build yet.");
+        }
+
+        public static bool BuildScene(string name)
+        {
+            if (!scenes.TryGetValue(name, out Type type)) return false;
+            Host.Build(type, name);
+            return true;
+        }
+
+        static readonly Dictionary<string, Component> built = new Dictionary<string, Component>();
+
+        /// <summary>A prefab is built once, outside the scene, and handed out as Resources.Load would.</summary>
+        public static UnityEngine.Object LoadAsset(string path, Type type)
+        {
+            string name = System.IO.Path.GetFileName(path);
+            if (!prefabs.TryGetValue(name, out Type component)) return null;
+            if (!built.TryGetValue(name, out Component asset) || asset == null) built[name] = asset = Host.BuildAsset(component, name);
+            return type.IsInstanceOfType(asset) ? asset : asset.gameObject;
+        }
+    }
+}
