@@ -230,6 +230,15 @@ namespace UnityEngine
         public Vector3 lookAtPosition { get; private set; }
         public float lookAtWeight { get; private set; }
 
+        static readonly Dictionary<int, string> hashed = new Dictionary<int, string>();
+        /// <summary>Parameters set by hash are kept under their names.</summary>
+        public static int StringToHash(string name) { int id = Shader.PropertyToID("animator:" + name); hashed[id] = name; return id; }
+        string Name(int id) { return hashed.TryGetValue(id, out string n) ? n : id.ToString(); }
+        public void SetFloat(int id, float value) { parameters[Name(id)] = value; }
+        public float GetFloat(int id) { return GetFloat(Name(id)); }
+        public void SetBool(int id, bool value) { parameters[Name(id)] = value; }
+        public void SetTrigger(int id) { parameters[Name(id)] = true; }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { normalizedTime = Time.time % 1 }; }
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
@@ -261,6 +270,7 @@ namespace UnityEngine
         public float GetIKRotationWeight(AvatarIKGoal goal) { return IkValue(goal).rotWeight; }
     }
     public class RuntimeAnimatorController : Object { }
+    public struct AnimatorStateInfo { public float normalizedTime; }
 
     public class AnimationClip : Object { public float length { get; set; } = 1; }
     public class Animation : Behaviour
