@@ -17,11 +17,16 @@ namespace UnityEngine
         public Vector3 localScale { get; set; } = Vector3.one;
         public bool hasChanged { get; set; }
 
+        /// <summary>Takes the place of t (its values, its parent's slot and its children), as a RectTransform replaces a Transform.</summary>
         internal void CopyFrom(Transform t)
         {
             localPosition = t.localPosition;
             localRotation = t.localRotation;
             localScale = t.localScale;
+            parentTransform = t.parentTransform;
+            if (parentTransform != null) parentTransform.children[parentTransform.children.IndexOf(t)] = this;
+            children.AddRange(t.children);
+            foreach (Transform c in children) c.parentTransform = this;
         }
 
         public Transform parent
