@@ -98,7 +98,7 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        Material instanceMaterial;
+        [NonSerialized] Material instanceMaterial;
         internal MaterialPropertyBlock block = new MaterialPropertyBlock();
         public bool enabled { get; set; } = true;
         public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
