@@ -4,7 +4,6 @@ using QuateVia;
 using QuateVia.game;
 using QuateVia.player;
 using QuateVia.adaptation;
-using QuateVia.protocol;
 using QuateVia.adaptation.dimension;
 
 public class DimensionVisualizerButton : MonoBehaviour {

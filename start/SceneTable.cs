@@ -1,5 +1,9 @@
 using System;
 using System.Collections.Generic;
+using QuateVia.game;
+using QuateVia.login;
+using QuateVia.playerselector;
+using QuateVia.ui.menus;
 using UnityEngine;
 
 namespace QuateVia.Start
@@ -13,16 +17,31 @@ namespace QuateVia.Start
     {
         static readonly Dictionary<string, Type> scenes = new Dictionary<string, Type>
         {
+            { nameof(SceneName.Login), typeof(LoginScreen) },
+            { nameof(SceneName.PlayerSelector), typeof(PlayerSelector) },
         };
 
         static readonly Dictionary<string, Type> prefabs = new Dictionary<string, Type>
         {
+            { "LoginDialog", typeof(LoginDialog) },
+            { "ManageLoginsDialog", typeof(BaseMenu) },
+            { "DimensionKnowledge", typeof(BaseMenu) },
+            { "ErrorDialog", typeof(MessageDialog) },
+            { "ConfirmDialog", typeof(MessageDialog) },
         };
 
-        /// <summary>Builds the first scene with the game's start component for the given game ID.</summary>
+        /// <summary>Builds the first scene with the game's start component for the given game ID
+        /// (a name or number; EkapeliRibbit when none is given).</summary>
         public static void StartGame(string gameID)
         {
-            Debug.LogError("The game's start component is not in the build yet.");
+            GameID id = GameID.EkapeliRibbit;
+            if (gameID != null && !Enum.TryParse(gameID, true, out id))
+            {
+                Debug.LogError("Unknown game ID " + gameID + "; known: " + string.Join(", ", Enum.GetNames(typeof(GameID))));
+                Application.Quit();
+                return;
+            }
+            Host.Build(typeof(Ekapeli), "Game", null, c => ((Ekapeli)c).gameID = id);
         }
 
         public static bool BuildScene(string name)

@@ -1,4 +1,4 @@
-using Quatevia.levels;
+using QuateVia.levels;
 using QuateVia;
 using QuateVia.adaptation;
 using QuateVia.adaptation.dimension;
@@ -98,7 +98,7 @@ namespace QuateVia.game
 		public static OnlineSettings onlineSettings { get; private set; }
 		public static TextSettings textSettings { get; private set; }
 		public static LoggingSettings logging { get; private set; }
-		public static Quatevia.levels.ReadingLevelSetting[] ReadingLevelSettingsAvailable;
+		public static QuateVia.levels.ReadingLevelSetting[] ReadingLevelSettingsAvailable;
 
 		#endregion
 		
@@ -118,6 +118,7 @@ namespace QuateVia.game
 			onlineSettings = new OnlineSettings();
 			textSettings = new TextSettings();
 			playerCreation = new PlayerCreationSettings();
+			researchSettings = new ResearchSettings();
 			logging = new LoggingSettings();
 			PlayerDataProcessor = new PlayerDataProcessor();
 

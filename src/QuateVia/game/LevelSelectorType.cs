@@ -1,4 +1,4 @@
-namespace QuateVia.game
+namespace QuateVia.level
 {
     /// <summary>
     /// Numbered by position, so LIST is the default. Add new styles at the end so existing values

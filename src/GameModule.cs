@@ -1,0 +1,25 @@
+using UnityEngine;
+
+/// <summary>
+/// Base of the game's modules: the component at the root of each module scene (login, player
+/// selector, level selector, a mini-game...).
+/// </summary>
+public abstract class GameModule : MonoBehaviour
+{
+	/// <summary>Leaves the module; true when the module handled it.</summary>
+	public virtual bool ExitModule()
+	{
+		return false;
+	}
+
+	/// <summary>The module's developer cheat; none by default.</summary>
+	public virtual void ProcessModuleCheat()
+	{
+	}
+
+	/// <summary>The active module of the given type, or null.</summary>
+	public static T FindModule<T>() where T : GameModule
+	{
+		return FindObjectOfType<T>();
+	}
+}

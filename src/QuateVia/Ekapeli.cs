@@ -1,0 +1,27 @@
+using System;
+using UnityEngine;
+
+namespace QuateVia
+{
+    /// <summary>
+    /// The game as it runs: Ekapeli.EkapeliInstance is the running game.
+    /// </summary>
+    public class Ekapeli : Game
+    {
+        public static Ekapeli EkapeliInstance { get { return Instance as Ekapeli; } }
+
+        /// <summary>True when the given time has passed since the game was first run here.</summary>
+        public static bool CheckExpiration(TimeSpan expirationLength)
+        {
+            bool expired = DateTime.UtcNow - FirstRunDate >= expirationLength;
+            if (expired) Debug.LogWarning("The game has expired.");
+            return expired;
+        }
+
+        public static void ExitGame()
+        {
+            Exited = true;
+            Application.Quit();
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace QuateVia
+{
+    /// <summary>
+    /// The module scenes; the member name is the scene's name.
+    /// </summary>
+    public enum SceneName
+    {
+        Login,
+        PlayerSelector,
+        Menu,
+        Learning,
+        PC_Creation1
+    }
+}

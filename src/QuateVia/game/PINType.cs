@@ -1,0 +1,9 @@
+namespace QuateVia.game
+{
+    /// <summary>How a player's PIN is asked.</summary>
+    public enum PINType
+    {
+        Default,
+        HousePassCode
+    }
+}

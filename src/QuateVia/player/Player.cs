@@ -1,0 +1,54 @@
+using System;
+using System.IO;
+using QuateVia.files;
+using QuateVia.Protobuf.User;
+using QuateVia.ZalnenorTools.serialization;
+
+namespace QuateVia.player
+{
+    /// <summary>
+    /// A player: name and progress, saved in the player's own folder.
+    /// </summary>
+    public class Player
+    {
+        const string DataFileName = "player.dat";
+
+        public long playerID;
+        public string playerName { get; set; }
+        public DateTime createdTimeStamp = DateTime.Now;
+        public readonly PlayerProgress progress;
+        /// <summary>True while changes wait to be sent to the server.</summary>
+        public bool unsynchedGameData;
+
+        public Player(long playerID)
+        {
+            this.playerID = playerID;
+            progress = new PlayerProgress(this);
+        }
+
+        /// <summary>Reads the player's saved data, if any.</summary>
+        public void LoadLocalData()
+        {
+            FileInfo file = DataStorage.Instance.GetPlayerGameFile(playerID, DataFileName);
+            if (!file.Exists) return;
+            ProtoPlayer saved = ProtoSerializer.DeserializeProtoObject<ProtoPlayer>(File.ReadAllBytes(file.FullName));
+            playerName = saved.playerName;
+            createdTimeStamp = new DateTime(saved.createdTicks);
+            progress.Load(saved.progress);
+        }
+
+        /// <summary>Saves the player; the test player is never saved.</summary>
+        public void SaveLocalData()
+        {
+            if (playerID == PlayerHandler.TestPlayerID) return;
+            var saved = new ProtoPlayer { playerID = playerID, playerName = playerName, createdTicks = createdTimeStamp.Ticks, progress = progress.Save() };
+            File.WriteAllBytes(DataStorage.Instance.GetPlayerGameFile(playerID, DataFileName).FullName, ProtoSerializer.SerializeProtoObject(saved));
+        }
+
+        internal void DataChanged(DataChangeImportance importance)
+        {
+            if (importance == DataChangeImportance.Normal) unsynchedGameData = true;
+            SaveLocalData();
+        }
+    }
+}
