@@ -22,17 +22,20 @@ public class MenuManager : MonoBehaviour
 	/// <summary>Called with true before and false after a feedback screenshot.</summary>
 	public event Action<bool> OnTakeFeedbackScreenshot;
 
+	/// <summary>The menu manager of the first scene; made when there is none.</summary>
 	public static MenuManager Instance
 	{
 		get
 		{
-			if (!instance)
-			{
-				instance = new GameObject("MenuManager").AddComponent<MenuManager>();
-				DontDestroyOnLoad(instance.gameObject);
-			}
+			if (!instance) new GameObject("MenuManager").AddComponent<MenuManager>();
 			return instance;
 		}
+	}
+
+	void Awake()
+	{
+		instance = this;
+		DontDestroyOnLoad(gameObject);
 	}
 
 	/// <summary>Opens the named menu over the current one; onOpened gets it before it shows.

@@ -10,7 +10,7 @@ namespace QuateVia.Start
     /// Starts the game as Unity would: builds the first scene with the game's start component, runs
     /// frames, and turns each line typed on standard input into a click: `Component.Method [arguments]`
     /// calls that public method on the active component of that type, then frames run on.
-    /// `wait SECONDS` runs frames for that long. End of input quits.
+    /// `wait SECONDS` runs frames for that long; `show` lists the active objects. End of input quits.
     /// </summary>
     public static class Program
     {
@@ -30,10 +30,25 @@ namespace QuateVia.Start
                 Console.WriteLine("> " + line);
                 string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                 if (words[0] == "wait") Host.Run(float.Parse(words[1], CultureInfo.InvariantCulture), FrameTime);
+                else if (words[0] == "show") Show();
                 else { Click(words); Host.Run(0.5f, FrameTime); }
             }
             Application.Quit();
             return 0;
+        }
+
+        /// <summary>Prints the active objects, each under its parent, with its components and text.</summary>
+        static void Show()
+        {
+            GameObject[] active = UnityEngine.Object.FindObjectsOfType<GameObject>();
+            void Print(GameObject go, string indent)
+            {
+                TMPro.TMP_Text text = go.GetComponent<TMPro.TMP_Text>();
+                Console.WriteLine(indent + go.name + " [" + string.Join(", ", go.GetComponents<Component>().Skip(1).Select(c => c.GetType().Name)) + "]"
+                    + (text != null ? " \"" + text.text + "\"" : ""));
+                foreach (GameObject child in active.Where(a => a.transform.parent == go.transform)) Print(child, indent + "  ");
+            }
+            foreach (GameObject root in active.Where(a => a.transform.parent == null)) Print(root, "");
         }
 
         /// <summary>Calls the public method on the first active component of the named type.</summary>
@@ -45,13 +60,20 @@ namespace QuateVia.Start
             Component target = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(c => c.GetType().Name == typeName);
             if (target == null) { Console.WriteLine("No active " + typeName); return; }
             string[] given = words.Skip(1).ToArray();
+            // The first overload of that arity whose parameters take the given words.
+            object[] values = null;
             MethodInfo method = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= given.Length && m.GetParameters().Length >= given.Length);
-            if (method == null) { Console.WriteLine("No method " + methodName + " with " + given.Length + " arguments on " + typeName); return; }
-            ParameterInfo[] parameters = method.GetParameters();
-            object[] values = parameters.Select((p, i) => i < given.Length ? Convert(given[i], p.ParameterType) : p.DefaultValue).ToArray();
+                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= given.Length && m.GetParameters().Length >= given.Length
+                    && (values = TryConvert(m.GetParameters(), given)) != null);
+            if (method == null) { Console.WriteLine("No method " + methodName + " taking " + string.Join(" ", given) + " on " + typeName); return; }
             object result = method.Invoke(target, values);
             if (result is System.Collections.IEnumerator routine) ((MonoBehaviour)target).StartCoroutine(routine);
+        }
+
+        static object[] TryConvert(ParameterInfo[] parameters, string[] given)
+        {
+            try { return parameters.Select((p, i) => i < given.Length ? Convert(given[i], p.ParameterType) : p.DefaultValue).ToArray(); }
+            catch (Exception e) when (e is FormatException || e is ArgumentException || e is InvalidCastException || e is OverflowException) { return null; }
         }
 
         static object Convert(string text, Type type)

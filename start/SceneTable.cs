@@ -30,7 +30,7 @@ namespace QuateVia.Start
             { "ConfirmDialog", typeof(MessageDialog) },
         };
 
-        /// <summary>Builds the first scene with the game's start component for the given game ID
+        /// <summary>Builds the first scene, the menu manager and the game's start component for the given game ID
         /// (a name or number; EkapeliRibbit when none is given).</summary>
         public static void StartGame(string gameID)
         {
@@ -41,6 +41,7 @@ namespace QuateVia.Start
                 Application.Quit();
                 return;
             }
+            Host.Build(typeof(MenuManager), "MenuManager");
             Host.Build(typeof(Ekapeli), "Game", null, c => ((Ekapeli)c).gameID = id);
         }
 

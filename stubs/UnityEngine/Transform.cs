@@ -22,6 +22,11 @@ namespace UnityEngine
             localPosition = t.localPosition;
             localRotation = t.localRotation;
             localScale = t.localScale;
+            // Takes the old transform's place in the hierarchy.
+            parentTransform = t.parentTransform;
+            if (parentTransform != null) parentTransform.children[parentTransform.children.IndexOf(t)] = this;
+            foreach (Transform child in t.children) child.parentTransform = this;
+            children.AddRange(t.children);
         }
 
         public Transform parent
