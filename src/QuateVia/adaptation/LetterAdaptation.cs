@@ -1,0 +1,14 @@
+namespace QuateVia.adaptation
+{
+    /// <summary>
+    /// Only the parameter keys of an adaptation this code does not hold.
+    /// </summary>
+    public class LetterAdaptation
+    {
+        public enum AdaptationParams
+        {
+            [Template(typeof(string))]
+            additionalDistractorLetters,
+        }
+    }
+}
