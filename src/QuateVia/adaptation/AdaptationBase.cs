@@ -93,10 +93,10 @@ namespace QuateVia.adaptation
         }
 
         /// <summary>
-        /// Each text trimmed is an item and its name; a leading '*' marks a target, empty texts
-        /// are skipped.
+        /// Each text trimmed is an item and its name, its sounds in the level's sound folder; a
+        /// leading '*' marks a target, empty texts are skipped.
         /// </summary>
-        private static List<TrialItem> ParseItems(IEnumerable<string> texts)
+        private List<TrialItem> ParseItems(IEnumerable<string> texts)
         {
             List<TrialItem> items = new List<TrialItem>();
             foreach (string line in texts)
@@ -109,7 +109,7 @@ namespace QuateVia.adaptation
                 }
                 if (text.Length > 0)
                 {
-                    items.Add(new TrialItem(text, text) { isTarget = isTarget });
+                    items.Add(new TrialItem(text, text) { isTarget = isTarget, SoundFolder = levelSettings.trialSettings.soundFolder });
                 }
             }
             return items;

@@ -106,7 +106,7 @@ namespace QuateVia.adaptation
 				this.forcedNextTrial = null;
 				return ret;
 			}
-			if (this.itemSets.Count > 0 && this.trialsLeft != 0)
+			if (this.trialIndex < this.itemSets.Count && this.trialsLeft != 0)
 			{
 				Trial t = new Trial();
 				// Copied so shuffling leaves the stored set order intact.
@@ -191,7 +191,7 @@ namespace QuateVia.adaptation
 							}
 						}
 					}
-					if (canChangeTrialIndex)
+					if (canChangeTrialIndex && this.trialIndex < 0)
 					{
 						this.trialIndex = i;
 					}

@@ -5,6 +5,14 @@ namespace QuateVia.adaptation
     {
         Lower,
         LowerSyllablelines,
-        LowerCapitalized
+        LowerCapitalized,
+        CapitalCase,
+        GivenCase,
+        IdentifyByCharacter,
+        LowerAndUpperTogether,
+        /// <summary>
+        /// Items written in lower case: the same case as Lower.
+        /// </summary>
+        LowerCase = Lower
     }
 }

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using QuateVia.ingame;
 using QuateVia.player;
-using Vectrosity;
 using System.Linq;
 
 namespace QuateVia.adaptation
@@ -188,8 +187,8 @@ namespace QuateVia.adaptation
                     int categoryStart = hint.IndexOf("CATEGORY_");
 
                     // Read until non-identifier character
-                    int categoryEnd = categoryStart + 10;
-                    for (int i = categoryEnd; i < hint.Length; i++)
+                    int categoryEnd = hint.Length;
+                    for (int i = categoryStart + 10; i < hint.Length; i++)
                     {
                         if (!Char.IsLetterOrDigit(hint[i]))
                         {

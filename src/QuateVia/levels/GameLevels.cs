@@ -1,11 +1,16 @@
+using System;
 using System.Collections.Generic;
+using QuateVia.game;
+using QuateVia.ingame;
 using UnityEngine;
 
 namespace QuateVia.levels
 {
     /// <summary>
-    /// The game's level list, read from a levels resource file: one level a line; blank lines and
-    /// lines starting with '#' are skipped.
+    /// The game's level list, read from a levels resource file: one level a line, its fields
+    /// separated by ';': the full name, the IngameModule, then the content lines, e.g.
+    /// "Practice:Temple 1;TempleGame;worm;apple;sun". Blank lines and lines starting with '#'
+    /// are skipped.
     /// </summary>
     public class GameLevels
     {
@@ -13,23 +18,40 @@ namespace QuateVia.levels
 
         public static GameLevels Instance { get; private set; }
 
-        public readonly List<string> levelLines = new List<string>();
+        public readonly List<GameLevel> levels = new List<GameLevel>();
 
         /// <summary>Reads the level list from LevelsResourcePath.</summary>
         public static void CreateInstance()
         {
             Instance = new GameLevels();
-            TextAsset file = Resources.Load<TextAsset>(LevelsResourcePath);
-            if (file == null)
+            string text = ResourceList.Instance.GetText(LevelsResourcePath);
+            if (text == null)
             {
                 Debug.LogError("No levels file " + LevelsResourcePath);
                 return;
             }
-            foreach (string line in file.text.Split('\n'))
+            foreach (string line in text.Split('\n'))
             {
                 string l = line.Trim();
-                if (l.Length > 0 && !l.StartsWith("#")) Instance.levelLines.Add(l);
+                if (l.Length > 0 && !l.StartsWith("#")) Instance.levels.Add(ParseLevel(l));
             }
+        }
+
+        /// <summary>
+        /// A level with the defaults of its module and of the running game's profile.
+        /// </summary>
+        private static GameLevel ParseLevel(string line)
+        {
+            string[] fields = line.Split(';');
+            GameLevel level = new GameLevel(fields[0].Trim());
+            level.settings.SetBaseSettings((IngameModule)Enum.Parse(typeof(IngameModule), fields[1].Trim()));
+            level.settings.SetGameSettings(LaunchConfig.Instance.gameID);
+            level.settings.trialSettings.soundFolder = GameSettings.defaultSoundFolder;
+            for (int i = 2; i < fields.Length; i++)
+            {
+                level.contentRawData.Add(fields[i].Trim());
+            }
+            return level;
         }
     }
 }

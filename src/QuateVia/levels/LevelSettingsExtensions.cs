@@ -1,14 +1,10 @@
 using System;
 using QuateVia.adaptation;
 using QuateVia.game;
-using QuateVia.game.Logging;
 using QuateVia.ingame;
 using QuateVia.ingame.balloongame;
 using QuateVia.ingame.freestyleforming;
 using QuateVia.ingame.laddergame;
-using QuateVia.ingame.particles;
-using QuateVia.ingame.pirategame;
-using QuateVia.ingame.shootinggame;
 using UnityEngine;
 
 namespace QuateVia.levels

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
+using QuateVia.adaptation;
 using QuateVia.adaptation.dimension;
+using QuateVia.game;
 using QuateVia.Protobuf;
 using QuateVia.ZalnenorTools.serialization;
 
@@ -63,6 +65,12 @@ namespace QuateVia.player
         {
             Dictionary<K, V> dictionary = GetSetting<Dictionary<K, V>>(id);
             if (dictionary != null && dictionary.Remove(key)) SetSetting(id, dictionary, importance);
+        }
+
+        /// <summary>The player's letter case, else the game's.</summary>
+        public ItemCase GetLetterCase()
+        {
+            return GetSetting(ProgressID.letterCase, GameSettings.textSettings.letterCase);
         }
 
         /// <summary>True when every named adaptation trigger has been reached.</summary>
