@@ -23,6 +23,7 @@ namespace QuateVia.Tests
             Host.Reset();
             Host.ThrowExceptions = true;
             Debug.Lines.Clear();
+            QuateVia.levels.GameLevels.LevelsResourcePath = "levels/levels.txt";
         }
 
         public virtual void Dispose()
