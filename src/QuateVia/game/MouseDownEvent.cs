@@ -1,0 +1,7 @@
+namespace QuateVia.game
+{
+    /// <summary>The mouse button was pressed over the object.</summary>
+    public class MouseDownEvent : MouseEvent
+    {
+    }
+}
