@@ -25,6 +25,12 @@ public static class GameObjectExtensions
         if (dispatcher != null) dispatcher.RemoveListeners<T>();
     }
 
+    /// <summary>The first T on the object or any child at any depth, active or not; null if none.</summary>
+    public static T GetComponentInChildrenRecursive<T>(this GameObject go) where T : Component
+    {
+        return go.GetComponentInChildren<T>(true);
+    }
+
     /// <summary>The enabled cameras whose culling mask includes the object's layer.</summary>
     public static List<Camera> RenderingCameras(this GameObject go)
     {

@@ -1,7 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using QuateVia.game;
 using QuateVia.login;
+using QuateVia.map;
+using QuateVia.map.serialization;
 using QuateVia.playerselector;
 using QuateVia.ui.menus;
 using UnityEngine;
@@ -20,6 +24,9 @@ namespace QuateVia.Start
             { nameof(SceneName.Login), typeof(LoginScreen) },
             { nameof(SceneName.PlayerSelector), typeof(PlayerSelector) },
         };
+
+        /// <summary>The islands (WorldScenes) of the level selector; each island scene holds a GameWorld and its camera.</summary>
+        static readonly string[] islands = { "Island1", "Island2", "Island3" };
 
         static readonly Dictionary<string, Type> prefabs = new Dictionary<string, Type>
         {
@@ -47,9 +54,29 @@ namespace QuateVia.Start
 
         public static bool BuildScene(string name)
         {
+            if (name == nameof(SceneName.Menu))
+            {
+                BuildLevelSelector();
+                return true;
+            }
+            if (islands.Contains(name))
+            {
+                Host.Build(typeof(GameWorld), name);
+                new GameObject("World Camera", typeof(Camera)) { tag = "MainCamera" };
+                return true;
+            }
             if (!scenes.TryGetValue(name, out Type type)) return false;
             Host.Build(type, name);
             return true;
+        }
+
+        /// <summary>The level selector's scene: the world state, and the islands map selector with the islands it knows.</summary>
+        static void BuildLevelSelector()
+        {
+            Host.Build(typeof(GameWorldState));
+            FieldInfo worldScenes = typeof(IslandsLevelSelector).GetField("worldScenes", BindingFlags.Instance | BindingFlags.NonPublic);
+            Host.Build(typeof(IslandsLevelSelector), nameof(SceneName.Menu), null, c => ((WorldScenes)worldScenes.GetValue(c)).sceneAssets =
+                islands.Select(i => new UnityEngine.Object { name = i }).ToArray());
         }
 
         static readonly Dictionary<string, Component> built = new Dictionary<string, Component>();

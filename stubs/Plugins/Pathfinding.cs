@@ -1,5 +1,7 @@
-// Stand-in for the A* Pathfinding Project (3.x shape): the whole world is open ground, so the
-// nearest node of a point is the point itself and a path is the straight line to its end.
+// Stand-in for the A* Pathfinding Project (3.x shape): the whole ground is open, so the nearest
+// node of a point is the point on the ground (the Terrain layer's colliders) straight below or
+// above it, or the point itself off the ground, and a path is the straight line between the
+// nearest nodes of its ends.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -45,6 +47,8 @@ namespace Pathfinding
         public NNInfo GetNearest(Vector3 position) { return GetNearest(position, NNConstraint.Default); }
         public NNInfo GetNearest(Vector3 position, NNConstraint constraint)
         {
+            RaycastHit hit;
+            if (Physics.Raycast(position + Vector3.up * 1000, Vector3.down, out hit, 2000, LayerMask.GetMask("Terrain"))) position = hit.point;
             return new NNInfo { node = new GraphNode { position = position }, clampedPosition = position };
         }
     }
@@ -57,8 +61,8 @@ namespace Pathfinding
         public Path StartPath(Vector3 start, Vector3 end, OnPathDelegate callback)
         {
             var path = new Path();
-            path.vectorPath.Add(start);
-            path.vectorPath.Add(end);
+            path.vectorPath.Add(AstarPath.active.GetNearest(start).clampedPosition);
+            path.vectorPath.Add(AstarPath.active.GetNearest(end).clampedPosition);
             pending.Clear();
             pending.Add((path, callback));
             return path;

@@ -39,6 +39,8 @@ namespace UnityEngine
             return objects.Where(o => !o.destroyed && !o.isAsset).ToList();
         }
 
+        internal static IEnumerable<GameObject> AllObjects() { return objects.Where(o => !o.destroyed).ToList(); }
+
         /// <summary>Destroys every object and resets time, input and the hooks' state.</summary>
         public static void Reset()
         {

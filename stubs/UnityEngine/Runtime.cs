@@ -278,6 +278,16 @@ namespace UnityEngine
             return null;
         }
 
+        /// <summary>Every live object or component of the type, active or not, assets too, as an array of that type.</summary>
+        public static Object[] FindObjectsOfTypeAll(Type type)
+        {
+            Object[] found = Host.AllObjects().SelectMany(go => new Object[] { go }.Concat(go.components))
+                .Where(o => Object.IsAlive(o) && type.IsInstanceOfType(o)).ToArray();
+            var typed = (Object[])Array.CreateInstance(type, found.Length);
+            Array.Copy(found, typed, found.Length);
+            return typed;
+        }
+
         static Object Placeholder(Type type, string path)
         {
             string n = Path.GetFileName(path);

@@ -1,5 +1,4 @@
 using QuateVia.ingame;
-using QuateVia.uicomponent;
 using UnityEngine;
 using UnityEngine.UI;
 
