@@ -18,6 +18,12 @@ namespace QuateVia
             return expired;
         }
 
+        /// <summary>Tells the player that the disk is full.</summary>
+        public void DiskSpaceWarning()
+        {
+            MenuManager.Instance.ShowErrorDialog(null, Language.Get("diskFull", "ZalnenorUnity"));
+        }
+
         public static void ExitGame()
         {
             Exited = true;

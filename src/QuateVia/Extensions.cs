@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 /// <summary>
 /// String helpers used across the game.
@@ -8,5 +9,11 @@ public static class StringExtensions
 	public static bool EqualsIgnoreCase(this string a, string b)
 	{
 		return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
+	}
+
+	/// <summary>The items joined by the separator; a null list gives "null".</summary>
+	public static string ListToString(this List<int> list, string separator)
+	{
+		return list == null ? "null" : string.Join(separator, list);
 	}
 }

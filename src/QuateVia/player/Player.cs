@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using QuateVia.avatar;
 using QuateVia.files;
 using QuateVia.Protobuf.User;
 using QuateVia.ZalnenorTools.serialization;
@@ -19,6 +20,13 @@ namespace QuateVia.player
         public readonly PlayerProgress progress;
         /// <summary>True while changes wait to be sent to the server.</summary>
         public bool unsynchedGameData;
+
+        PlayerAvatarSettings loadedAvatarSettings;
+        /// <summary>The player's avatar look, read from its file on first use (fresh when none is saved).</summary>
+        public PlayerAvatarSettings avatarSettings
+        {
+            get { return loadedAvatarSettings ?? (loadedAvatarSettings = PlayerAvatarSettings.LoadFromFile(playerID) ?? new PlayerAvatarSettings(playerID)); }
+        }
 
         public Player(long playerID)
         {

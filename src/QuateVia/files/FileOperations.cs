@@ -1,0 +1,47 @@
+using System;
+using System.IO;
+
+namespace QuateVia.files
+{
+    /// <summary>
+    /// Reads and writes the game's binary files. A safe write goes to a temporary file that then
+    /// replaces the old one, so a write cut short leaves the old file whole.
+    /// </summary>
+    public static class FileOperations
+    {
+        [Flags]
+        public enum FileFlags
+        {
+            SafeWrite = 1
+        }
+
+        public const FileFlags DefaultFileFlags = FileFlags.SafeWrite;
+
+        public static byte[] ReadBinaryFileBytesAuto(FileInfo file)
+        {
+            return File.ReadAllBytes(file.FullName);
+        }
+
+        /// <summary>Writes the bytes; a full disk throws a DiskFullException.</summary>
+        public static void WriteBinaryFileAuto(byte[] bytes, FileInfo file, FileFlags flags)
+        {
+            string path = (flags & FileFlags.SafeWrite) != 0 ? file.FullName + ".tmp" : file.FullName;
+            try
+            {
+                File.WriteAllBytes(path, bytes);
+                if (path != file.FullName) File.Move(path, file.FullName, true);
+            }
+            catch (IOException e) when ((e.HResult & 0xFFFF) == 0x70 || (e.HResult & 0xFFFF) == 0x27 || e.HResult == 28)
+            {
+                throw new DiskFullException(e);
+            }
+            file.Refresh();
+        }
+
+        /// <summary>The name a damaged file is moved to.</summary>
+        public static string GetBakFileName(string fileName)
+        {
+            return fileName + ".bak";
+        }
+    }
+}
