@@ -316,9 +316,11 @@ namespace UnityEngine
         public void PlayDelayed(float delay) { startedAt = Time.time + delay; playCount++; }
         public void PlayOneShot(AudioClip oneShot) { playCount++; }
         public void PlayOneShot(AudioClip oneShot, float volumeScale) { playCount++; }
-        public void Stop() { startedAt = float.NegativeInfinity; }
-        public void Pause() { Stop(); }
-        public void UnPause() { }
+        float pausedAt = float.NaN;
+        public void Stop() { startedAt = float.NegativeInfinity; pausedAt = float.NaN; }
+        /// <summary>Stops, keeping the play position for UnPause.</summary>
+        public void Pause() { if (isPlaying) { float at = time; Stop(); pausedAt = at; } }
+        public void UnPause() { if (!float.IsNaN(pausedAt)) { startedAt = Time.time - pausedAt; pausedAt = float.NaN; } }
     }
 
     [Serializable]
