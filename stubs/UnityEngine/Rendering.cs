@@ -151,6 +151,12 @@ namespace UnityEngine
         public LightType type { get; set; } = LightType.Directional;
     }
 
+    /// <summary>The scene's lighting settings, as state.</summary>
+    public static class RenderSettings
+    {
+        public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f);
+    }
+
     public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
     public class Camera : Behaviour
     {
