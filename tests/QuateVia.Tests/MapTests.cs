@@ -58,7 +58,7 @@ namespace QuateVia.Tests
             var ikPosition = new GameObject("FlashlightIKPosition");
             ikPosition.transform.position = new Vector3(1, 2, 3);
             ikPosition.transform.rotation = Quaternion.Euler(0, 90, 0);
-            AnimatorLookAtTarget look = Host.Build<AnimatorLookAtTarget>();
+            var look = Host.Build<QuateVia.ingame.flashlight.AnimatorLookAtTarget>();
             look.animator = look.gameObject.AddComponent<Animator>();
             look.target.position = new Vector3(0, 1.5f, 5);
 

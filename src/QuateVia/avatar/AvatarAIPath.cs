@@ -47,9 +47,9 @@ namespace QuateVia.avatar {
 			// nudge the speed.
 			if (Vector3.SqrMagnitude(previousScale - transform.lossyScale) > 0.001f)
 			{
-				// Speed follows size. For example, an x scale growing from 1 to 2 doubles the
-				// speed.
-				speed *= transform.localScale.x / previousScale.x;
+				// Speed follows the size in the world, parents' scale included. For example, an x
+				// scale growing from 1 to 2 doubles the speed.
+				speed *= transform.lossyScale.x / previousScale.x;
 				previousScale = transform.lossyScale;
 			}
 

@@ -22,7 +22,7 @@ namespace QuateVia.files
             return File.ReadAllBytes(file.FullName);
         }
 
-        /// <summary>Writes the bytes; a full disk throws a DiskFullException.</summary>
+        /// <summary>Writes the bytes; a full disk (ENOSPC, or Windows' disk-full codes) throws a DiskFullException.</summary>
         public static void WriteBinaryFileAuto(byte[] bytes, FileInfo file, FileFlags flags)
         {
             string path = (flags & FileFlags.SafeWrite) != 0 ? file.FullName + ".tmp" : file.FullName;
@@ -31,7 +31,7 @@ namespace QuateVia.files
                 File.WriteAllBytes(path, bytes);
                 if (path != file.FullName) File.Move(path, file.FullName, true);
             }
-            catch (IOException e) when ((e.HResult & 0xFFFF) == 0x70 || (e.HResult & 0xFFFF) == 0x27 || e.HResult == 28)
+            catch (IOException e) when (e.HResult == 28 || e.HResult == unchecked((int)0x80070070) || e.HResult == unchecked((int)0x80070027))
             {
                 throw new DiskFullException(e);
             }

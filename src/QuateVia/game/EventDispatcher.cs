@@ -9,7 +9,7 @@ namespace QuateVia.game
     /// the mouse finds the nearest collider; while that is this object or one of its children, the
     /// listeners get a MouseEvent, and a MouseDownEvent or MouseUpEvent on a press or release. A
     /// release over the object pressed on is also a MouseClickedEvent. Each listener gets the events
-    /// of exactly its type, with the collider's object as sender.
+    /// of exactly its type, with the collider's object as sender. No events while GInput is off.
     /// </summary>
     public class EventDispatcher : MonoBehaviour
     {
@@ -35,7 +35,7 @@ namespace QuateVia.game
 
             Camera camera = Camera.main;
             RaycastHit hit;
-            if (camera == null || !Physics.Raycast(camera.ScreenPointToRay(Input.mousePosition), out hit) || !hit.transform.IsChildOf(transform))
+            if (!GInput.inputEnabled || camera == null || !Physics.Raycast(camera.ScreenPointToRay(Input.mousePosition), out hit) || !hit.transform.IsChildOf(transform))
                 return;
 
             GameObject sender = hit.collider.gameObject;
