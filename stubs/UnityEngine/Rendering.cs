@@ -353,6 +353,7 @@ namespace UnityEngine
         internal MinMaxCurve startLifetime = 5, startSize = 1, startSpeed = 5;
         internal MinMaxGradient startColor = Color.white;
         internal float duration = 5;
+        internal int maxParticles = 1000;
         internal bool loop = true, noiseEnabled;
         internal float octaveMultiplier = 1, strengthMultiplier = 1;
         bool playing;
@@ -401,6 +402,7 @@ namespace UnityEngine
             public MinMaxGradient startColor { get { return ps.startColor; } set { ps.startColor = value; } }
             public float duration { get { return ps.duration; } set { ps.duration = value; } }
             public bool loop { get { return ps.loop; } set { ps.loop = value; } }
+            public int maxParticles { get { return ps.maxParticles; } set { ps.maxParticles = value; } }
         }
         public struct NoiseModule
         {

@@ -48,6 +48,11 @@ namespace TMPro
         public Color faceColor { get { return color; } set { color = value; } }
         public string GetParsedText() { return TextInfo.characterCount >= 0 ? Parse(out _) : ""; }
         public void SetText(string value) { text = value; }
+        /// <summary>Puts the number in for {0}, or {0:d} with d decimals.</summary>
+        public void SetText(string format, float arg0)
+        {
+            text = System.Text.RegularExpressions.Regex.Replace(format, @"\{0(?::(\d))?\}", m => arg0.ToString("F" + (m.Groups[1].Success ? m.Groups[1].Value : "0"), System.Globalization.CultureInfo.InvariantCulture));
+        }
         public void ForceMeshUpdate() { info = null; }
         public float preferredWidth { get { return GetParsedText().Length * CellWidth; } }
         public float preferredHeight { get { return LineHeight; } }
