@@ -151,6 +151,12 @@ namespace UnityEngine
         public LightType type { get; set; } = LightType.Directional;
     }
 
+    /// <summary>The scene's lighting settings, as state.</summary>
+    public static class RenderSettings
+    {
+        public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f);
+    }
+
     public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
     public class Camera : Behaviour
     {
@@ -316,9 +322,11 @@ namespace UnityEngine
         public void PlayDelayed(float delay) { startedAt = Time.time + delay; playCount++; }
         public void PlayOneShot(AudioClip oneShot) { playCount++; }
         public void PlayOneShot(AudioClip oneShot, float volumeScale) { playCount++; }
-        public void Stop() { startedAt = float.NegativeInfinity; }
-        public void Pause() { Stop(); }
-        public void UnPause() { }
+        float pausedAt = float.NaN;
+        public void Stop() { startedAt = float.NegativeInfinity; pausedAt = float.NaN; }
+        /// <summary>Stops, keeping the play position for UnPause.</summary>
+        public void Pause() { if (isPlaying) { float at = time; Stop(); pausedAt = at; } }
+        public void UnPause() { if (!float.IsNaN(pausedAt)) { startedAt = Time.time - pausedAt; pausedAt = float.NaN; } }
     }
 
     [Serializable]
@@ -345,6 +353,7 @@ namespace UnityEngine
         internal MinMaxCurve startLifetime = 5, startSize = 1, startSpeed = 5;
         internal MinMaxGradient startColor = Color.white;
         internal float duration = 5;
+        internal int maxParticles = 1000;
         internal bool loop = true, noiseEnabled;
         internal float octaveMultiplier = 1, strengthMultiplier = 1;
         bool playing;
@@ -393,6 +402,7 @@ namespace UnityEngine
             public MinMaxGradient startColor { get { return ps.startColor; } set { ps.startColor = value; } }
             public float duration { get { return ps.duration; } set { ps.duration = value; } }
             public bool loop { get { return ps.loop; } set { ps.loop = value; } }
+            public int maxParticles { get { return ps.maxParticles; } set { ps.maxParticles = value; } }
         }
         public struct NoiseModule
         {
