@@ -1,5 +1,3 @@
-using DG.Tweening;
-using Prime31;
 using UnityEngine;
 
 public class TempleTile : MonoBehaviour

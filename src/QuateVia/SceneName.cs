@@ -9,6 +9,10 @@ namespace QuateVia
         PlayerSelector,
         Menu,
         Learning,
-        PC_Creation1
+        PC_Creation1,
+        TempleGame,
+        PictureLocationGame,
+        PictureMatchingGame,
+        FireworksReward
     }
 }

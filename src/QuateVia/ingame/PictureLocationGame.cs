@@ -7,7 +7,6 @@ using TMPro;
 using QuateVia.game;
 using QuateVia.adaptation;
 using Prime31.GoKitLite;
-using EventSystem = QuateVia.game.EventSystem;
 
 namespace QuateVia.ingame
 {

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using DG.Tweening;
 using QuateVia.adaptation;
 using QuateVia.avatar;
 using QuateVia.game;

@@ -7,5 +7,9 @@ namespace QuateVia.ingame
     {
         CorrectOnFirst,
         Canceled,
+        /// <summary>Answered right after mistakes.</summary>
+        CorrectAfterWrong,
+        /// <summary>Ended on a mistake.</summary>
+        Wrong,
     }
 }
