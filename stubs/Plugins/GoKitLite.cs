@@ -79,6 +79,11 @@ namespace Prime31.GoKitLite
                 t.apply = f => m.SetColor(materialProperty, from + (to - from) * f);
             });
         }
+        /// <summary>The project's own addition: tweens a UI graphic's colour.</summary>
+        public Tween GraphicColorTo(UnityEngine.UI.Graphic graphic, float duration, Color target)
+        {
+            return Add(graphic.transform, duration, t => { Color from = graphic.color; t.apply = f => graphic.color = from + (target - from) * f; });
+        }
         public Tween propertyTween(FloatTweenProperty property, float duration)
         {
             return propertyTween(null, property, duration);

@@ -9,7 +9,7 @@ namespace QuateVia.ingame
     /// A trial item as a UI button: its picture and its text. Hidden, it keeps its place in the
     /// layout; disabled, the button no longer answers.
     /// </summary>
-    [RequireComponent(typeof(Button), typeof(CanvasGroup))]
+    [RequireComponent(typeof(Image), typeof(Button), typeof(CanvasGroup))]
     public class UITrialObject : TrialObject
     {
         public Image itemImage;

@@ -86,7 +86,8 @@ namespace QuateVia.levels
         public class RewardSettings
         {
             public ScoreMeterType scoreMeterType;
-            public Reward.RewardType rewardType;
+            /// <summary>The game's default reward until the level's defaults set one.</summary>
+            public Reward.RewardType rewardType = GameSettings.rewardSettings != null ? GameSettings.rewardSettings.defaultReward : Reward.RewardType.None;
             public string rewardParameter;
         }
 

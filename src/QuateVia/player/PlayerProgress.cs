@@ -67,6 +67,17 @@ namespace QuateVia.player
             if (dictionary != null && dictionary.Remove(key)) SetSetting(id, dictionary, importance);
         }
 
+        /// <summary>The player's coins, won in levels and spent in the shop.</summary>
+        public int CoinCount
+        {
+            get { return GetSetting(ProgressID.taskCoinCount, 0); }
+        }
+
+        public void ChangeCoinCount(int change)
+        {
+            SetSetting(ProgressID.taskCoinCount, CoinCount + change);
+        }
+
         /// <summary>The player's letter case, else the game's.</summary>
         public ItemCase GetLetterCase()
         {
