@@ -141,7 +141,7 @@ public class TempleTrialObject : TrialObject
         ShowSymbol = false;
         Tile = null;
         ItemDef = null;
-        symbolBillboardRenderer.gameObject.RemoveEventListeners<MouseClickedEvent>();
+        symbolBillboard.gameObject.RemoveEventListeners<MouseClickedEvent>();
     }
 
     /// <summary>

@@ -109,11 +109,10 @@ namespace QuateVia.Tests
                 Set(g.contentFitter, "grid", g.contentGrid.GetComponent<GridLayoutGroup>());
                 g.BackgroundElement = new GameObject("Background", typeof(RectTransform));
                 new GameObject("Picture", typeof(Image)).transform.SetParent(g.BackgroundElement.transform);
-                g.ItemElement = Host.Build<PictureLocationGameItem>("Item", g.transform, i =>
-                {
-                    i.gameObject.AddComponent<RectTransform>();
-                    i.gameModule = g;
-                }).gameObject;
+                g.ItemElement = new GameObject("Item", typeof(RectTransform));
+                PictureLocationGameItem item = g.ItemElement.AddComponent<PictureLocationGameItem>();
+                item.gameModule = g;
+                item.itemImage = g.ItemElement.AddComponent<Image>();
                 new GameObject("DraggingLayer", typeof(RectTransform)).transform.SetParent(g.transform);
             });
         }
@@ -187,6 +186,18 @@ namespace QuateVia.Tests
             Assert.All(tiles.Where(t => new Vector2(t.OriginalPos.x - player.position.x, t.OriginalPos.z - player.position.z).sqrMagnitude > 4 * 4), t => Assert.False(t.Usable));
             Assert.True(player.GetComponent<Animator>().GetBool("Dance"));
             Assert.Empty(TrialObjects<TempleTrialObject>(game));
+
+            // A symbol handed out again answers a click once.
+            TrialItemFactory factory = GameScenes.Get<TrialItemFactory>(game, "trialItemFactory");
+            int answers = 0;
+            for (int i = 0; i < 2; i++)
+            {
+                factory.ResetItems();
+                target = (TempleTrialObject)factory.CreateItem(new TrialItem("sun", "sun"));
+                target.AddClickHandler(e => answers++);
+            }
+            Click(target);
+            Assert.Equal(1, answers);
         }
 
         [Fact]
@@ -253,11 +264,15 @@ namespace QuateVia.Tests
                 var place = game.backs.First(b => b.model.name == activeTrial.Items[1].name);
                 Assert.Contains(named.itemModel.name, game.trialInstruction.text, System.StringComparison.OrdinalIgnoreCase);
 
-                PictureLocationGameItem other = items.First(i => i != named && i.movable && i.slot != place);
                 var namedSlot = named.slot;
+                PictureLocationGameItem other = items.FirstOrDefault(i => i != named && i.slot != place);
                 Drag(named, other.slot);
-                Assert.Same(namedSlot, other.slot);
-                Assert.Same(namedSlot.o.transform, other.transform.parent);
+                if (other.movable)
+                {
+                    Assert.Same(namedSlot, other.slot);
+                    Assert.Same(namedSlot.o.transform, other.transform.parent);
+                }
+                else Assert.Same(namedSlot.o.transform, named.transform.parent);
                 Assert.True(game.TrialRunning);
 
                 Drag(named, place);

@@ -40,6 +40,7 @@ namespace QuateVia.ingame
 		public RectTransform contentGrid;
 		[SerializeField] private GameObject levelCanvas;
 		private MatchingItemType itemType;
+		private Vector2 gridSpacing;
 
 		public override GameLevel GetLevelForTesting() {
 			GameLevel level = new GameLevel("PictureMatchingGame");
@@ -61,6 +62,7 @@ namespace QuateVia.ingame
 			base.Start();
 
 			itemType = this.adaptation.levelSettings.moduleSettings.GetModuleParam(ModuleParams.ItemType, MatchingItemType.TextAndImage);
+			gridSpacing = contentGrid.GetComponent<GridLayoutGroup>().spacing;
 
 			// Clean up the old ones from Editor.
 			for (int i = contentGrid.childCount - 1; i >= 0; i--) {
@@ -101,8 +103,9 @@ namespace QuateVia.ingame
 			
 			// Hack: If there's many objects, we should start to scale down the size of spacing
 			// between objects. If the user has tailored this value, we need to be careful
-			// not to mess their tuned value, thus the modifier should be something like 25% or so.
-			if(grid.constraintCount > 2) grid.spacing *= 0.25f; 
+			// not to mess their tuned value, thus the modifier should be something like 25% or so
+			// of the spacing the grid had at Start.
+			if(grid.constraintCount > 2) grid.spacing = gridSpacing * 0.25f; 
 
 			// Lays out the cells now so the rects changed below and the text sizing use final
 			// sizes.
