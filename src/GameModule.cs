@@ -1,4 +1,6 @@
+using QuateVia.ui;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// Base of the game's modules: the component at the root of each module scene (login, player
@@ -15,6 +17,13 @@ public abstract class GameModule : MonoBehaviour
 	/// <summary>The module's developer cheat; none by default.</summary>
 	public virtual void ProcessModuleCheat()
 	{
+	}
+
+	/// <summary>Makes the scene's buttons unclickable, e.g. while the game exits.</summary>
+	protected void DisableGUIButtons()
+	{
+		GUIHandler.DisabledUIObjects = true;
+		foreach (Button button in FindObjectsOfType<Button>()) button.interactable = false;
 	}
 
 	/// <summary>The active module of the given type, or null.</summary>

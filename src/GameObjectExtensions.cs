@@ -4,8 +4,8 @@ using QuateVia.game;
 using UnityEngine;
 
 /// <summary>
-/// Game object helpers: event listeners (through the object's EventDispatcher) and the cameras
-/// that render the object.
+/// Game object helpers: event listeners (through the object's EventDispatcher), the cameras
+/// that render the object, components, layers and instances made ready before they wake.
 /// </summary>
 public static class GameObjectExtensions
 {
@@ -29,5 +29,36 @@ public static class GameObjectExtensions
     public static List<Camera> RenderingCameras(this GameObject go)
     {
         return Object.FindObjectsOfType<Camera>().Where(c => c.enabled && (c.cullingMask & (1 << go.layer)) != 0).ToList();
+    }
+
+    /// <summary>The first T on the object or under it, inactive ones included, or null.</summary>
+    public static T GetComponentInChildrenRecursive<T>(this GameObject go)
+    {
+        return go.GetComponentInChildren<T>(true);
+    }
+
+    public static T AddOrGetComponent<T>(this GameObject go) where T : Component
+    {
+        T component = go.GetComponent<T>();
+        return component != null ? component : go.AddComponent<T>();
+    }
+
+    /// <summary>Puts the object and everything under it on the layer.</summary>
+    public static void ChangeLayerRecursively(this GameObject go, int layer)
+    {
+        go.layer = layer;
+        foreach (Transform child in go.transform) child.gameObject.ChangeLayerRecursively(layer);
+    }
+
+    /// <summary>An instance of the prefab that setup gets before the instance wakes up.</summary>
+    public static GameObject InstantiateCustom(this GameObject prefab, System.Action<GameObject> setup)
+    {
+        bool active = prefab.activeSelf;
+        prefab.SetActive(false);
+        GameObject instance = Object.Instantiate(prefab);
+        prefab.SetActive(active);
+        setup(instance);
+        instance.SetActive(active);
+        return instance;
     }
 }

@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
+using QuateVia.avatar;
 using QuateVia.game;
 using QuateVia.login;
+using QuateVia.playerregistration;
 using QuateVia.playerselector;
 using QuateVia.ui.menus;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace QuateVia.Start
 {
@@ -28,7 +31,58 @@ namespace QuateVia.Start
             { "DimensionKnowledge", typeof(BaseMenu) },
             { "ErrorDialog", typeof(MessageDialog) },
             { "ConfirmDialog", typeof(MessageDialog) },
+            { "Exit Menu", typeof(BaseMenu) },
+            { "PINMenu", typeof(PINBaseMenu) },
+            { "HousePINMenu", typeof(PINBaseMenu) },
+            { "ProgressDialog", typeof(ProgressDialogUI) },
         };
+
+        /// <summary>What a scene holds beyond its component's own fields.</summary>
+        static readonly Dictionary<string, Action<Component>> sceneContents = new Dictionary<string, Action<Component>>
+        {
+            { nameof(SceneName.PlayerSelector), c => PlayerSelectorScene((PlayerSelector)c) },
+        };
+
+        /// <summary>
+        /// The player selector's scene: the card and avatar prefabs (an avatar with expressions, eyes and
+        /// animated models with a head), the scroll panel on the players canvas centring the row of
+        /// cards, the tooltip as a UI element, the buttons panel with the new player button, and hidden
+        /// what the code shows.
+        /// </summary>
+        static void PlayerSelectorScene(PlayerSelector selector)
+        {
+            UnityEngine.Object.DestroyImmediate(selector.playerPrefab.gameObject);
+            UnityEngine.Object.DestroyImmediate(selector.avatarPrefab);
+            selector.playerPrefab = (SelectablePlayer)Host.BuildAsset(typeof(SelectablePlayer), "SelectablePlayer", c => c.gameObject.AddComponent<LayoutElement>());
+            selector.avatarPrefab = Host.BuildAsset(typeof(PlayerAvatar), "Avatar", c =>
+            {
+                var avatar = (PlayerAvatar)c;
+                UnityEngine.Object.DestroyImmediate(avatar.boyModel);
+                UnityEngine.Object.DestroyImmediate(avatar.girlModel);
+                avatar.boyModel = Host.BuildAsset(typeof(Animator), "BoyModel").gameObject;
+                avatar.girlModel = Host.BuildAsset(typeof(Animator), "GirlModel").gameObject;
+                foreach (GameObject model in new[] { avatar.boyModel, avatar.girlModel })
+                    new GameObject("HeadModel", typeof(SkinnedMeshRenderer)).transform.SetParent(model.transform, false);
+                c.gameObject.AddComponent<AvatarExpressions>();
+                c.gameObject.AddComponent<EyeFollower>();
+            }).gameObject;
+            Transform scene = selector.transform;
+            RectTransform holder = (RectTransform)scene.Find("playersHolder");
+            holder.gameObject.AddComponent<HorizontalLayoutGroup>();
+            ScrollRect scroll = scene.Find("playersScroll").GetComponent<ScrollRect>();
+            scroll.name = "ScrollPanel";
+            scroll.transform.SetParent(selector.playersCanvas.transform, false);
+            holder.SetParent(scroll.transform, false);
+            scroll.content = holder;
+            scroll.gameObject.AddComponent<ScrollRectAutoScroll>();
+            scene.Find("newPlayerTooltipPrefab").gameObject.AddComponent<RectTransform>();
+            foreach (string shownByCode in new[] { "expirationInfo", "GiveLicenseCodeButton", "exitInfoText", "playerSelectedParticles", "unsentDataWarning", "playerGroupPanel" })
+                scene.Find(shownByCode).gameObject.SetActive(false);
+            var buttons = new GameObject("ButtonsPanel");
+            buttons.transform.SetParent(scene, false);
+            foreach (string button in new[] { "ExitButton", "NewPlayerButton" })
+                new GameObject(button, typeof(Button)).transform.SetParent(buttons.transform, false);
+        }
 
         /// <summary>Builds the first scene, the menu manager and the game's start component for the given game ID
         /// (a name or number; EkapeliRibbit when none is given).</summary>
@@ -48,7 +102,8 @@ namespace QuateVia.Start
         public static bool BuildScene(string name)
         {
             if (!scenes.TryGetValue(name, out Type type)) return false;
-            Host.Build(type, name);
+            sceneContents.TryGetValue(name, out Action<Component> contents);
+            Host.Build(type, name, null, contents);
             return true;
         }
 

@@ -10,6 +10,9 @@ namespace QuateVia
     {
         public static Ekapeli EkapeliInstance { get { return Instance as Ekapeli; } }
 
+        /// <summary>True while the test robot plays instead of a player.</summary>
+        public bool TestRobotActive { get; private set; }
+
         /// <summary>True when the given time has passed since the game was first run here.</summary>
         public static bool CheckExpiration(TimeSpan expirationLength)
         {
@@ -22,6 +25,11 @@ namespace QuateVia
         public void DiskSpaceWarning()
         {
             MenuManager.Instance.ShowErrorDialog(null, Language.Get("diskFull", "ZalnenorUnity"));
+        }
+
+        public void SetTestRobotActive(bool active)
+        {
+            TestRobotActive = active;
         }
 
         public static void ExitGame()

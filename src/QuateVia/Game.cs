@@ -40,6 +40,7 @@ namespace QuateVia
             Exited = false;
             pauseCauses.Clear();
             DontDestroyOnLoad(gameObject);
+            Loom.Initialize();
             Debug.Log("First run " + FirstRunDate.ToString("u"));
             GameSettings.LoadSettings(gameID);
         }

@@ -64,9 +64,11 @@ namespace UnityEngine
         public bool LoadImage(byte[] data) { return data != null; }
         public void ReadPixels(Rect source, int destX, int destY) { }
     }
+    public enum RenderTextureFormat { ARGB32, Depth, Default }
     public class RenderTexture : Texture
     {
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { }
         public static RenderTexture active { get; set; }
         public void Release() { }
     }

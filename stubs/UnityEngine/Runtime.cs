@@ -20,6 +20,7 @@ namespace UnityEngine
         public static float timeSinceLevelLoad { get { return time; } }
         public static float realtimeSinceStartup { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float maximumDeltaTime { get; set; } = 1 / 3f;
         public static float timeScale { get; set; } = 1;
         public static int frameCount { get; private set; }
 
@@ -36,6 +37,8 @@ namespace UnityEngine
         {
             deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0;
             timeScale = 1;
+            fixedDeltaTime = 0.02f;
+            maximumDeltaTime = 1 / 3f;
             frameCount = 0;
         }
     }

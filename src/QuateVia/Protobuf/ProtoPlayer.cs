@@ -3,7 +3,7 @@ using ProtoBuf;
 
 namespace QuateVia.Protobuf.User
 {
-    /// <summary>A player as saved: name, creation time and progress settings by ProgressID.</summary>
+    /// <summary>A player as saved: name, creation time, progress settings by ProgressID, PIN, research data and gender.</summary>
     [ProtoContract]
     public class ProtoPlayer
     {
@@ -15,5 +15,13 @@ namespace QuateVia.Protobuf.User
         public long createdTicks;
         [ProtoMember(4)]
         public Dictionary<int, byte[]> progress = new Dictionary<int, byte[]>();
+        [ProtoMember(5)]
+        public string passCode;
+        [ProtoMember(6)]
+        public string researchCode;
+        [ProtoMember(7)]
+        public bool excludedFromAnalysis;
+        [ProtoMember(8)]
+        public QuateVia.player.Gender gender;
     }
 }

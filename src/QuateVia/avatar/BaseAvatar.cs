@@ -65,7 +65,7 @@ namespace QuateVia.avatar
         }
 
         /// <summary>Shows the model's equipped items, and the slot's default item in each slot with none.</summary>
-        void WearItems()
+        protected void WearItems()
         {
             List<int> equipped = avatarCustomization.EquippedItems ?? new List<int>();
             WearableItem[] items = ModelInstance.GetComponentsInChildren<WearableItem>(true);

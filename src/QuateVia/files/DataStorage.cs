@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using QuateVia.game;
 using UnityEngine;
@@ -32,6 +33,28 @@ namespace QuateVia.files
         public FileInfo GetUserGameFile(long userID, string fileName)
         {
             return GetFile("users", userID, fileName);
+        }
+
+        /// <summary>The IDs of the players that have a folder here.</summary>
+        public List<long> GetPlayerIDs()
+        {
+            return GetIDs("players");
+        }
+
+        /// <summary>The IDs of the users that have a folder here.</summary>
+        public List<long> GetUserIDs()
+        {
+            return GetIDs("users");
+        }
+
+        List<long> GetIDs(string kind)
+        {
+            var ids = new List<long>();
+            string folder = Path.Combine(root, kind);
+            if (Directory.Exists(folder))
+                foreach (string path in Directory.GetDirectories(folder))
+                    if (long.TryParse(Path.GetFileName(path), out long id)) ids.Add(id);
+            return ids;
         }
 
         FileInfo GetFile(string kind, long id, string fileName)

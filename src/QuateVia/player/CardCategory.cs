@@ -7,6 +7,7 @@ namespace QuateVia.player
     public enum CardCategory
     {
         Symbol = 1,
-        SymbolPL = 2
+        SymbolPL = 2,
+        WEARABLE = 4
     }
 }

@@ -12,7 +12,7 @@ namespace QuateVia.player
     /// </summary>
     public class Player
     {
-        const string DataFileName = "player.dat";
+        internal const string DataFileName = "player.dat";
 
         public long playerID;
         public string playerName { get; set; }
@@ -20,6 +20,20 @@ namespace QuateVia.player
         public readonly PlayerProgress progress;
         /// <summary>True while changes wait to be sent to the server.</summary>
         public bool unsynchedGameData;
+        /// <summary>The PIN asked before the player is chosen; none when empty.</summary>
+        public string passCode;
+        /// <summary>Research use: the code given at registration, and whether the player's data is left out.</summary>
+        public string ResearchCode;
+        public bool excludedFromAnalysis;
+        public Gender gender { get; set; }
+        /// <summary>What the server last told of the player's data (offline: nothing).</summary>
+        public int CurrentKnownServerDataVersion;
+        public DateTime CurrentKnownServerDataTimeStamp;
+        public DateTime LoadedServerDataTimeStamp;
+        /// <summary>The player's saved progress as the player lists show it; null until read.</summary>
+        public PlayerProgress progressOverview;
+        /// <summary>The picture of the player's avatar; made again while missing.</summary>
+        public UnityEngine.Texture2D Thumbnail;
 
         PlayerAvatarSettings loadedAvatarSettings;
         /// <summary>The player's avatar look, read from its file on first use (fresh when none is saved).</summary>
@@ -27,6 +41,11 @@ namespace QuateVia.player
         {
             get { return loadedAvatarSettings ?? (loadedAvatarSettings = PlayerAvatarSettings.LoadFromFile(playerID) ?? new PlayerAvatarSettings(playerID)); }
         }
+
+        /// <summary>Temporary IDs (below zero) are those of players the server has not registered.</summary>
+        public bool IsRegistered { get { return playerID > 0; } }
+
+        public bool ThumbnailNeedsUpdating { get { return Thumbnail == null; } }
 
         public Player(long playerID)
         {
@@ -37,19 +56,57 @@ namespace QuateVia.player
         /// <summary>Reads the player's saved data, if any.</summary>
         public void LoadLocalData()
         {
-            FileInfo file = DataStorage.Instance.GetPlayerGameFile(playerID, DataFileName);
-            if (!file.Exists) return;
-            ProtoPlayer saved = ProtoSerializer.DeserializeProtoObject<ProtoPlayer>(File.ReadAllBytes(file.FullName));
+            ProtoPlayer saved = ReadSaved();
+            if (saved == null) return;
             playerName = saved.playerName;
             createdTimeStamp = new DateTime(saved.createdTicks);
+            passCode = saved.passCode;
+            ResearchCode = saved.researchCode;
+            excludedFromAnalysis = saved.excludedFromAnalysis;
+            gender = saved.gender;
             progress.Load(saved.progress);
+        }
+
+        /// <summary>Reads the avatar look again from its file on next use.</summary>
+        public void LoadLocalAvatarSettings()
+        {
+            loadedAvatarSettings = null;
+        }
+
+        /// <summary>Reads the saved progress into progressOverview; a player with none saved gets an
+        /// empty one when createIfMissing.</summary>
+        public void LoadLocalProgressOverview(bool createIfMissing)
+        {
+            ProtoPlayer saved = ReadSaved();
+            if (saved == null && !createIfMissing) return;
+            progressOverview = new PlayerProgress(this);
+            if (saved != null) progressOverview.Load(saved.progress);
+        }
+
+        public bool HasUnsynchedGameData()
+        {
+            return unsynchedGameData;
+        }
+
+        /// <summary>Whether logs (with the full logs when asked) wait to be sent; no logs are kept
+        /// on the device, so none wait.</summary>
+        public bool HasUnSynchedLogs(bool fullLogs)
+        {
+            return false;
+        }
+
+        ProtoPlayer ReadSaved()
+        {
+            FileInfo file = DataStorage.Instance.GetPlayerGameFile(playerID, DataFileName);
+            return file.Exists ? ProtoSerializer.DeserializeProtoObject<ProtoPlayer>(File.ReadAllBytes(file.FullName)) : null;
         }
 
         /// <summary>Saves the player; the test player is never saved.</summary>
         public void SaveLocalData()
         {
             if (playerID == PlayerHandler.TestPlayerID) return;
-            var saved = new ProtoPlayer { playerID = playerID, playerName = playerName, createdTicks = createdTimeStamp.Ticks, progress = progress.Save() };
+            var saved = new ProtoPlayer { playerID = playerID, playerName = playerName, createdTicks = createdTimeStamp.Ticks, progress = progress.Save(),
+                passCode = passCode, researchCode = ResearchCode, excludedFromAnalysis = excludedFromAnalysis, gender = gender };
             File.WriteAllBytes(DataStorage.Instance.GetPlayerGameFile(playerID, DataFileName).FullName, ProtoSerializer.SerializeProtoObject(saved));
         }
 
