@@ -15,7 +15,7 @@ namespace QuateVia.files
         public static void ExportProfiles(bool skipExcluded)
         {
             DataStorage storage = DataStorage.Instance;
-            string folder = Path.Combine(storage.root, "exports", DateTime.Now.ToString("yyyyMMdd-HHmmss"));
+            string folder = Directory.CreateDirectory(Path.Combine(storage.root, "exports", DateTime.Now.ToString("yyyyMMdd-HHmmss"))).FullName;
             foreach (long id in PlayerHandler.GetAllLocalPlayerIDs())
             {
                 if (skipExcluded && PlayerHandler.LoadPlayer(id).excludedFromAnalysis) continue;
