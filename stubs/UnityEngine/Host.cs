@@ -55,8 +55,8 @@ namespace UnityEngine
             Application.quitRequested = false;
         }
 
-        /// <summary>Runs one frame: Start, Update, coroutines, animator IK, LateUpdate, end of frame,
-        /// then scene loads and destroys.</summary>
+        /// <summary>Runs one frame: Start, Update, coroutines, animator IK, LateUpdate, the grid
+        /// layouts, end of frame, then scene loads and destroys.</summary>
         public static void Frame(float deltaTime = 1 / 60f)
         {
             Time.Advance(deltaTime);
@@ -70,6 +70,8 @@ namespace UnityEngine
                     if (mb.ReadyForFrame) Messages.Send(mb, "OnAnimatorIK", 0);
             foreach (MonoBehaviour mb in behaviours.ToList())
                 if (mb.ReadyForFrame && mb.started) Messages.Send(mb, "LateUpdate");
+            foreach (UI.GridLayoutGroup grid in SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<UI.GridLayoutGroup>()).ToList())
+                if (grid.enabled) grid.Layout();
             StepCoroutines(true);
             LoadPendingScenes();
             foreach (var d in pendingDestroys.Where(d => d.at <= Time.time + 1e-5f).ToList())

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Events, UnityEngine.EventSystems and UnityEngine.UI: events and their
 // listeners, the pointer and drag interfaces, and the UI components as state (Button.onClick and
-// interactable, Image.sprite, text, sliders, scroll positions, layout values).
+// interactable, Image.sprite, text, sliders, scroll positions, layout values); a grid layout places
+// its children in its cells.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -333,6 +334,26 @@ namespace UnityEngine.UI
         public int constraintCount { get; set; } = 2;
         public Corner startCorner { get; set; }
         public Axis startAxis { get; set; }
+
+        /// <summary>The layout pass: the active children take the cells row by row from the upper left.</summary>
+        internal void Layout()
+        {
+            var children = new List<RectTransform>();
+            foreach (Transform child in transform) if (child.gameObject.activeSelf && child is RectTransform r) children.Add(r);
+            Rect area = ((RectTransform)transform).rect;
+            int columns = constraint == Constraint.FixedColumnCount ? constraintCount
+                : constraint == Constraint.FixedRowCount ? Mathf.CeilToInt(children.Count / (float)constraintCount)
+                : Mathf.FloorToInt((area.width - padding.left - padding.right + spacing.x) / (cellSize.x + spacing.x));
+            columns = Math.Max(1, columns);
+            for (int i = 0; i < children.Count; i++)
+            {
+                RectTransform child = children[i];
+                child.anchorMin = child.anchorMax = new Vector2(0, 1);
+                child.sizeDelta = cellSize;
+                child.localPosition = new Vector3(area.xMin + padding.left + i % columns * (cellSize.x + spacing.x) + cellSize.x * child.pivot.x,
+                    area.yMax - padding.top - i / columns * (cellSize.y + spacing.y) - cellSize.y * (1 - child.pivot.y), child.localPosition.z);
+            }
+        }
     }
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
@@ -380,7 +401,7 @@ namespace UnityEngine.UI
 
     public static class LayoutRebuilder
     {
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
+        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { layoutRoot.GetComponent<GridLayoutGroup>()?.Layout(); }
         public static void MarkLayoutForRebuild(RectTransform rect) { }
     }
 }

@@ -237,8 +237,6 @@ namespace QuateVia.Tests
         public void PictureLocationPlacesItemsSwapsOnADropAndEndsATrialOnTheNamedPlace()
         {
             PictureLocationGame game = GameScenes.Location();
-            Host.Frame();
-            for (int i = 0; i < game.backs.Count; i++) game.backs[i].o.transform.position = new Vector3(i % 4 * 200, i / 4 * 200);
             Host.Run(0.5f);
 
             Assert.InRange(game.backs.Count, 8, 16);
