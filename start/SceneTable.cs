@@ -2,13 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using QuateVia.avatar;
 using QuateVia.game;
 using QuateVia.login;
 using QuateVia.map;
 using QuateVia.map.serialization;
+using QuateVia.playerregistration;
 using QuateVia.playerselector;
 using QuateVia.ui.menus;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace QuateVia.Start
 {
@@ -23,6 +26,7 @@ namespace QuateVia.Start
         {
             { nameof(SceneName.Login), typeof(LoginScreen) },
             { nameof(SceneName.PlayerSelector), typeof(PlayerSelector) },
+            { nameof(SceneName.Menu), typeof(IslandsLevelSelector) },
         };
 
         /// <summary>The islands (WorldScenes) of the level selector; each island scene holds a GameWorld and its camera.</summary>
@@ -35,7 +39,67 @@ namespace QuateVia.Start
             { "DimensionKnowledge", typeof(BaseMenu) },
             { "ErrorDialog", typeof(MessageDialog) },
             { "ConfirmDialog", typeof(MessageDialog) },
+            { "Exit Menu", typeof(BaseMenu) },
+            { "PINMenu", typeof(PINBaseMenu) },
+            { "HousePINMenu", typeof(PINBaseMenu) },
+            { "ProgressDialog", typeof(ProgressDialogUI) },
         };
+
+        /// <summary>What a scene holds beyond its component's own fields.</summary>
+        static readonly Dictionary<string, Action<Component>> sceneContents = new Dictionary<string, Action<Component>>
+        {
+            { nameof(SceneName.PlayerSelector), c => PlayerSelectorScene((PlayerSelector)c) },
+            { nameof(SceneName.Menu), LevelSelectorScene },
+        };
+
+        /// <summary>
+        /// The player selector's scene: the card and avatar prefabs (an avatar with expressions, eyes and
+        /// animated models with a head), the scroll panel on the players canvas centring the row of
+        /// cards, the tooltip as a UI element, the buttons panel with the new player button, and hidden
+        /// what the code shows.
+        /// </summary>
+        static void PlayerSelectorScene(PlayerSelector selector)
+        {
+            UnityEngine.Object.DestroyImmediate(selector.playerPrefab.gameObject);
+            UnityEngine.Object.DestroyImmediate(selector.avatarPrefab);
+            selector.playerPrefab = (SelectablePlayer)Host.BuildAsset(typeof(SelectablePlayer), "SelectablePlayer", c => c.gameObject.AddComponent<LayoutElement>());
+            selector.avatarPrefab = Host.BuildAsset(typeof(PlayerAvatar), "Avatar", c =>
+            {
+                var avatar = (PlayerAvatar)c;
+                UnityEngine.Object.DestroyImmediate(avatar.boyModel);
+                UnityEngine.Object.DestroyImmediate(avatar.girlModel);
+                avatar.boyModel = Host.BuildAsset(typeof(Animator), "BoyModel").gameObject;
+                avatar.girlModel = Host.BuildAsset(typeof(Animator), "GirlModel").gameObject;
+                foreach (GameObject model in new[] { avatar.boyModel, avatar.girlModel })
+                    new GameObject("HeadModel", typeof(SkinnedMeshRenderer)).transform.SetParent(model.transform, false);
+                c.gameObject.AddComponent<AvatarExpressions>();
+                c.gameObject.AddComponent<EyeFollower>();
+            }).gameObject;
+            Transform scene = selector.transform;
+            RectTransform holder = (RectTransform)scene.Find("playersHolder");
+            holder.gameObject.AddComponent<HorizontalLayoutGroup>();
+            ScrollRect scroll = scene.Find("playersScroll").GetComponent<ScrollRect>();
+            scroll.name = "ScrollPanel";
+            scroll.transform.SetParent(selector.playersCanvas.transform, false);
+            holder.SetParent(scroll.transform, false);
+            scroll.content = holder;
+            scroll.gameObject.AddComponent<ScrollRectAutoScroll>();
+            scene.Find("newPlayerTooltipPrefab").gameObject.AddComponent<RectTransform>();
+            foreach (string shownByCode in new[] { "expirationInfo", "GiveLicenseCodeButton", "exitInfoText", "playerSelectedParticles", "unsentDataWarning", "playerGroupPanel" })
+                scene.Find(shownByCode).gameObject.SetActive(false);
+            var buttons = new GameObject("ButtonsPanel");
+            buttons.transform.SetParent(scene, false);
+            foreach (string button in new[] { "ExitButton", "NewPlayerButton" })
+                new GameObject(button, typeof(Button)).transform.SetParent(buttons.transform, false);
+        }
+
+        /// <summary>The level selector's scene: the islands map selector with the islands it knows, and the world state.</summary>
+        static void LevelSelectorScene(Component selector)
+        {
+            FieldInfo worldScenes = typeof(IslandsLevelSelector).GetField("worldScenes", BindingFlags.Instance | BindingFlags.NonPublic);
+            ((WorldScenes)worldScenes.GetValue(selector)).sceneAssets = islands.Select(i => new UnityEngine.Object { name = i }).ToArray();
+            selector.gameObject.AddComponent<GameWorldState>();
+        }
 
         /// <summary>Builds the first scene, the menu manager and the game's start component for the given game ID
         /// (a name or number; EkapeliRibbit when none is given).</summary>
@@ -54,11 +118,6 @@ namespace QuateVia.Start
 
         public static bool BuildScene(string name)
         {
-            if (name == nameof(SceneName.Menu))
-            {
-                BuildLevelSelector();
-                return true;
-            }
             if (islands.Contains(name))
             {
                 Host.Build(typeof(GameWorld), name);
@@ -66,17 +125,9 @@ namespace QuateVia.Start
                 return true;
             }
             if (!scenes.TryGetValue(name, out Type type)) return false;
-            Host.Build(type, name);
+            sceneContents.TryGetValue(name, out Action<Component> contents);
+            Host.Build(type, name, null, contents);
             return true;
-        }
-
-        /// <summary>The level selector's scene: the world state, and the islands map selector with the islands it knows.</summary>
-        static void BuildLevelSelector()
-        {
-            Host.Build(typeof(GameWorldState));
-            FieldInfo worldScenes = typeof(IslandsLevelSelector).GetField("worldScenes", BindingFlags.Instance | BindingFlags.NonPublic);
-            Host.Build(typeof(IslandsLevelSelector), nameof(SceneName.Menu), null, c => ((WorldScenes)worldScenes.GetValue(c)).sceneAssets =
-                islands.Select(i => new UnityEngine.Object { name = i }).ToArray());
         }
 
         static readonly Dictionary<string, Component> built = new Dictionary<string, Component>();

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using QuateVia.game;
 using QuateVia.ingame;
+using QuateVia.levels;
 using QuateVia.levelselector;
 using QuateVia.map;
 using QuateVia.map.serialization;
@@ -26,7 +27,7 @@ namespace QuateVia.Tests
         public IslandsTests()
         {
             IslandsLevelSelector.currentLevelSpot = 0;
-            TmpGH.started = null;
+            GameHandler.Instance.UseLastFinishedLevelInfo();
             Func<string, bool> login = Host.SceneBuilder;
             Host.SceneBuilder = name =>
             {
@@ -207,13 +208,13 @@ namespace QuateVia.Tests
             Assert.InRange(walker.transform.position.z, 0.5f, 3.5f);
             Assert.True(Host.RunUntil(() => !walker.moving, 10));
             Assert.True((walker.transform.position - new Vector3(-3, 0.001f, 4)).magnitude < 0.3f);
-            Assert.Null(TmpGH.started);
+            Assert.DoesNotContain(nameof(SceneName.TempleGame), loadedScenes);
 
             Click(new Vector3(6, 1, 0));
-            Assert.True(Host.RunUntil(() => TmpGH.started != null, 10));
+            Assert.True(Host.RunUntil(() => loadedScenes.Contains(nameof(SceneName.TempleGame)), 10));
             Assert.True((walker.transform.position - new Vector3(6, 0.001f, 0)).magnitude < 0.3f);
             Assert.Equal(11, IslandsLevelSelector.currentLevelSpot);
-            Assert.Same(QuateVia.levels.GameLevels.Instance.levels[0], TmpGH.started);
+            Assert.Same(GameLevels.Instance.levels[0], GameHandler.Instance.CurrentLevel);
         }
 
         [Fact]
@@ -229,7 +230,7 @@ namespace QuateVia.Tests
             Assert.Equal(0, Find<LevelSpot>("Spot B").questObject.currentState);
 
             IslandsLevelSelector.currentLevelSpot = 11;
-            TmpGH.last = new LastFinishedLevelInfo();
+            GameHandler.Instance.LevelFinished(GameLevels.Instance.levels[0], null);
             OpenSelector();
             Assert.Equal(1, Find<LevelSpot>("Spot A").questObject.currentState);
             Assert.Equal(0, IslandsLevelSelector.currentLevelSpot);
@@ -239,7 +240,7 @@ namespace QuateVia.Tests
             Assert.Equal(0, Find<LevelSpot>("Spot B").questObject.currentState);
 
             IslandsLevelSelector.currentLevelSpot = 12;
-            TmpGH.last = new LastFinishedLevelInfo();
+            GameHandler.Instance.LevelFinished(GameLevels.Instance.levels[0], null);
             OpenSelector();
             PlayerHandler.CurrentPlayer = PlayerHandler.LoadPlayer(1);
             OpenSelector();
