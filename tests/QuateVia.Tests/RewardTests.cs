@@ -1,14 +1,175 @@
 using System.Linq;
+using Prime31.GoKitLite;
+using QuateVia.avatar;
+using QuateVia.game;
 using QuateVia.ingame;
+using QuateVia.levelselector.map;
+using QuateVia.player;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using static QuateVia.Tests.SoundTests;
 
 namespace QuateVia.Tests
 {
-    public class RewardTests : EngineTest
+    public class RewardTests : GameTest
     {
+        /// <summary>A pooled rocket whose burst has the given colour and a one-second trail.</summary>
+        static GameObject RocketPrefab(Color color)
+        {
+            GameObject burst = Host.BuildAsset(typeof(FireworkExplosion), "Burst", c =>
+            {
+                c.gameObject.AddComponent<AudioSource>();
+                var main = ((FireworkExplosion)c).trailExplosion.main;
+                main.startColor = color;
+                main.startLifetime = 1;
+            }).gameObject;
+            return Host.BuildAsset(typeof(Firework), "Rocket", c =>
+            {
+                var rocket = (Firework)c;
+                rocket.pointLight = c.gameObject.AddComponent<Light>();
+                rocket.explosionPrefabs = new[] { burst };
+            }).gameObject;
+        }
+
+        static PlayerAvatar Avatar(Vector3 at)
+        {
+            GameObject model = Host.BuildAsset(typeof(Animator), "Model").gameObject;
+            PlayerAvatar avatar = Host.Build<PlayerAvatar>(configure: a => { a.playerAvatarSettings = new PlayerAvatarSettings(1, Gender.boy); a.boyModel = model; });
+            avatar.transform.position = at;
+            return avatar;
+        }
+
+        static bool Dancing(PlayerAvatar avatar)
+        {
+            return avatar.ModelInstance.GetComponent<Animator>().GetBool("Dance");
+        }
+
+        static int Active<T>(Transform parent) where T : Component
+        {
+            return parent.GetComponentsInChildren<T>().Length;
+        }
+
+        [Fact]
+        public void FireworksRewardFiresEverySecondWhileTheAvatarDancesThenStartsTheNextModule()
+        {
+            StartGame(GameID.EkapeliRibbit);
+            loadedScenes.Clear();
+            PlayerAvatar avatar = Avatar(Vector3.zero);
+            Transform sky = new GameObject("Sky").transform;
+            Object.DontDestroyOnLoad(sky.gameObject);
+            GameObject rocket = RocketPrefab(Color.blue);
+            FireworksReward reward = Host.Build<FireworksReward>(configure: r => { r.fireworkPrefab = rocket; r.fireworkParent = sky; });
+            Host.Frame();
+            Assert.True(Dancing(avatar));
+            Assert.Equal(1, Active<Firework>(sky));
+            Host.Run(1.1f);
+            Assert.Equal(2, Active<Firework>(sky));
+            Host.Run(50, 0.05f);
+            Assert.Empty(loadedScenes);
+            Assert.True(sky.GetComponentsInChildren<Firework>(true).Length <= 3);
+            Assert.True(Host.RunUntil(() => loadedScenes.Count > 0, 10, 0.05f));
+            Assert.True(Time.time > 53);
+            Assert.Equal(new[] { "Menu" }, loadedScenes);
+
+            reward = Host.Build<FireworksReward>(configure: r => { r.fireworkPrefab = rocket; r.fireworkParent = sky; });
+            Host.Run(1);
+            Transform flying = sky.GetComponentsInChildren<Firework>().Last().transform;
+            Vector3 at = flying.position;
+            reward.ExitModule();
+            Host.Run(1);
+            Assert.Equal(new[] { "Menu", "Menu" }, loadedScenes);
+            Assert.Equal(at, flying.position);
+        }
+
+        /// <summary>The map scene around the fireworks: camera, light, canvas, avatar and maybe the map module.</summary>
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void FireworksDimZoomDanceFireRocketsAndRestoreWithOrWithoutAMap(bool withMap)
+        {
+            var cam = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+            cam.transform.position = new Vector3(3, 5, -20);
+            Camera camera = cam.GetComponent<Camera>();
+            camera.fieldOfView = 40;
+            Light sun = new GameObject("Directional light", typeof(Light)).GetComponent<Light>();
+            RenderSettings.ambientLight = Color.white;
+            var canvas = new GameObject("HUD", typeof(Canvas), typeof(GraphicRaycaster));
+            PlayerAvatar avatar = withMap ? Avatar(new Vector3(2, 0, 0)) : null;
+            AvatarMovementMonitor monitor = Host.Build<AvatarMovementMonitor>("Avatar Facing Wrapper");
+            monitor.facingTarget = new GameObject("Avatar Facing Point").transform;
+            MapScreen map = null;
+            if (withMap)
+            {
+                map = Host.Build<MapScreen>();
+                new GameObject("SkyGradient").transform.SetParent(map.transform);
+                map.transform.Find("SkyGradient").gameObject.SetActive(false);
+                Host.Build<MapLevel>(parent: map.levelCreator.transform).levels.gameObject.AddComponent<MeshRenderer>();
+            }
+            GameObject rocket = RocketPrefab(Color.blue);
+            Host.AssetLoader = (path, type) => path != "Fireworks" ? null : Host.BuildAsset(typeof(Fireworks), "Fireworks", c =>
+            {
+                c.gameObject.AddComponent<MapScreenCameraZoom>();
+                ((Fireworks)c).fireworkPrefab = rocket;
+            }).gameObject;
+
+            Host.Build<FireworksStarter>().StartFireworks();
+            Fireworks fireworks = Object.FindObjectOfType<Fireworks>();
+            Assert.Equal(new Vector3(3, 0, 0), fireworks.transform.position);
+            int closed = 0;
+            fireworks.closeListener += () => closed++;
+            Host.Run(1.05f);
+            Assert.Equal(withMap ? 2 : 3, fireworks.transform.position.x);
+            Assert.Equal(0.1f, sun.intensity, 2);
+            Assert.Equal(new Color(0.1f, 0.1f, 0.1f), RenderSettings.ambientLight);
+            Assert.False(canvas.GetComponent<Canvas>().enabled || canvas.GetComponent<GraphicRaycaster>().enabled || GInput.inputEnabled);
+            Assert.Equal(new Vector3(withMap ? 2 : 0, 4, -8), cam.transform.position);
+            Assert.Equal(60, camera.fieldOfView, 1);
+            if (withMap)
+            {
+                Assert.True(monitor.faceTargetWhenIdling);
+                Assert.Equal(fireworks.transform.position, monitor.facingTarget.position);
+                Assert.True(Dancing(avatar));
+                Assert.False(map.EnableInputs);
+                Assert.True(map.transform.Find("SkyGradient").gameObject.activeSelf);
+                Assert.False(map.levelCreator.LastLevel.levels.GetComponent<MeshRenderer>().enabled);
+            }
+
+            // The first rocket left at 1 s: it bursts after 0.4 + 1.5 s, flashes and goes back to the pool.
+            Host.Run(1.9f);
+            Firework first = fireworks.GetComponentsInChildren<Firework>(true).First();
+            Assert.True(first.transform.position.y >= 8.5f);
+            Assert.True(first.GetComponent<Light>().enabled);
+            Assert.Equal(Color.blue, first.GetComponent<Light>().color);
+            Assert.Equal(1, Active<FireworkExplosion>(fireworks.transform));
+            Host.Run(0.12f);
+            Assert.False(first.gameObject.activeSelf);
+            Host.Run(0.1f);
+            Assert.True(first.gameObject.activeSelf && !first.GetComponent<Light>().enabled && first.transform.localPosition.y < 1);
+            Host.Run(7);
+            Assert.InRange(fireworks.GetComponentsInChildren<Firework>(true).Length, 2, 5);
+            Assert.Equal(0, closed);
+
+            Host.Run(4);
+            Assert.Equal(1, closed);
+            Assert.True(fireworks == null);
+            Assert.Equal(1, sun.intensity, 2);
+            Assert.Equal(Color.white, RenderSettings.ambientLight);
+            Assert.True(canvas.GetComponent<Canvas>().enabled && canvas.GetComponent<GraphicRaycaster>().enabled && GInput.inputEnabled);
+            Assert.Equal(new Vector3(3, 5, -20), cam.transform.position);
+            Assert.Equal(40, camera.fieldOfView, 1);
+            Assert.Equal(0.3f, camera.nearClipPlane, 3);
+            if (withMap)
+            {
+                Assert.False(Dancing(avatar));
+                Assert.True(map.EnableInputs);
+                Assert.False(map.transform.Find("SkyGradient").gameObject.activeSelf);
+                Host.Run(0.6f);
+                Assert.Equal(1, map.levelCreator.LastLevel.levels.GetComponent<MeshRenderer>().material.color.a, 2);
+            }
+        }
+
         [Fact]
         public void LevelSummaryShowsStarsTextCoinsPercentageAndFailReason()
         {

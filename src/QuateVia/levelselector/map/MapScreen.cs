@@ -3,7 +3,12 @@ namespace QuateVia.levelselector.map
     /// <summary>The map module, where the avatar walks between the levels.</summary>
     public class MapScreen : GameModule
     {
+        public LevelCreator levelCreator;
+
         /// <summary>True while the avatar walks the map as a giant.</summary>
         public bool GiantMode { get; set; }
+
+        /// <summary>False while a sequence such as the fireworks keeps the map's clicks off.</summary>
+        public bool EnableInputs { get; set; } = true;
     }
 }
