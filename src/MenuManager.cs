@@ -14,6 +14,7 @@ public class MenuManager : MonoBehaviour
 	static MenuManager instance;
 
 	readonly List<GameObject> openMenus = new List<GameObject>();
+	bool closing;
 
 	/// <summary>Called with the first menu opened over the module.</summary>
 	public event Action<GameObject> OnEnteringMenusListener;
@@ -58,13 +59,16 @@ public class MenuManager : MonoBehaviour
 		return menu;
 	}
 
-	/// <summary>Closes the top menu and shows the one under it, if any.</summary>
+	/// <summary>Closes the top menu and shows the one under it, if any. A menu that goes back from
+	/// its own OnHideMenu while it is being closed closes only itself.</summary>
 	public void BackToPreviousMenu()
 	{
-		if (openMenus.Count == 0) return;
+		if (openMenus.Count == 0 || closing) return;
 		GameObject menu = openMenus[openMenus.Count - 1];
 		openMenus.RemoveAt(openMenus.Count - 1);
-		Hide(menu);
+		closing = true;
+		try { Hide(menu); }
+		finally { closing = false; }
 		Destroy(menu);
 		if (openMenus.Count > 0) Show(openMenus[openMenus.Count - 1]);
 		else OnLeavingMenusListener?.Invoke(menu);
