@@ -45,17 +45,8 @@ namespace QuateVia.levelselector
             }
         }
 
-        /// <summary>The level selector's cheat is its level cheat.</summary>
-        public override void ProcessModuleCheat()
-        {
-            ProcessLevelCheat();
-        }
-
-        /// <summary>Starts the next level without choosing.</summary>
-        protected internal virtual void ProcessLevelCheat()
-        {
-            StartNextLevel();
-        }
+        /// <summary>The selector's developer cheat for levels.</summary>
+        protected internal abstract void ProcessLevelCheat();
 
         /// <summary>
         /// Starts the first level of the player's level queue; an empty queue is filled with the
