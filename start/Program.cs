@@ -10,7 +10,9 @@ namespace QuateVia.Start
     /// Starts the game as Unity would: builds the first scene with the game's start component, runs
     /// frames, and turns each line typed on standard input into a click: `Component.Method [arguments]`
     /// calls that public method on the active component of that type, then frames run on.
-    /// `wait SECONDS` runs frames for that long; `show` lists the active objects. End of input quits.
+    /// `wait SECONDS` runs frames for that long; `show` lists the active objects; `level NAME` starts
+    /// that level of the levels file; `tap THING` clicks the active object of that name, text or
+    /// sprite, and `drag THING THING` drags the first onto the second. End of input quits.
     /// </summary>
     public static class Program
     {
@@ -31,6 +33,9 @@ namespace QuateVia.Start
                 string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                 if (words[0] == "wait") Host.Run(float.Parse(words[1], CultureInfo.InvariantCulture), FrameTime);
                 else if (words[0] == "show") Show();
+                else if (words[0] == "level") { StartLevel(line.Substring(5).Trim()); Host.Run(0.5f, FrameTime); }
+                else if (words[0] == "tap" && words.Length == 2) { Tap(words[1]); Host.Run(0.5f, FrameTime); }
+                else if (words[0] == "drag" && words.Length == 3) { Drag(words[1], words[2]); Host.Run(0.5f, FrameTime); }
                 else { Click(words); Host.Run(0.5f, FrameTime); }
             }
             Application.Quit();
@@ -44,11 +49,65 @@ namespace QuateVia.Start
             void Print(GameObject go, string indent)
             {
                 TMPro.TMP_Text text = go.GetComponent<TMPro.TMP_Text>();
+                Sprite sprite = SpriteOf(go);
                 Console.WriteLine(indent + go.name + " [" + string.Join(", ", go.GetComponents<Component>().Skip(1).Select(c => c.GetType().Name)) + "]"
-                    + (text != null ? " \"" + text.text + "\"" : ""));
+                    + (text != null ? " \"" + text.text + "\"" : "") + (sprite != null ? " sprite " + sprite.name : ""));
                 foreach (GameObject child in active.Where(a => a.transform.parent == go.transform)) Print(child, indent + "  ");
             }
             foreach (GameObject root in active.Where(a => a.transform.parent == null)) Print(root, "");
+        }
+
+        static Sprite SpriteOf(GameObject go)
+        {
+            SpriteRenderer renderer = go.GetComponent<SpriteRenderer>();
+            UnityEngine.UI.Image image = go.GetComponent<UnityEngine.UI.Image>();
+            return renderer != null ? renderer.sprite : image != null ? image.sprite : null;
+        }
+
+        /// <summary>The active objects with the name, or showing the text or the sprite.</summary>
+        static GameObject[] Find(string thing)
+        {
+            GameObject[] found = UnityEngine.Object.FindObjectsOfType<GameObject>().Where(go => go.name == thing
+                || go.GetComponent<TMPro.TMP_Text>()?.text == thing || SpriteOf(go)?.name == thing).ToArray();
+            if (found.Length == 0) Console.WriteLine("Nothing active shows " + thing);
+            return found;
+        }
+
+        /// <summary>Starts the named level of the game's levels file through GameHandler.</summary>
+        static void StartLevel(string name)
+        {
+            if (QuateVia.levels.GameLevels.Instance == null) QuateVia.levels.GameLevels.CreateInstance();
+            var levels = QuateVia.levels.GameLevels.Instance.levels;
+            var level = levels.FirstOrDefault(l => l.FullName == name);
+            if (level == null) Console.WriteLine("No level " + name + "; levels: " + string.Join(", ", levels.Select(l => l.FullName)));
+            else QuateVia.ingame.GameHandler.Instance.StartLevel(level);
+        }
+
+        /// <summary>A click on the thing: on its UI button, else with the mouse through the main camera.</summary>
+        static void Tap(string thing)
+        {
+            GameObject[] found = Find(thing);
+            var button = found.Select(go => go.GetComponentInParent<UnityEngine.EventSystems.IPointerClickHandler>()).FirstOrDefault(b => b != null);
+            if (button != null) { button.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null)); return; }
+            if (found.Length == 0 || Camera.main == null) return;
+            Input.mousePosition = Camera.main.WorldToScreenPoint(found[0].transform.position);
+            Input.SetMouseButton(0, true);
+            Host.Frame(FrameTime);
+            Input.SetMouseButton(0, false);
+        }
+
+        /// <summary>Presses on the first thing, drags it with the pointer onto the second and lets go.</summary>
+        static void Drag(string thing, string onto)
+        {
+            GameObject go = Find(thing).FirstOrDefault(g => g.GetComponentInParent<UnityEngine.EventSystems.IDragHandler>() != null);
+            GameObject target = Find(onto).FirstOrDefault();
+            if (go == null || target == null) return;
+            var data = new UnityEngine.EventSystems.PointerEventData(null) { dragging = true };
+            Input.mousePosition = go.transform.position;
+            go.GetComponentInParent<UnityEngine.EventSystems.IPointerDownHandler>()?.OnPointerDown(data);
+            Input.mousePosition = target.transform.position;
+            go.GetComponentInParent<UnityEngine.EventSystems.IDragHandler>().OnDrag(data);
+            go.GetComponentInParent<UnityEngine.EventSystems.IEndDragHandler>()?.OnEndDrag(data);
         }
 
         /// <summary>Calls the public method on the first active component of the named type.</summary>

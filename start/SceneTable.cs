@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using QuateVia.avatar;
 using QuateVia.game;
+using QuateVia.ingame;
 using QuateVia.login;
 using QuateVia.playerregistration;
 using QuateVia.playerselector;
@@ -16,12 +17,15 @@ namespace QuateVia.Start
     /// mapped to the component that scene or prefab holds. The builder (Host.Build) makes the object
     /// with that component and blank placeholders in its serialized reference fields.
     /// </summary>
-    public static class SceneTable
+    public static partial class SceneTable
     {
         static readonly Dictionary<string, Type> scenes = new Dictionary<string, Type>
         {
             { nameof(SceneName.Login), typeof(LoginScreen) },
             { nameof(SceneName.PlayerSelector), typeof(PlayerSelector) },
+            { nameof(SceneName.TempleGame), typeof(TempleGame) },
+            { nameof(SceneName.PictureLocationGame), typeof(PictureLocationGame) },
+            { nameof(SceneName.PictureMatchingGame), typeof(PictureMatchingGame) },
         };
 
         static readonly Dictionary<string, Type> prefabs = new Dictionary<string, Type>
@@ -35,12 +39,17 @@ namespace QuateVia.Start
             { "PINMenu", typeof(PINBaseMenu) },
             { "HousePINMenu", typeof(PINBaseMenu) },
             { "ProgressDialog", typeof(ProgressDialogUI) },
+            { "LevelInstructions", typeof(LevelInstructions) },
         };
 
-        /// <summary>What a scene holds beyond its component's own fields.</summary>
+        /// <summary>What a scene or prefab holds beyond its component's own fields.</summary>
         static readonly Dictionary<string, Action<Component>> sceneContents = new Dictionary<string, Action<Component>>
         {
             { nameof(SceneName.PlayerSelector), c => PlayerSelectorScene((PlayerSelector)c) },
+            { nameof(SceneName.TempleGame), c => TempleGameScene((TempleGame)c) },
+            { nameof(SceneName.PictureLocationGame), c => PictureLocationGameScene((PictureLocationGame)c) },
+            { nameof(SceneName.PictureMatchingGame), c => PictureMatchingGameScene((PictureMatchingGame)c) },
+            { "LevelInstructions", c => c.gameObject.AddComponent<LayoutElement>() },
         };
 
         /// <summary>
@@ -114,7 +123,8 @@ namespace QuateVia.Start
         {
             string name = System.IO.Path.GetFileName(path);
             if (!prefabs.TryGetValue(name, out Type component)) return null;
-            if (!built.TryGetValue(name, out Component asset) || asset == null) built[name] = asset = Host.BuildAsset(component, name);
+            sceneContents.TryGetValue(name, out Action<Component> contents);
+            if (!built.TryGetValue(name, out Component asset) || asset == null) built[name] = asset = Host.BuildAsset(component, name, contents);
             return type.IsInstanceOfType(asset) ? asset : asset.gameObject;
         }
     }
