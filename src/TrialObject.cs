@@ -9,8 +9,6 @@ public class TrialObject : MonoBehaviour
 {
     public virtual TrialItem Item { get; set; }
 
-    public TrialItemState ItemState { get; private set; }
-
     protected virtual void Awake()
     {
     }
@@ -18,7 +16,6 @@ public class TrialObject : MonoBehaviour
     /// <summary>Shows the item as the state asks.</summary>
     public void SetState(TrialItemState state)
     {
-        ItemState = state;
         if (state == TrialItemState.ACTIVE) Activate();
         else if (state == TrialItemState.INACTIVE) Deactivate();
         else Disable();
@@ -42,9 +39,9 @@ public class TrialObject : MonoBehaviour
     public virtual void ResetTrialObject()
     {
         Item = null;
-        ItemState = TrialItemState.INACTIVE;
     }
 
+    /// <summary>Whether the object can fade out; none can by default.</summary>
     public virtual bool IsFadeSupported()
     {
         return false;

@@ -13,10 +13,11 @@ namespace QuateVia.Tests
 {
     public class LevelFlowTests : EngineTest
     {
-        [Fact]
-        public void ALevelFromTheLevelsFileEndsInItsSummaryTheFireworksAndTheLevelSelector()
+        readonly List<string> scenes = new List<string>();
+
+        /// <summary>The game started for the profile with the test player, and the named level of the levels file.</summary>
+        GameLevel StartGame(GameID id, string levelName)
         {
-            var scenes = new List<string>();
             Host.SceneBuilder = name =>
             {
                 scenes.Add(name);
@@ -25,12 +26,32 @@ namespace QuateVia.Tests
             };
             Host.AssetLoader = (path, type) => path != "Menus/LevelInstructions" ? null
                 : Host.BuildAsset(typeof(LevelInstructions), null, c => c.gameObject.AddComponent<LayoutElement>()).gameObject;
-            Host.Build<Ekapeli>("Game", null, g => g.gameID = GameID.QuateVia);
+            Host.Build<Ekapeli>("Game", null, g => g.gameID = id);
             Host.Frame();
             PlayerHandler.SetTestPlayer();
             GameLevels.CreateInstance();
-            GameLevel level = GameLevels.Instance.levels.Single(l => l.FullName == "Practice:Kuvat 1");
+            return GameLevels.Instance.levels.Single(l => l.FullName == levelName);
+        }
 
+        /// <summary>Plays the matching game's trials, each answered right or first wrong, until the summary shows.</summary>
+        static LevelSummary Play(PictureMatchingGame game, System.Func<int, bool> rightFirst)
+        {
+            LevelSummary summary = GameScenes.Get<LevelSummary>(game, "levelSummary");
+            for (int trial = 0; !summary.gameObject.activeSelf; trial++)
+            {
+                Assert.True(trial < 30);
+                Host.Run(2);
+                var shown = GameScenes.Get<TrialItemFactory>(game, "trialItemFactory").Items;
+                shown.First(o => o.Item.isTarget == rightFirst(trial)).GetComponent<Button>().onClick.Invoke();
+                Host.Run(2);
+            }
+            return summary;
+        }
+
+        [Fact]
+        public void ALevelFromTheLevelsFileEndsInItsSummaryTheFireworksAndTheLevelSelector()
+        {
+            GameLevel level = StartGame(GameID.QuateVia, "Practice:Kuvat 1");
             GameHandler.Instance.StartLevel(level);
             Host.Run(0.5f);
             Assert.Equal(nameof(SceneName.PictureMatchingGame), scenes.Last());
@@ -40,14 +61,7 @@ namespace QuateVia.Tests
             Assert.Null(GameScenes.Get<object>(game, "activeTrial"));
             instructions.BackToPreviousMenu();
 
-            LevelSummary summary = GameScenes.Get<LevelSummary>(game, "levelSummary");
-            for (int trials = 0; !summary.gameObject.activeSelf; trials++)
-            {
-                Assert.True(trials < 4 * 3);
-                Host.Run(2);
-                GameScenes.Get<TrialItemFactory>(game, "trialItemFactory").Items.Single(o => o.Item.isTarget).GetComponent<Button>().onClick.Invoke();
-                Host.Run(2);
-            }
+            LevelSummary summary = Play(game, trial => true);
             Assert.Equal("Level passed!", GameScenes.Get<TMP_Text>(summary, "passedText").text);
             Assert.Equal("100%", GameScenes.Get<TMP_Text>(summary, "percentageText").text);
             Assert.Equal(24, PlayerHandler.CurrentPlayer.progress.CoinCount);
@@ -63,6 +77,23 @@ namespace QuateVia.Tests
             Assert.Same(level, info.level);
             Assert.True(info.result.levelPassed);
             Assert.Null(GameHandler.Instance.UseLastFinishedLevelInfo());
+        }
+
+        [Fact]
+        public void ALevelBelowItsPassPercentageFailsWithoutCoins()
+        {
+            GameLevel level = StartGame(GameID.QuateVia, "Practice:Kuvat 2");
+            level.settings.passSettings.levelPassType = LevelPassType.CorrectPercentage;
+            level.settings.passSettings.levelPassParameter = 75;
+            GameHandler.Instance.StartLevel(level);
+            Host.Run(0.5f);
+            MenuManager.Instance.BackToPreviousMenu();
+
+            LevelSummary summary = Play(Object.FindObjectOfType<PictureMatchingGame>(), trial => trial % 2 == 1);
+            Assert.Equal("Level failed", GameScenes.Get<TMP_Text>(summary, "passedText").text);
+            Assert.Equal("50%", GameScenes.Get<TMP_Text>(summary, "percentageText").text);
+            Assert.Equal(0, PlayerHandler.CurrentPlayer.progress.CoinCount);
+            Assert.False(GameHandler.Instance.UseLastFinishedLevelInfo().result.levelPassed);
         }
     }
 }

@@ -6,7 +6,6 @@ using QuateVia.game;
 using QuateVia.levels;
 using QuateVia.player;
 using QuateVia.sound;
-using QuateVia.ui.menus;
 using TMPro;
 using UnityEngine;
 
