@@ -26,6 +26,7 @@ namespace QuateVia.Start
             { nameof(SceneName.TempleGame), typeof(TempleGame) },
             { nameof(SceneName.PictureLocationGame), typeof(PictureLocationGame) },
             { nameof(SceneName.PictureMatchingGame), typeof(PictureMatchingGame) },
+            { nameof(SceneName.FireworksReward), typeof(FireworksReward) },
         };
 
         static readonly Dictionary<string, Type> prefabs = new Dictionary<string, Type>
@@ -49,6 +50,7 @@ namespace QuateVia.Start
             { nameof(SceneName.TempleGame), c => TempleGameScene((TempleGame)c) },
             { nameof(SceneName.PictureLocationGame), c => PictureLocationGameScene((PictureLocationGame)c) },
             { nameof(SceneName.PictureMatchingGame), c => PictureMatchingGameScene((PictureMatchingGame)c) },
+            { nameof(SceneName.FireworksReward), c => FireworksRewardScene((FireworksReward)c) },
             { "LevelInstructions", c => c.gameObject.AddComponent<LayoutElement>() },
         };
 

@@ -22,6 +22,7 @@ namespace QuateVia.Tests
             {
                 scenes.Add(name);
                 if (name == nameof(SceneName.PictureMatchingGame)) GameScenes.Matching();
+                if (name == nameof(SceneName.FireworksReward)) Host.Build<FireworksReward>();
                 return true;
             };
             Host.AssetLoader = (path, type) => path != "Menus/LevelInstructions" ? null
@@ -70,9 +71,7 @@ namespace QuateVia.Tests
 
             Host.Run(3);
             Assert.Equal(nameof(SceneName.FireworksReward), scenes.Last());
-            GameHandler.Instance.StartNextModule();
-            Host.Frame();
-            Assert.Equal(nameof(SceneName.Menu), scenes.Last());
+            Assert.True(Host.RunUntil(() => scenes.Last() == nameof(SceneName.Menu), 60, 0.1f));
             LastFinishedLevelInfo info = GameHandler.Instance.UseLastFinishedLevelInfo();
             Assert.Same(level, info.level);
             Assert.True(info.result.levelPassed);
