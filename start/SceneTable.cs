@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using QuateVia.avatar;
 using QuateVia.game;
+using QuateVia.ingame;
 using QuateVia.login;
 using QuateVia.map;
 using QuateVia.map.serialization;
@@ -20,13 +21,17 @@ namespace QuateVia.Start
     /// mapped to the component that scene or prefab holds. The builder (Host.Build) makes the object
     /// with that component and blank placeholders in its serialized reference fields.
     /// </summary>
-    public static class SceneTable
+    public static partial class SceneTable
     {
         static readonly Dictionary<string, Type> scenes = new Dictionary<string, Type>
         {
             { nameof(SceneName.Login), typeof(LoginScreen) },
             { nameof(SceneName.PlayerSelector), typeof(PlayerSelector) },
             { nameof(SceneName.Menu), typeof(IslandsLevelSelector) },
+            { nameof(SceneName.TempleGame), typeof(TempleGame) },
+            { nameof(SceneName.PictureLocationGame), typeof(PictureLocationGame) },
+            { nameof(SceneName.PictureMatchingGame), typeof(PictureMatchingGame) },
+            { nameof(SceneName.FireworksReward), typeof(FireworksReward) },
         };
 
         /// <summary>The islands (WorldScenes) of the level selector; each island scene holds a GameWorld and its camera.</summary>
@@ -43,13 +48,19 @@ namespace QuateVia.Start
             { "PINMenu", typeof(PINBaseMenu) },
             { "HousePINMenu", typeof(PINBaseMenu) },
             { "ProgressDialog", typeof(ProgressDialogUI) },
+            { "LevelInstructions", typeof(LevelInstructions) },
         };
 
-        /// <summary>What a scene holds beyond its component's own fields.</summary>
+        /// <summary>What a scene or prefab holds beyond its component's own fields.</summary>
         static readonly Dictionary<string, Action<Component>> sceneContents = new Dictionary<string, Action<Component>>
         {
             { nameof(SceneName.PlayerSelector), c => PlayerSelectorScene((PlayerSelector)c) },
             { nameof(SceneName.Menu), LevelSelectorScene },
+            { nameof(SceneName.TempleGame), c => TempleGameScene((TempleGame)c) },
+            { nameof(SceneName.PictureLocationGame), c => PictureLocationGameScene((PictureLocationGame)c) },
+            { nameof(SceneName.PictureMatchingGame), c => PictureMatchingGameScene((PictureMatchingGame)c) },
+            { nameof(SceneName.FireworksReward), c => FireworksRewardScene((FireworksReward)c) },
+            { "LevelInstructions", c => c.gameObject.AddComponent<LayoutElement>() },
         };
 
         /// <summary>
@@ -137,7 +148,8 @@ namespace QuateVia.Start
         {
             string name = System.IO.Path.GetFileName(path);
             if (!prefabs.TryGetValue(name, out Type component)) return null;
-            if (!built.TryGetValue(name, out Component asset) || asset == null) built[name] = asset = Host.BuildAsset(component, name);
+            sceneContents.TryGetValue(name, out Action<Component> contents);
+            if (!built.TryGetValue(name, out Component asset) || asset == null) built[name] = asset = Host.BuildAsset(component, name, contents);
             return type.IsInstanceOfType(asset) ? asset : asset.gameObject;
         }
     }
