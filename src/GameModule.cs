@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// Base of the game's modules: the component at the root of each module scene (login, player
@@ -6,6 +7,9 @@ using UnityEngine;
 /// </summary>
 public abstract class GameModule : MonoBehaviour
 {
+	/// <summary>The button that leaves the module.</summary>
+	public Button exitButton;
+
 	/// <summary>Leaves the module; true when the module handled it.</summary>
 	public virtual bool ExitModule()
 	{

@@ -9,6 +9,13 @@ using UnityEngine;
 /// </summary>
 public static class GameObjectExtensions
 {
+    /// <summary>The object's T, added first if it has none.</summary>
+    public static T AddOrGetComponent<T>(this GameObject go) where T : Component
+    {
+        T component = go.GetComponent<T>();
+        return component != null ? component : go.AddComponent<T>();
+    }
+
     /// <summary>Adds a listener for events of type T on the object; the object gets an
     /// EventDispatcher if it has none.</summary>
     public static void AddEventListener<T>(this GameObject go, GameEventListener<T> listener) where T : BaseEvent

@@ -136,6 +136,7 @@ public class ShopScreen : GameModule
         {
             inventoryActivator.CloseInventory();
             QuateVia.levelselector.map.MapScreen.UseCardQueue = card;
+            cardSelector.SelectedShopCard = null;
             ExitModule();
         }
     }

@@ -9,6 +9,8 @@ namespace QuateVia
         PlayerSelector,
         Menu,
         Learning,
-        PC_Creation1
+        PC_Creation1,
+        /// <summary>The shop, where cards are bought with coins.</summary>
+        Shop
     }
 }

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Text;
 
 namespace QuateVia.files
 {
@@ -42,6 +44,18 @@ namespace QuateVia.files
         public static string GetBakFileName(string fileName)
         {
             return fileName + ".bak";
+        }
+
+        /// <summary>The text's lines; with detectEncoding a byte order mark picks the encoding (UTF-8 otherwise).</summary>
+        public static List<string> ReadTextLinesList(byte[] bytes, bool detectEncoding)
+        {
+            var lines = new List<string>();
+            using (var reader = new StreamReader(new MemoryStream(bytes), Encoding.UTF8, detectEncoding))
+            {
+                string line;
+                while ((line = reader.ReadLine()) != null) lines.Add(line);
+            }
+            return lines;
         }
     }
 }

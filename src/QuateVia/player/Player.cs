@@ -18,6 +18,8 @@ namespace QuateVia.player
         public string playerName { get; set; }
         public DateTime createdTimeStamp = DateTime.Now;
         public readonly PlayerProgress progress;
+        public readonly PlayedLevels playedLevels;
+        public readonly PlayerColors avatarColors;
         /// <summary>True while changes wait to be sent to the server.</summary>
         public bool unsynchedGameData;
 
@@ -32,6 +34,8 @@ namespace QuateVia.player
         {
             this.playerID = playerID;
             progress = new PlayerProgress(this);
+            playedLevels = new PlayedLevels(progress);
+            avatarColors = new PlayerColors(progress);
         }
 
         /// <summary>Reads the player's saved data, if any.</summary>

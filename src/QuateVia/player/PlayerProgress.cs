@@ -17,6 +17,21 @@ namespace QuateVia.player
         readonly Player player;
         readonly Dictionary<ProgressID, byte[]> settings = new Dictionary<ProgressID, byte[]>();
 
+        /// <summary>Called with the change after the coin count changes.</summary>
+        public event System.Action<int> CoinCountChangeListener;
+
+        /// <summary>The coins the player has won in levels and not spent.</summary>
+        public int CoinCount
+        {
+            get { return GetSetting(ProgressID.taskCoinCount, 0); }
+        }
+
+        public void ChangeCoinCount(int amount)
+        {
+            SetSetting(ProgressID.taskCoinCount, CoinCount + amount);
+            CoinCountChangeListener?.Invoke(amount);
+        }
+
         public PlayerProgress(Player player)
         {
             this.player = player;

@@ -3,7 +3,7 @@ using System;
 namespace QuateVia.player
 {
     /// <summary>
-    /// Keys use fixed ushort values, and no key is 0. Never reuse a number; the next new key is 51.
+    /// Keys use fixed ushort values, and no key is 0. Never reuse a number; the next new key is 52.
     /// </summary>
     public enum ProgressID : ushort
     {
@@ -62,5 +62,7 @@ namespace QuateVia.player
         GameWorldState = 48,
         GameWorld = 49,
         ShopAvailableInventories = 50,
+        /// <summary>Times passed by level full name.</summary>
+        playedLevels = 51,
     }
 }

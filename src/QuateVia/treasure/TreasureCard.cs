@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using QuateVia.game;
-using QuateVia.data;
 using QuateVia.player;
 using Prime31.GoKitLite;
 

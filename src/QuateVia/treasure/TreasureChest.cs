@@ -7,8 +7,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 
-using QuateVia.data;
-
 namespace QuateVia.treasure {
     [Serializable]
     public class TreasureContents

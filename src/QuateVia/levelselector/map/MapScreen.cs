@@ -5,5 +5,8 @@ namespace QuateVia.levelselector.map
     {
         /// <summary>True while the avatar walks the map as a giant.</summary>
         public bool GiantMode { get; set; }
+
+        /// <summary>A card the player chose to use on the map, waiting for the map to use it.</summary>
+        public static Card UseCardQueue { get; set; }
     }
 }
