@@ -37,4 +37,10 @@ public static class GameObjectExtensions
     {
         return Object.FindObjectsOfType<Camera>().Where(c => c.enabled && (c.cullingMask & (1 << go.layer)) != 0).ToList();
     }
+
+    /// <summary>Turns the object's colliders on or off, so clicks reach it or pass it by.</summary>
+    public static void SetClickable(this GameObject go, bool clickable)
+    {
+        foreach (Collider collider in go.GetComponents<Collider>()) collider.enabled = clickable;
+    }
 }

@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using QuateVia.game;
 using QuateVia.login;
 using QuateVia.playerselector;
+using QuateVia.treasure;
 using QuateVia.ui.menus;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace QuateVia.Start
 {
@@ -28,6 +31,9 @@ namespace QuateVia.Start
             { "DimensionKnowledge", typeof(BaseMenu) },
             { "ErrorDialog", typeof(MessageDialog) },
             { "ConfirmDialog", typeof(MessageDialog) },
+            { "Pause Menu", typeof(PauseMenu) },
+            { "TreasureCardsMenu", typeof(TreasureCardsMenu) },
+            { "GenericStickerCard", typeof(StickerCard) },
         };
 
         /// <summary>Builds the first scene, the menu manager and the game's start component for the given game ID
@@ -47,9 +53,30 @@ namespace QuateVia.Start
 
         public static bool BuildScene(string name)
         {
+            if (name == nameof(SceneName.Shop))
+            {
+                BuildShop();
+                return true;
+            }
             if (!scenes.TryGetValue(name, out Type type)) return false;
             Host.Build(type, name);
             return true;
+        }
+
+        /// <summary>The shop's scene: the shop screen with its sound source, and the card grid with its layout
+        /// and no children (its card prefab and helpers lie beside it). The cards' parts lie four references deep.</summary>
+        static void BuildShop()
+        {
+            Host.BuildDepth = 4;
+            Host.Build(typeof(ShopScreen), nameof(SceneName.Shop), null, c =>
+            {
+                c.gameObject.AddComponent<AudioSource>();
+                Transform grid = ((ShopScreen)c).cardSelector.shopCards.transform;
+                grid.gameObject.AddComponent<ContentSizeFitter>();
+                grid.gameObject.AddComponent<GridLayoutGroup>();
+                foreach (Transform child in grid.Cast<Transform>().ToList()) child.SetParent(grid.parent, false);
+            });
+            Host.BuildDepth = 3;
         }
 
         static readonly Dictionary<string, Component> built = new Dictionary<string, Component>();
