@@ -71,9 +71,10 @@ namespace QuateVia.Start
             Host.Build(typeof(ShopScreen), nameof(SceneName.Shop), null, c =>
             {
                 c.gameObject.AddComponent<AudioSource>();
-                Transform grid = ((ShopScreen)c).cardSelector.shopCards.transform;
-                grid.gameObject.AddComponent<ContentSizeFitter>();
-                grid.gameObject.AddComponent<GridLayoutGroup>();
+                GameObject shopCards = ((ShopScreen)c).cardSelector.shopCards.gameObject;
+                shopCards.AddComponent<ContentSizeFitter>();
+                shopCards.AddComponent<GridLayoutGroup>();
+                Transform grid = shopCards.transform;
                 foreach (Transform child in grid.Cast<Transform>().ToList()) child.SetParent(grid.parent, false);
             });
             Host.BuildDepth = 3;

@@ -45,9 +45,10 @@ namespace QuateVia.Tests
                 ShopScreen shop = Host.Build<ShopScreen>("Shop", null, s =>
                 {
                     s.gameObject.AddComponent<AudioSource>();
-                    Transform grid = s.cardSelector.shopCards.transform;
-                    grid.gameObject.AddComponent<ContentSizeFitter>();
-                    grid.gameObject.AddComponent<GridLayoutGroup>();
+                    GameObject shopCards = s.cardSelector.shopCards.gameObject;
+                    shopCards.AddComponent<ContentSizeFitter>();
+                    shopCards.AddComponent<GridLayoutGroup>();
+                    Transform grid = shopCards.transform;
                     foreach (Transform child in grid.Cast<Transform>().ToList()) child.SetParent(grid.parent, false);
                 });
                 Host.Run(1);
