@@ -1,3 +1,4 @@
+using QuateVia.ui;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -19,6 +20,13 @@ public abstract class GameModule : MonoBehaviour
 	/// <summary>The module's developer cheat; none by default.</summary>
 	public virtual void ProcessModuleCheat()
 	{
+	}
+
+	/// <summary>Makes the scene's buttons unclickable, e.g. while the game exits.</summary>
+	protected void DisableGUIButtons()
+	{
+		GUIHandler.DisabledUIObjects = true;
+		foreach (Button button in FindObjectsOfType<Button>()) button.interactable = false;
 	}
 
 	/// <summary>The active module of the given type, or null.</summary>

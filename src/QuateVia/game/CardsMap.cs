@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using QuateVia.avatar.items;
 using QuateVia.player;
 using UnityEngine;
 
@@ -81,6 +82,8 @@ namespace QuateVia.game
             var go = new GameObject(info.name) { hideFlags = HideFlags.HideInHierarchy };
             go.transform.SetParent(parent, false);
             Card card = go.AddComponent<Card>();
+            // A wearable card gives its avatar items; their models are art and not here.
+            if (info.cardCategory == CardCategory.WEARABLE) go.AddComponent<WearableItemCard>();
             card.info = info;
             card.picture = Resources.Load<Sprite>("cards/" + info.name);
             return card;
