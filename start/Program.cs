@@ -10,7 +10,8 @@ namespace QuateVia.Start
     /// Starts the game as Unity would: builds the first scene with the game's start component, runs
     /// frames, and turns each line typed on standard input into a click: `Component.Method [arguments]`
     /// calls that public method on the active component of that type, then frames run on.
-    /// `wait SECONDS` runs frames for that long; `show` lists the active objects. End of input quits.
+    /// `wait SECONDS` runs frames for that long; `show` lists the active objects; `press PATH` taps the
+    /// active button at the end of the path of object names (e.g. `Compass/button`). End of input quits.
     /// </summary>
     public static class Program
     {
@@ -31,6 +32,7 @@ namespace QuateVia.Start
                 string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                 if (words[0] == "wait") Host.Run(float.Parse(words[1], CultureInfo.InvariantCulture), FrameTime);
                 else if (words[0] == "show") Show();
+                else if (words[0] == "press") { Press(string.Join(" ", words.Skip(1))); Host.Run(0.5f, FrameTime); }
                 else { Click(words); Host.Run(0.5f, FrameTime); }
             }
             Application.Quit();
@@ -49,6 +51,22 @@ namespace QuateVia.Start
                 foreach (GameObject child in active.Where(a => a.transform.parent == go.transform)) Print(child, indent + "  ");
             }
             foreach (GameObject root in active.Where(a => a.transform.parent == null)) Print(root, "");
+        }
+
+        /// <summary>Taps the active button whose object and nearest ancestors have the path's names,
+        /// as the event system submits it: only an interactable button calls its listeners.</summary>
+        static void Press(string path)
+        {
+            string[] names = path.Split('/');
+            bool Matches(Transform t)
+            {
+                for (int i = names.Length - 1; i >= 0; i--, t = t.parent)
+                    if (t == null || t.name != names[i]) return false;
+                return true;
+            }
+            UnityEngine.UI.Button button = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().FirstOrDefault(b => Matches(b.transform));
+            if (button == null) Console.WriteLine("No active button " + path);
+            else button.OnSubmit(null);
         }
 
         /// <summary>Calls the public method on the first active component of the named type.</summary>
