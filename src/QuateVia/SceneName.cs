@@ -10,6 +10,10 @@ namespace QuateVia
         Menu,
         Learning,
         PC_Creation1,
+        TempleGame,
+        PictureLocationGame,
+        PictureMatchingGame,
+        FireworksReward,
         /// <summary>The shop, where cards are bought with coins.</summary>
         Shop
     }

@@ -20,18 +20,6 @@ namespace QuateVia.player
         /// <summary>Called with the change after the coin count changes.</summary>
         public event System.Action<int> CoinCountChangeListener;
 
-        /// <summary>The coins the player has won in levels and not spent.</summary>
-        public int CoinCount
-        {
-            get { return GetSetting(ProgressID.taskCoinCount, 0); }
-        }
-
-        public void ChangeCoinCount(int amount)
-        {
-            SetSetting(ProgressID.taskCoinCount, CoinCount + amount);
-            CoinCountChangeListener?.Invoke(amount);
-        }
-
         public PlayerProgress(Player player)
         {
             this.player = player;
@@ -80,6 +68,18 @@ namespace QuateVia.player
         {
             Dictionary<K, V> dictionary = GetSetting<Dictionary<K, V>>(id);
             if (dictionary != null && dictionary.Remove(key)) SetSetting(id, dictionary, importance);
+        }
+
+        /// <summary>The player's coins, won in levels and spent in the shop.</summary>
+        public int CoinCount
+        {
+            get { return GetSetting(ProgressID.taskCoinCount, 0); }
+        }
+
+        public void ChangeCoinCount(int change)
+        {
+            SetSetting(ProgressID.taskCoinCount, CoinCount + change);
+            CoinCountChangeListener?.Invoke(change);
         }
 
         /// <summary>The player's letter case, else the game's.</summary>
