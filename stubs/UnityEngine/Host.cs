@@ -39,10 +39,13 @@ namespace UnityEngine
             return objects.Where(o => !o.destroyed && !o.isAsset).ToList();
         }
 
-        /// <summary>Destroys every object and resets time, input and the hooks' state.</summary>
+        /// <summary>Destroys every object, also those made while others are destroyed (e.g. an
+        /// OnDestroy asking for a singleton), and resets time, input and the hooks' state.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in objects.ToList()) if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
+            List<GameObject> live;
+            while ((live = objects.Where(o => !o.destroyed && o.transform.parent == null).ToList()).Count > 0)
+                foreach (GameObject go in live) if (!go.destroyed) DestroyNow(go);
             objects.Clear();
             behaviours.Clear();
             pendingDestroys.Clear();
