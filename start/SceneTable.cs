@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using QuateVia.avatar;
 using QuateVia.game;
+using QuateVia.ingame;
 using QuateVia.login;
 using QuateVia.playerregistration;
 using QuateVia.playerselector;
@@ -18,12 +19,16 @@ namespace QuateVia.Start
     /// mapped to the component that scene or prefab holds. The builder (Host.Build) makes the object
     /// with that component and blank placeholders in its serialized reference fields.
     /// </summary>
-    public static class SceneTable
+    public static partial class SceneTable
     {
         static readonly Dictionary<string, Type> scenes = new Dictionary<string, Type>
         {
             { nameof(SceneName.Login), typeof(LoginScreen) },
             { nameof(SceneName.PlayerSelector), typeof(PlayerSelector) },
+            { nameof(SceneName.TempleGame), typeof(TempleGame) },
+            { nameof(SceneName.PictureLocationGame), typeof(PictureLocationGame) },
+            { nameof(SceneName.PictureMatchingGame), typeof(PictureMatchingGame) },
+            { nameof(SceneName.FireworksReward), typeof(FireworksReward) },
         };
 
         static readonly Dictionary<string, Type> prefabs = new Dictionary<string, Type>
@@ -37,15 +42,21 @@ namespace QuateVia.Start
             { "PINMenu", typeof(PINBaseMenu) },
             { "HousePINMenu", typeof(PINBaseMenu) },
             { "ProgressDialog", typeof(ProgressDialogUI) },
+            { "LevelInstructions", typeof(LevelInstructions) },
             { "Pause Menu", typeof(PauseMenu) },
             { "TreasureCardsMenu", typeof(TreasureCardsMenu) },
             { "GenericStickerCard", typeof(StickerCard) },
         };
 
-        /// <summary>What a scene holds beyond its component's own fields.</summary>
+        /// <summary>What a scene or prefab holds beyond its component's own fields.</summary>
         static readonly Dictionary<string, Action<Component>> sceneContents = new Dictionary<string, Action<Component>>
         {
             { nameof(SceneName.PlayerSelector), c => PlayerSelectorScene((PlayerSelector)c) },
+            { nameof(SceneName.TempleGame), c => TempleGameScene((TempleGame)c) },
+            { nameof(SceneName.PictureLocationGame), c => PictureLocationGameScene((PictureLocationGame)c) },
+            { nameof(SceneName.PictureMatchingGame), c => PictureMatchingGameScene((PictureMatchingGame)c) },
+            { nameof(SceneName.FireworksReward), c => FireworksRewardScene((FireworksReward)c) },
+            { "LevelInstructions", c => c.gameObject.AddComponent<LayoutElement>() },
         };
 
         /// <summary>
@@ -118,7 +129,8 @@ namespace QuateVia.Start
         }
 
         /// <summary>The shop's scene: the shop screen with its sound source, and the card grid with its layout
-        /// and no children (its card prefab and helpers lie beside it). The cards' parts lie four references deep.</summary>
+        /// and no children (its card prefab, a button itself, and helpers lie beside it). The cards' parts lie
+        /// four references deep.</summary>
         static void BuildShop()
         {
             Host.BuildDepth = 4;
@@ -130,6 +142,8 @@ namespace QuateVia.Start
                 shopCards.AddComponent<GridLayoutGroup>();
                 Transform grid = shopCards.transform;
                 foreach (Transform child in grid.Cast<Transform>().ToList()) child.SetParent(grid.parent, false);
+                ShopCard card = grid.parent.Find("m_cardPrefab").GetComponent<ShopCard>();
+                card.button = card.gameObject.AddComponent<Button>();
             });
             Host.BuildDepth = 3;
         }
@@ -141,7 +155,8 @@ namespace QuateVia.Start
         {
             string name = System.IO.Path.GetFileName(path);
             if (!prefabs.TryGetValue(name, out Type component)) return null;
-            if (!built.TryGetValue(name, out Component asset) || asset == null) built[name] = asset = Host.BuildAsset(component, name);
+            sceneContents.TryGetValue(name, out Action<Component> contents);
+            if (!built.TryGetValue(name, out Component asset) || asset == null) built[name] = asset = Host.BuildAsset(component, name, contents);
             return type.IsInstanceOfType(asset) ? asset : asset.gameObject;
         }
     }
