@@ -8,6 +8,9 @@ using UnityEngine.UI;
 /// </summary>
 public abstract class GameModule : MonoBehaviour
 {
+	/// <summary>The button that leaves the module.</summary>
+	public Button exitButton;
+
 	/// <summary>Leaves the module; true when the module handled it.</summary>
 	public virtual bool ExitModule()
 	{

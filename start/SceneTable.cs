@@ -10,6 +10,7 @@ using QuateVia.map;
 using QuateVia.map.serialization;
 using QuateVia.playerregistration;
 using QuateVia.playerselector;
+using QuateVia.treasure;
 using QuateVia.ui.menus;
 using UnityEngine;
 using UnityEngine.UI;
@@ -49,6 +50,9 @@ namespace QuateVia.Start
             { "HousePINMenu", typeof(PINBaseMenu) },
             { "ProgressDialog", typeof(ProgressDialogUI) },
             { "LevelInstructions", typeof(LevelInstructions) },
+            { "Pause Menu", typeof(PauseMenu) },
+            { "TreasureCardsMenu", typeof(TreasureCardsMenu) },
+            { "GenericStickerCard", typeof(StickerCard) },
         };
 
         /// <summary>What a scene or prefab holds beyond its component's own fields.</summary>
@@ -135,10 +139,35 @@ namespace QuateVia.Start
                 new GameObject("World Camera", typeof(Camera)) { tag = "MainCamera" };
                 return true;
             }
+            if (name == nameof(SceneName.Shop))
+            {
+                BuildShop();
+                return true;
+            }
             if (!scenes.TryGetValue(name, out Type type)) return false;
             sceneContents.TryGetValue(name, out Action<Component> contents);
             Host.Build(type, name, null, contents);
             return true;
+        }
+
+        /// <summary>The shop's scene: the shop screen with its sound source, and the card grid with its layout
+        /// and no children (its card prefab, a button itself, and helpers lie beside it). The cards' parts lie
+        /// four references deep.</summary>
+        static void BuildShop()
+        {
+            Host.BuildDepth = 4;
+            Host.Build(typeof(ShopScreen), nameof(SceneName.Shop), null, c =>
+            {
+                c.gameObject.AddComponent<AudioSource>();
+                GameObject shopCards = ((ShopScreen)c).cardSelector.shopCards.gameObject;
+                shopCards.AddComponent<ContentSizeFitter>();
+                shopCards.AddComponent<GridLayoutGroup>();
+                Transform grid = shopCards.transform;
+                foreach (Transform child in grid.Cast<Transform>().ToList()) child.SetParent(grid.parent, false);
+                ShopCard card = grid.parent.Find("m_cardPrefab").GetComponent<ShopCard>();
+                card.button = card.gameObject.AddComponent<Button>();
+            });
+            Host.BuildDepth = 3;
         }
 
         static readonly Dictionary<string, Component> built = new Dictionary<string, Component>();

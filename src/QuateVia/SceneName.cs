@@ -13,6 +13,8 @@ namespace QuateVia
         TempleGame,
         PictureLocationGame,
         PictureMatchingGame,
-        FireworksReward
+        FireworksReward,
+        /// <summary>The shop, where cards are bought with coins.</summary>
+        Shop
     }
 }

@@ -17,6 +17,9 @@ namespace QuateVia.player
         readonly Player player;
         readonly Dictionary<ProgressID, byte[]> settings = new Dictionary<ProgressID, byte[]>();
 
+        /// <summary>Called with the change after the coin count changes.</summary>
+        public event System.Action<int> CoinCountChangeListener;
+
         public PlayerProgress(Player player)
         {
             this.player = player;
@@ -76,6 +79,7 @@ namespace QuateVia.player
         public void ChangeCoinCount(int change)
         {
             SetSetting(ProgressID.taskCoinCount, CoinCount + change);
+            CoinCountChangeListener?.Invoke(change);
         }
 
         /// <summary>The player's letter case, else the game's.</summary>

@@ -10,5 +10,8 @@ namespace QuateVia.levelselector.map
 
         /// <summary>False while a sequence such as the fireworks keeps the map's clicks off.</summary>
         public bool EnableInputs { get; set; } = true;
+
+        /// <summary>A card the player chose to use on the map, waiting for the map to use it.</summary>
+        public static Card UseCardQueue { get; set; }
     }
 }
