@@ -66,6 +66,7 @@ namespace QuateVia.Tests
             Assert.Equal("Level passed!", GameScenes.Get<TMP_Text>(summary, "passedText").text);
             Assert.Equal("100%", GameScenes.Get<TMP_Text>(summary, "percentageText").text);
             Assert.Equal(24, PlayerHandler.CurrentPlayer.progress.CoinCount);
+            Assert.Equal(1, PlayerHandler.CurrentPlayer.playedLevels.GetTimesPassed());
             Host.Run(2);
             Assert.Equal("24", GameScenes.Get<TMP_Text>(summary, "coinsText").text);
 
@@ -92,6 +93,7 @@ namespace QuateVia.Tests
             Assert.Equal("Level failed", GameScenes.Get<TMP_Text>(summary, "passedText").text);
             Assert.Equal("50%", GameScenes.Get<TMP_Text>(summary, "percentageText").text);
             Assert.Equal(0, PlayerHandler.CurrentPlayer.progress.CoinCount);
+            Assert.Equal(0, PlayerHandler.CurrentPlayer.playedLevels.GetTimesPassed());
             Assert.False(GameHandler.Instance.UseLastFinishedLevelInfo().result.levelPassed);
         }
     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using QuateVia.game;
 using QuateVia.levels;
+using QuateVia.player;
 
 namespace QuateVia.ingame
 {
@@ -31,9 +32,11 @@ namespace QuateVia.ingame
             StartNextModule();
         }
 
-        /// <summary>Keeps the finished level's result for the level selector.</summary>
+        /// <summary>Counts a pass in the player's played levels and keeps the finished level's
+        /// result for the level selector.</summary>
         public void LevelFinished(GameLevel level, LevelResultStats result)
         {
+            if (result.levelPassed) PlayerHandler.CurrentPlayer.playedLevels.LevelPassed(level.FullName);
             lastFinishedLevelInfo = new LastFinishedLevelInfo { level = level, result = result };
             CurrentLevel = null;
         }

@@ -27,6 +27,15 @@ namespace QuateVia.player
             return levels.levels.Count(l => passed.ContainsKey(l.FullName)) / (float)levels.levels.Count;
         }
 
+        /// <summary>Counts one more pass of the level.</summary>
+        public void LevelPassed(string fullName)
+        {
+            Dictionary<string, int> passed = TimesPassed;
+            passed.TryGetValue(fullName, out int times);
+            passed[fullName] = times + 1;
+            progress.SetSetting(ProgressID.playedLevels, passed, DataChangeImportance.Normal);
+        }
+
         /// <summary>All passes of all levels.</summary>
         public int GetTimesPassed()
         {
