@@ -228,7 +228,7 @@ namespace QuateVia.Tests
             Assert.Equal(0, Find<LevelSpot>("Spot B").questObject.currentState);
 
             IslandsLevelSelector.currentLevelSpot = 11;
-            GameHandler.Instance.LevelFinished(GameLevels.Instance.levels[0], null);
+            GameHandler.Instance.LevelFinished(GameLevels.Instance.levels[0], new LevelResultStats { levelPassed = true });
             OpenSelector();
             Assert.Equal(1, Find<LevelSpot>("Spot A").questObject.currentState);
             Assert.Equal(0, IslandsLevelSelector.currentLevelSpot);
@@ -238,7 +238,7 @@ namespace QuateVia.Tests
             Assert.Equal(0, Find<LevelSpot>("Spot B").questObject.currentState);
 
             IslandsLevelSelector.currentLevelSpot = 12;
-            GameHandler.Instance.LevelFinished(GameLevels.Instance.levels[0], null);
+            GameHandler.Instance.LevelFinished(GameLevels.Instance.levels[0], new LevelResultStats { levelPassed = true });
             OpenSelector();
             PlayerHandler.CurrentPlayer = PlayerHandler.LoadPlayer(1);
             OpenSelector();
