@@ -64,7 +64,8 @@ namespace QuateVia.Start
             { nameof(SceneName.PictureLocationGame), c => PictureLocationGameScene((PictureLocationGame)c) },
             { nameof(SceneName.PictureMatchingGame), c => PictureMatchingGameScene((PictureMatchingGame)c) },
             { nameof(SceneName.FireworksReward), c => FireworksRewardScene((FireworksReward)c) },
-            { "LevelInstructions", c => c.gameObject.AddComponent<LayoutElement>() },
+            { "LevelInstructions", c => { c.gameObject.AddComponent<LayoutElement>(); Get<GameObject>(c, "smallSpeakerIcon").AddComponent<Animator>(); } },
+            { "TreasureCardsMenu", c => TreasureCardsMenuContents((TreasureCardsMenu)c) },
         };
 
         /// <summary>
@@ -106,6 +107,16 @@ namespace QuateVia.Start
             buttons.transform.SetParent(scene, false);
             foreach (string button in new[] { "ExitButton", "NewPlayerButton" })
                 new GameObject(button, typeof(Button)).transform.SetParent(buttons.transform, false);
+        }
+
+        /// <summary>The treasure cards menu: the cards holder fitting its row of cards (its layout makes it a
+        /// RectTransform), and the close button hidden until all are revealed.</summary>
+        static void TreasureCardsMenuContents(TreasureCardsMenu menu)
+        {
+            menu.cardsHolder.gameObject.AddComponent<ContentSizeFitter>();
+            menu.cardsHolder.gameObject.AddComponent<HorizontalLayoutGroup>();
+            menu.cardsHolder = menu.cardsHolder.gameObject.transform;
+            menu.closeButton.gameObject.SetActive(false);
         }
 
         /// <summary>The level selector's scene: the islands map selector with the islands it knows, and the world state.</summary>

@@ -1,4 +1,4 @@
-using System.Reflection;
+using QuateVia.Start;
 using UnityEngine;
 using Xunit;
 
@@ -37,15 +37,8 @@ namespace QuateVia.Tests
         [Fact]
         public void StarsAnimShowsCountOfMaxStarsAndDissolvesTheRestOverThreeSeconds()
         {
-            StarsAnim anim = Host.Build<StarsAnim>();
-            var stars = new GameObject[4];
-            for (int i = 0; i < stars.Length; i++)
-            {
-                var slot = new GameObject("Slot" + i, typeof(Animation));
-                slot.transform.SetParent(anim.transform, false);
-                stars[i] = Host.Build<Dissolve>("Star", slot.transform).gameObject;
-            }
-            typeof(StarsAnim).GetField("stars", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(anim, stars);
+            StarsAnim anim = Host.Build<StarsAnim>(configure: a => SceneTable.Stars(a, 4));
+            var stars = SceneTable.Get<GameObject[]>(anim, "stars");
             AudioSource audio = anim.GetComponentInChildren<AudioSource>();
 
             anim.StartCoroutine(anim.GiveStars(2, 3));

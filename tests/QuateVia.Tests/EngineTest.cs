@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using QuateVia.ingame;
+using QuateVia.Start;
 using UnityEngine;
 using Xunit;
 
@@ -9,7 +11,7 @@ namespace QuateVia.Tests
 {
     /// <summary>
     /// Base of the tests: a fresh engine stand-in and a fresh data folder for each test; exceptions
-    /// in components fail the test.
+    /// in components fail the test. Scenes and prefabs come from the start's table.
     /// </summary>
     public abstract class EngineTest : IDisposable
     {
@@ -22,15 +24,17 @@ namespace QuateVia.Tests
             Environment.SetEnvironmentVariable("QUATEVIA_DATA", dataPath);
             Host.Reset();
             Host.ThrowExceptions = true;
+            Host.SceneBuilder = SceneTable.BuildScene;
+            Host.AssetLoader = SceneTable.LoadAsset;
             Debug.Lines.Clear();
             QuateVia.levels.GameLevels.LevelsResourcePath = "levels/levels.txt";
+            // A level a test started and left unfinished is not the next test's.
+            typeof(GameHandler).GetProperty(nameof(GameHandler.CurrentLevel)).SetValue(GameHandler.Instance, null);
         }
 
         public virtual void Dispose()
         {
             Host.Reset();
-            Host.SceneBuilder = null;
-            Host.AssetLoader = null;
             try { Directory.Delete(dataPath, true); } catch (IOException) { }
         }
     }

@@ -7,34 +7,24 @@ using QuateVia.game;
 using QuateVia.level;
 using QuateVia.levelchooser;
 using QuateVia.levels;
-using QuateVia.login;
 using QuateVia.player;
-using QuateVia.ui.menus;
 using UnityEngine;
 using Xunit;
 
 namespace QuateVia.Tests
 {
-    /// <summary>Starts the game as the start program does: scenes and menus from a small table.</summary>
+    /// <summary>Starts the game as the start program does, noting the modules' scenes it loads (the islands are the level selector's own).</summary>
     public abstract class GameTest : EngineTest
     {
         protected readonly List<string> loadedScenes = new List<string>();
-
-        static readonly Dictionary<string, Type> prefabs = new Dictionary<string, Type>
-        {
-            { "LoginDialog", typeof(LoginDialog) }, { "ManageLoginsDialog", typeof(BaseMenu) }, { "DimensionKnowledge", typeof(BaseMenu) },
-        };
 
         protected GameTest()
         {
             Host.SceneBuilder = name =>
             {
-                loadedScenes.Add(name);
-                if (name == "Login") Host.Build<LoginScreen>();
-                return true;
+                if (!name.StartsWith("Island")) loadedScenes.Add(name);
+                return QuateVia.Start.SceneTable.BuildScene(name);
             };
-            Host.AssetLoader = (path, type) =>
-                prefabs.TryGetValue(System.IO.Path.GetFileName(path), out Type t) ? Host.BuildAsset(t).gameObject : null;
         }
 
         protected Ekapeli StartGame(GameID id)

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using QuateVia.game;
 using QuateVia.ingame;
 using QuateVia.levels;
@@ -12,50 +11,33 @@ using Pathfinding;
 using UnityEngine;
 using UnityEngine.Events;
 using Xunit;
+using static QuateVia.Start.SceneTable;
 
 namespace QuateVia.Tests
 {
     /// <summary>The islands map level selector: its saved world, walking and clicking, spots, portal and spawner.</summary>
     public class IslandsTests : GameTest
     {
-        string[] islands = { "Island1", "Island2", "Island3" };
-        /// <summary>What an island scene holds besides its GameWorld, as the test's job needs it.</summary>
+        /// <summary>What an island scene holds besides the start's GameWorld and camera, as the test's job needs it.</summary>
         Action<string> islandContent = name => { };
 
         public IslandsTests()
         {
             IslandsLevelSelector.currentLevelSpot = 0;
             GameHandler.Instance.UseLastFinishedLevelInfo();
-            Func<string, bool> login = Host.SceneBuilder;
+            Func<string, bool> table = Host.SceneBuilder;
             Host.SceneBuilder = name =>
             {
-                if (name == nameof(SceneName.Menu))
+                bool known = table(name);
+                if (name.StartsWith("Island"))
                 {
-                    Host.Build<GameWorldState>();
-                    Host.Build<IslandsLevelSelector>(name, null, s => Field<WorldScenes>(s, "worldScenes").sceneAssets =
-                        islands.Select(i => new UnityEngine.Object { name = i }).ToArray());
-                }
-                else if (islands.Contains(name))
-                {
-                    Host.Build<GameWorld>(name);
-                    Transform camera = new GameObject("World Camera", typeof(Camera)) { tag = "MainCamera" }.transform;
+                    Transform camera = Camera.main.transform;
                     camera.position = new Vector3(0, 20, 0);
                     camera.rotation = Quaternion.Euler(90, 0, 0);
                     islandContent(name);
                 }
-                else return login(name);
-                return true;
+                return known;
             };
-        }
-
-        static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-        }
-
-        static void SetField(object owner, string name, object value)
-        {
-            owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, value);
         }
 
         /// <summary>A level spot as an island holds it: quest state 0 open, 1 finished (its click turned off).</summary>
@@ -99,7 +81,7 @@ namespace QuateVia.Tests
         {
             IslandsLevelSelector old = GameModule.FindModule<IslandsLevelSelector>(), selector = null;
             if (open) BaseLevelSelector.StartLevelSelector();
-            Assert.True(Host.RunUntil(() => (selector = GameModule.FindModule<IslandsLevelSelector>()) != old && selector != null && Field<GameWorld>(selector, "world") != null, 5));
+            Assert.True(Host.RunUntil(() => (selector = GameModule.FindModule<IslandsLevelSelector>()) != old && selector != null && Get<GameWorld>(selector, "world") != null, 5));
             Host.Frame();
             return selector;
         }
@@ -167,7 +149,7 @@ namespace QuateVia.Tests
                 spot.transform.SetParent(world.transform);
                 Spot("Spot B", 12, new Vector3(-6, 0.5f, 0)).transform.SetParent(world.transform);
                 LevelHandler levelHandler = spot.gameObject.AddComponent<LevelHandler>();
-                SetField(levelHandler, "levelSpot", spot);
+                Set(levelHandler, "levelSpot", spot);
                 spot.GetComponent<ClickDetect>().OnClick.AddListener(levelHandler.StartLevel);
 
                 var avatar = new GameObject("Avatar", typeof(Rigidbody), typeof(Seeker), typeof(Animator));
@@ -184,8 +166,8 @@ namespace QuateVia.Tests
                 mapClick.seekerMove = walker;
                 world.AddComponent<EventDispatcher>();
                 ClickHandler clickHandler = world.AddComponent<ClickHandler>();
-                SetField(clickHandler, "eventDispatcher", world.GetComponent<EventDispatcher>());
-                Field<ClickEvent>(clickHandler, "clickEvent").AddListener(mapClick.HandleClick);
+                Set(clickHandler, "eventDispatcher", world.GetComponent<EventDispatcher>());
+                Get<ClickEvent>(clickHandler, "clickEvent").AddListener(mapClick.HandleClick);
                 world.SetActive(true);
             };
             StartWithPlayer();
@@ -248,11 +230,13 @@ namespace QuateVia.Tests
         [Fact]
         public void ThePortalChangesIslandDroppingOrKeepingASaveAndDeletingTheSavesGivesAFreshIsland()
         {
-            islands = new[] { "Island1", "Island2" };
             islandContent = island =>
             {
                 TwoSpots(island);
                 new GameObject("Portal").AddComponent<WorldPortal>();
+                // The portal goes between two islands.
+                WorldScenes worlds = Get<WorldScenes>(UnityEngine.Object.FindObjectOfType<IslandsLevelSelector>(), "worldScenes");
+                worlds.sceneAssets = worlds.sceneAssets.Take(2).ToArray();
             };
             StartWithPlayer();
             IslandsLevelSelector selector = OpenSelector();
@@ -260,7 +244,7 @@ namespace QuateVia.Tests
             {
                 Find<WorldPortal>("Portal").keepCurrentWorldSave = keepSave;
                 Find<WorldPortal>("Portal").GoToNextWorld();
-                Assert.True(Host.RunUntil(() => Field<GameWorld>(selector, "world")?.gameObject.scene.name == island, 5));
+                Assert.True(Host.RunUntil(() => Get<GameWorld>(selector, "world")?.gameObject.scene.name == island, 5));
                 Host.Frame();
                 Assert.Single(UnityEngine.Object.FindObjectsOfType<GameWorld>());
             }

@@ -1,9 +1,9 @@
-using System.Collections.Generic;
 using System.Linq;
 using QuateVia.game;
 using QuateVia.ingame;
 using QuateVia.levels;
 using QuateVia.player;
+using QuateVia.Start;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,24 +11,12 @@ using Xunit;
 
 namespace QuateVia.Tests
 {
-    public class LevelFlowTests : EngineTest
+    public class LevelFlowTests : GameTest
     {
-        readonly List<string> scenes = new List<string>();
-
         /// <summary>The game started for the profile with the test player, and the named level of the levels file.</summary>
         GameLevel StartGame(GameID id, string levelName)
         {
-            Host.SceneBuilder = name =>
-            {
-                scenes.Add(name);
-                if (name == nameof(SceneName.PictureMatchingGame)) GameScenes.Matching();
-                if (name == nameof(SceneName.FireworksReward)) Host.Build<FireworksReward>();
-                return true;
-            };
-            Host.AssetLoader = (path, type) => path != "Menus/LevelInstructions" ? null
-                : Host.BuildAsset(typeof(LevelInstructions), null, c => c.gameObject.AddComponent<LayoutElement>()).gameObject;
-            Host.Build<Ekapeli>("Game", null, g => g.gameID = id);
-            Host.Frame();
+            StartGame(id);
             PlayerHandler.SetTestPlayer();
             GameLevels.CreateInstance();
             return GameLevels.Instance.levels.Single(l => l.FullName == levelName);
@@ -37,12 +25,12 @@ namespace QuateVia.Tests
         /// <summary>Plays the matching game's trials, each answered right or first wrong, until the summary shows.</summary>
         static LevelSummary Play(PictureMatchingGame game, System.Func<int, bool> rightFirst)
         {
-            LevelSummary summary = GameScenes.Get<LevelSummary>(game, "levelSummary");
+            LevelSummary summary = SceneTable.Get<LevelSummary>(game, "levelSummary");
             for (int trial = 0; !summary.gameObject.activeSelf; trial++)
             {
                 Assert.True(trial < 30);
                 Host.Run(2);
-                var shown = GameScenes.Get<TrialItemFactory>(game, "trialItemFactory").Items;
+                var shown = SceneTable.Get<TrialItemFactory>(game, "trialItemFactory").Items;
                 shown.First(o => o.Item.isTarget == rightFirst(trial)).GetComponent<Button>().onClick.Invoke();
                 Host.Run(2);
             }
@@ -55,24 +43,24 @@ namespace QuateVia.Tests
             GameLevel level = StartGame(GameID.QuateVia, "Practice:Kuvat 1");
             GameHandler.Instance.StartLevel(level);
             Host.Run(0.5f);
-            Assert.Equal(nameof(SceneName.PictureMatchingGame), scenes.Last());
+            Assert.Equal(nameof(SceneName.PictureMatchingGame), loadedScenes.Last());
             var instructions = Object.FindObjectOfType<LevelInstructions>();
-            Assert.Equal("Listen, and pick the picture of the word.", GameScenes.Get<TextMeshProUGUI>(instructions, "tmpObj").text);
+            Assert.Equal("Listen, and pick the picture of the word.", SceneTable.Get<TextMeshProUGUI>(instructions, "tmpObj").text);
             var game = Object.FindObjectOfType<PictureMatchingGame>();
-            Assert.Null(GameScenes.Get<object>(game, "activeTrial"));
+            Assert.Null(SceneTable.Get<object>(game, "activeTrial"));
             instructions.BackToPreviousMenu();
 
             LevelSummary summary = Play(game, trial => true);
-            Assert.Equal("Level passed!", GameScenes.Get<TMP_Text>(summary, "passedText").text);
-            Assert.Equal("100%", GameScenes.Get<TMP_Text>(summary, "percentageText").text);
+            Assert.Equal("Level passed!", SceneTable.Get<TMP_Text>(summary, "passedText").text);
+            Assert.Equal("100%", SceneTable.Get<TMP_Text>(summary, "percentageText").text);
             Assert.Equal(24, PlayerHandler.CurrentPlayer.progress.CoinCount);
             Assert.Equal(1, PlayerHandler.CurrentPlayer.playedLevels.GetTimesPassed());
             Host.Run(2);
-            Assert.Equal("24", GameScenes.Get<TMP_Text>(summary, "coinsText").text);
+            Assert.Equal("24", SceneTable.Get<TMP_Text>(summary, "coinsText").text);
 
             Host.Run(3);
-            Assert.Equal(nameof(SceneName.FireworksReward), scenes.Last());
-            Assert.True(Host.RunUntil(() => scenes.Last() == nameof(SceneName.Menu), 60, 0.1f));
+            Assert.Equal(nameof(SceneName.FireworksReward), loadedScenes.Last());
+            Assert.True(Host.RunUntil(() => loadedScenes.Last() == nameof(SceneName.Menu), 60, 0.1f));
             LastFinishedLevelInfo info = GameHandler.Instance.UseLastFinishedLevelInfo();
             Assert.Same(level, info.level);
             Assert.True(info.result.levelPassed);
@@ -90,8 +78,8 @@ namespace QuateVia.Tests
             MenuManager.Instance.BackToPreviousMenu();
 
             LevelSummary summary = Play(Object.FindObjectOfType<PictureMatchingGame>(), trial => trial % 2 == 1);
-            Assert.Equal("Level failed", GameScenes.Get<TMP_Text>(summary, "passedText").text);
-            Assert.Equal("50%", GameScenes.Get<TMP_Text>(summary, "percentageText").text);
+            Assert.Equal("Level failed", SceneTable.Get<TMP_Text>(summary, "passedText").text);
+            Assert.Equal("50%", SceneTable.Get<TMP_Text>(summary, "percentageText").text);
             Assert.Equal(0, PlayerHandler.CurrentPlayer.progress.CoinCount);
             Assert.Equal(0, PlayerHandler.CurrentPlayer.playedLevels.GetTimesPassed());
             Assert.False(GameHandler.Instance.UseLastFinishedLevelInfo().result.levelPassed);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using QuateVia.avatar;
 using QuateVia.files;
 using QuateVia.game;
 using QuateVia.player;
@@ -13,7 +12,6 @@ using QuateVia.ui.menus;
 using QuateVia.user;
 using QuateVia.ZalnenorTools.serialization;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -21,22 +19,9 @@ namespace QuateVia.Tests
 {
     public class PlayerSelectorTests : GameTest
     {
-        static readonly Dictionary<string, Type> menus = new Dictionary<string, Type>
-        {
-            { "ErrorDialog", typeof(MessageDialog) }, { "ConfirmDialog", typeof(MessageDialog) }, { "Exit Menu", typeof(BaseMenu) },
-            { "PINMenu", typeof(PINBaseMenu) }, { "ProgressDialog", typeof(ProgressDialogUI) },
-        };
-
         public PlayerSelectorTests()
         {
             GameSettings.expirationDays = 0;
-            Host.SceneBuilder = name =>
-            {
-                loadedScenes.Add(name);
-                if (name == "PlayerSelector") Host.Build<PlayerSelector>(null, null, Scene);
-                return true;
-            };
-            Host.AssetLoader = (path, type) => menus.TryGetValue(Path.GetFileName(path), out Type t) ? Host.BuildAsset(t).gameObject : null;
         }
 
         public override void Dispose()
@@ -44,40 +29,6 @@ namespace QuateVia.Tests
             GameSettings.expirationDays = 0;
             GInput.inputEnabled = true;
             base.Dispose();
-        }
-
-        /// <summary>The scene as start/SceneTable.cs holds it.</summary>
-        static void Scene(PlayerSelector selector)
-        {
-            Object.DestroyImmediate(selector.playerPrefab.gameObject);
-            Object.DestroyImmediate(selector.avatarPrefab);
-            selector.playerPrefab = (SelectablePlayer)Host.BuildAsset(typeof(SelectablePlayer), "SelectablePlayer", c => c.gameObject.AddComponent<LayoutElement>());
-            selector.avatarPrefab = Host.BuildAsset(typeof(PlayerAvatar), "Avatar", c =>
-            {
-                var avatar = (PlayerAvatar)c;
-                Object.DestroyImmediate(avatar.boyModel);
-                Object.DestroyImmediate(avatar.girlModel);
-                avatar.boyModel = avatar.girlModel = Host.BuildAsset(typeof(Animator), "Model").gameObject;
-                new GameObject("HeadModel", typeof(SkinnedMeshRenderer)).transform.SetParent(avatar.boyModel.transform, false);
-                c.gameObject.AddComponent<AvatarExpressions>();
-                c.gameObject.AddComponent<EyeFollower>();
-            }).gameObject;
-            Transform scene = selector.transform;
-            var holder = (RectTransform)scene.Find("playersHolder");
-            holder.gameObject.AddComponent<HorizontalLayoutGroup>();
-            ScrollRect scroll = scene.Find("playersScroll").GetComponent<ScrollRect>();
-            scroll.name = "ScrollPanel";
-            scroll.transform.SetParent(selector.playersCanvas.transform, false);
-            holder.SetParent(scroll.transform, false);
-            scroll.content = holder;
-            scroll.gameObject.AddComponent<ScrollRectAutoScroll>();
-            scene.Find("newPlayerTooltipPrefab").gameObject.AddComponent<RectTransform>();
-            foreach (string shownByCode in new[] { "expirationInfo", "GiveLicenseCodeButton", "exitInfoText", "playerSelectedParticles", "unsentDataWarning", "playerGroupPanel" })
-                scene.Find(shownByCode).gameObject.SetActive(false);
-            var buttons = new GameObject("ButtonsPanel");
-            buttons.transform.SetParent(scene, false);
-            foreach (string button in new[] { "ExitButton", "NewPlayerButton" })
-                new GameObject(button, typeof(Button)).transform.SetParent(buttons.transform, false);
         }
 
         static Player SavePlayer(long id, string name, string passCode = null)

@@ -9,28 +9,20 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static QuateVia.Tests.SoundTests;
+using static QuateVia.Start.SceneTable;
 
 namespace QuateVia.Tests
 {
     public class RewardTests : GameTest
     {
-        /// <summary>A pooled rocket whose burst has the given colour and a one-second trail.</summary>
+        /// <summary>The start's rocket, its burst in the given colour with a one-second trail.</summary>
         static GameObject RocketPrefab(Color color)
         {
-            GameObject burst = Host.BuildAsset(typeof(FireworkExplosion), "Burst", c =>
-            {
-                c.gameObject.AddComponent<AudioSource>();
-                var main = ((FireworkExplosion)c).trailExplosion.main;
-                main.startColor = color;
-                main.startLifetime = 1;
-            }).gameObject;
-            return Host.BuildAsset(typeof(Firework), "Rocket", c =>
-            {
-                var rocket = (Firework)c;
-                rocket.pointLight = c.gameObject.AddComponent<Light>();
-                rocket.explosionPrefabs = new[] { burst };
-            }).gameObject;
+            GameObject rocket = Rocket();
+            var main = rocket.GetComponent<Firework>().explosionPrefabs[0].GetComponent<FireworkExplosion>().trailExplosion.main;
+            main.startColor = color;
+            main.startLifetime = 1;
+            return rocket;
         }
 
         static PlayerAvatar Avatar(Vector3 at)
@@ -56,11 +48,19 @@ namespace QuateVia.Tests
         {
             StartGame(GameID.EkapeliRibbit);
             loadedScenes.Clear();
+            // The next module's scene is only noted.
+            Host.SceneBuilder = name => { loadedScenes.Add(name); return true; };
             PlayerAvatar avatar = Avatar(Vector3.zero);
             Transform sky = new GameObject("Sky").transform;
             Object.DontDestroyOnLoad(sky.gameObject);
-            GameObject rocket = RocketPrefab(Color.blue);
-            FireworksReward reward = Host.Build<FireworksReward>(configure: r => { r.fireworkPrefab = rocket; r.fireworkParent = sky; });
+            FireworksReward Reward()
+            {
+                BuildScene(nameof(SceneName.FireworksReward));
+                FireworksReward built = Object.FindObjectOfType<FireworksReward>();
+                built.fireworkParent = sky;
+                return built;
+            }
+            FireworksReward reward = Reward();
             Host.Frame();
             Assert.True(Dancing(avatar));
             Assert.Equal(1, Active<Firework>(sky));
@@ -73,7 +73,7 @@ namespace QuateVia.Tests
             Assert.True(Time.time > 53);
             Assert.Equal(new[] { "Menu" }, loadedScenes);
 
-            reward = Host.Build<FireworksReward>(configure: r => { r.fireworkPrefab = rocket; r.fireworkParent = sky; });
+            reward = Reward();
             Host.Run(1);
             Transform flying = sky.GetComponentsInChildren<Firework>().Last().transform;
             Vector3 at = flying.position;
@@ -173,25 +173,11 @@ namespace QuateVia.Tests
         [Fact]
         public void LevelSummaryShowsStarsTextCoinsPercentageAndFailReason()
         {
-            var gradient = new Gradient();
-            gradient.SetKeys(new[] { new GradientColorKey(Color.red, 0), new GradientColorKey(Color.green, 1) }, new[] { new GradientAlphaKey(1, 0) });
-            GameObject[] stars = null;
-            LevelSummary summary = Host.Build<LevelSummary>(configure: s =>
-            {
-                Field<TMP_Text>(s, "passedText").gameObject.AddComponent<Animation>();
-                Field<GameObject>(s, "coinsHolder").AddComponent<Animation>();
-                typeof(LevelSummary).GetField("percentageGradient", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(s, gradient);
-                StarsAnim anim = Field<StarsAnim>(s, "starsAnim");
-                stars = Enumerable.Range(0, 3).Select(i =>
-                {
-                    var slot = new GameObject("Slot" + i, typeof(Animation));
-                    slot.transform.SetParent(anim.transform);
-                    return Host.Build<Dissolve>("Star", slot.transform).gameObject;
-                }).ToArray();
-                typeof(StarsAnim).GetField("stars", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(anim, stars);
-            });
-            TMP_Text passed = Field<TMP_Text>(summary, "passedText"), coins = Field<TMP_Text>(summary, "coinsText");
-            TMP_Text percentage = Field<TMP_Text>(summary, "percentageText"), reason = Field<TMP_Text>(summary, "failReason");
+            LevelSummary summary = Host.Build<LevelSummary>(configure: SummaryContents);
+            Gradient gradient = Get<Gradient>(summary, "percentageGradient");
+            GameObject[] stars = Get<GameObject[]>(Get<StarsAnim>(summary, "starsAnim"), "stars");
+            TMP_Text passed = Get<TMP_Text>(summary, "passedText"), coins = Get<TMP_Text>(summary, "coinsText");
+            TMP_Text percentage = Get<TMP_Text>(summary, "percentageText"), reason = Get<TMP_Text>(summary, "failReason");
 
             summary.ShowReward(2, 3, new LevelResultStats { levelPassed = true, rewardCoins = 40, correctPercentage = 75 });
             Assert.Equal("Level passed!", passed.text);

@@ -7,7 +7,6 @@ using QuateVia.levelselector.map;
 using QuateVia.player;
 using QuateVia.ui.menus;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace QuateVia.Tests
@@ -15,11 +14,6 @@ namespace QuateVia.Tests
     public class ShopTests : GameTest
     {
         const int Cap = 900802951, Crown = 900802955, MoneyBag = 900802926, Compass = 900802941;
-
-        public ShopTests()
-        {
-            Host.AssetLoader = (path, type) => path == "Menus/Pause Menu" ? Host.BuildAsset(typeof(PauseMenu)).gameObject : null;
-        }
 
         static PlayerProgress Progress { get { return PlayerHandler.CurrentPlayer.progress; } }
 
@@ -35,26 +29,13 @@ namespace QuateVia.Tests
             return Progress.GetSetting<PlayerInventory>(ProgressID.playerInventory).GetCardPrefabIDsList(false);
         }
 
-        /// <summary>The shop scene as the start builds it, opened with the given stock prefab, once its cards are made.</summary>
+        /// <summary>The start's shop scene, opened with the given stock prefab, once its cards are made.</summary>
         static ShopScreen OpenShop(string shopName, CardCategory categories)
         {
             ShopScreen.shopInventory = Host.Build<ShopInventory>(shopName, null, i => i.categories = categories);
-            Host.BuildDepth = 4;
-            try
-            {
-                ShopScreen shop = Host.Build<ShopScreen>("Shop", null, s =>
-                {
-                    s.gameObject.AddComponent<AudioSource>();
-                    GameObject shopCards = s.cardSelector.shopCards.gameObject;
-                    shopCards.AddComponent<ContentSizeFitter>();
-                    shopCards.AddComponent<GridLayoutGroup>();
-                    Transform grid = shopCards.transform;
-                    foreach (Transform child in grid.Cast<Transform>().ToList()) child.SetParent(grid.parent, false);
-                });
-                Host.Run(1);
-                return shop;
-            }
-            finally { Host.BuildDepth = 3; }
+            QuateVia.Start.SceneTable.BuildScene(nameof(SceneName.Shop));
+            Host.Run(1);
+            return UnityEngine.Object.FindObjectOfType<ShopScreen>();
         }
 
         /// <summary>The card's entry in the cards map or the colours map.</summary>

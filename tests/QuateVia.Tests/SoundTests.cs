@@ -9,6 +9,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static QuateVia.Start.SceneTable;
 
 namespace QuateVia.Tests
 {
@@ -17,11 +18,6 @@ namespace QuateVia.Tests
         internal static AudioClip Clip(string name, float seconds)
         {
             return AudioClip.Create(name, (int)(44100 * seconds), 1, 44100, false);
-        }
-
-        internal static T Field<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
         }
 
         static string Playing()
@@ -66,21 +62,16 @@ namespace QuateVia.Tests
         [Fact]
         public void LevelInstructionsShowTextSoundOrBothReplayAndCloseBack()
         {
-            Host.AssetLoader = (path, type) => path != "Menus/LevelInstructions" ? null : Host.BuildAsset(typeof(LevelInstructions), null, c =>
-            {
-                c.gameObject.AddComponent<LayoutElement>();
-                Field<GameObject>(c, "smallSpeakerIcon").AddComponent<Animator>();
-            }).gameObject;
             var menu = MenuManager.Instance.SwitchMenu("LevelInstructions").GetComponent<LevelInstructions>();
             var test = Host.Build<InstructionsTest>(configure: t => { t.levelInstructions = menu; t.testSounds = new[] { Clip("first", 1), Clip("second", 0.5f) }; });
-            GameObject textArea = Field<GameObject>(menu, "textArea"), replay = Field<GameObject>(menu, "replayButton");
-            Animator speaker = Field<GameObject>(menu, "smallSpeakerIcon").GetComponent<Animator>();
+            GameObject textArea = Get<GameObject>(menu, "textArea"), replay = Get<GameObject>(menu, "replayButton");
+            Animator speaker = Get<GameObject>(menu, "smallSpeakerIcon").GetComponent<Animator>();
             LayoutElement layout = menu.GetComponent<LayoutElement>();
             void Call(string method) => typeof(InstructionsTest).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(test, null);
 
             Call("TestText");
             Assert.True(textArea.activeSelf && menu.enabled && !layout.enabled && !replay.activeSelf);
-            Assert.Equal("Testing text!", Field<TextMeshProUGUI>(menu, "tmpObj").text);
+            Assert.Equal("Testing text!", Get<TextMeshProUGUI>(menu, "tmpObj").text);
             Assert.Null(Playing());
 
             Call("TestSound");
@@ -96,7 +87,7 @@ namespace QuateVia.Tests
 
             Call("TestBoth");
             Assert.True(textArea.activeSelf && replay.activeSelf);
-            Assert.StartsWith("Climb the correct ladder.", Field<TextMeshProUGUI>(menu, "tmpObj").text);
+            Assert.StartsWith("Climb the correct ladder.", Get<TextMeshProUGUI>(menu, "tmpObj").text);
             Host.Run(0.5f);
             menu.Replay();
             Host.Run(0.8f);
@@ -117,7 +108,7 @@ namespace QuateVia.Tests
         public void InstructionsBubbleClosesOnATapOutsideOnceAndWaitsForItsNextButton()
         {
             int closed = 0;
-            var bubble = Host.Build<InstructionsBubble>(configure: b => { b.listener = () => closed++; typeof(InstructionsBubble).GetField("nextButton", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(b, null); });
+            var bubble = Host.Build<InstructionsBubble>(configure: b => { b.listener = () => closed++; Set(b, "nextButton", null); });
             Host.Frame();
             Input.SetMouseButton(0, true);
             Host.Frame();

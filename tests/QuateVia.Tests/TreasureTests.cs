@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using QuateVia.game;
 using QuateVia.player;
 using QuateVia.treasure;
@@ -13,23 +12,6 @@ namespace QuateVia.Tests
     public class TreasureTests : EngineTest
     {
         const int Cap = 900802951, Compass = 900802941;
-
-        public TreasureTests()
-        {
-            Host.AssetLoader = (path, type) =>
-            {
-                if (path == "GenericStickerCard") return Host.BuildAsset(typeof(StickerCard)).gameObject;
-                if (path != "Menus/TreasureCardsMenu") return null;
-                return Host.BuildAsset(typeof(TreasureCardsMenu), "TreasureCardsMenu", c =>
-                {
-                    var menu = (TreasureCardsMenu)c;
-                    menu.cardsHolder.gameObject.AddComponent<ContentSizeFitter>();
-                    menu.cardsHolder.gameObject.AddComponent<HorizontalLayoutGroup>();
-                    menu.cardsHolder = menu.cardsHolder.gameObject.transform;
-                    menu.closeButton.gameObject.SetActive(false);
-                }).gameObject;
-            };
-        }
 
         [Fact]
         public void TheChestOpensOnceDealsItsCardsAndClosesWhenAllAreRevealed()
@@ -48,7 +30,7 @@ namespace QuateVia.Tests
             {
                 c.gameObject.AddComponent<TestRobotClickable>();
                 c.cardPrefab = cardPrefab;
-                typeof(TreasureChest).GetField("treasureContents", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(c, contents);
+                QuateVia.Start.SceneTable.Set(c, "treasureContents", contents);
             });
             var lid = new GameObject("Lid", typeof(BoxCollider), typeof(ChestClicked));
             lid.transform.SetParent(chest.transform, false);
