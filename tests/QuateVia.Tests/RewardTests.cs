@@ -1,5 +1,4 @@
 using System.Linq;
-using Prime31.GoKitLite;
 using QuateVia.avatar;
 using QuateVia.game;
 using QuateVia.ingame;
