@@ -13,9 +13,7 @@ public static class GameObjectExtensions
     /// EventDispatcher if it has none.</summary>
     public static void AddEventListener<T>(this GameObject go, GameEventListener<T> listener) where T : BaseEvent
     {
-        EventDispatcher dispatcher = go.GetComponent<EventDispatcher>();
-        if (dispatcher == null) dispatcher = go.AddComponent<EventDispatcher>();
-        dispatcher.AddListener(listener);
+        go.AddOrGetComponent<EventDispatcher>().AddListener(listener);
     }
 
     /// <summary>Removes every listener for events of type T on the object.</summary>

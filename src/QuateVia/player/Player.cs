@@ -102,7 +102,7 @@ namespace QuateVia.player
         ProtoPlayer ReadSaved()
         {
             FileInfo file = DataStorage.Instance.GetPlayerGameFile(playerID, DataFileName);
-            return file.Exists ? ProtoSerializer.DeserializeProtoObject<ProtoPlayer>(File.ReadAllBytes(file.FullName)) : null;
+            return file.Exists ? ZalnenorSerializer.DeserializeBinaryFileAuto<ProtoPlayer>(file) : null;
         }
 
         /// <summary>Saves the player; the test player is never saved.</summary>
@@ -111,7 +111,7 @@ namespace QuateVia.player
             if (playerID == PlayerHandler.TestPlayerID) return;
             var saved = new ProtoPlayer { playerID = playerID, playerName = playerName, createdTicks = createdTimeStamp.Ticks, progress = progress.Save(),
                 passCode = passCode, researchCode = ResearchCode, excludedFromAnalysis = excludedFromAnalysis, gender = gender };
-            File.WriteAllBytes(DataStorage.Instance.GetPlayerGameFile(playerID, DataFileName).FullName, ProtoSerializer.SerializeProtoObject(saved));
+            ZalnenorSerializer.SerializeToBinaryFileAuto(saved, DataStorage.Instance.GetPlayerGameFile(playerID, DataFileName));
         }
 
         internal void DataChanged(DataChangeImportance importance)

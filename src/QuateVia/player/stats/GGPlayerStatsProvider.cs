@@ -1,6 +1,6 @@
 namespace QuateVia.player.stats
 {
-    /// <summary>Statistics of the GraphoGame profiles.</summary>
+    /// <summary>Statistics of the GG profiles.</summary>
     public class GGPlayerStatsProvider : IPlayerStatsProvider
     {
         public bool showCorrectPercentageSorting { get; set; }
