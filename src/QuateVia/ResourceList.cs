@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 namespace QuateVia
@@ -30,6 +32,15 @@ namespace QuateVia
         {
             TextAsset asset = Resources.Load<TextAsset>(ResourcePath(path));
             return asset != null ? asset.text : null;
+        }
+
+        /// <summary>
+        /// The data lines of a text resource, each split into its ';'-separated fields; blank lines
+        /// and lines starting with '#' are skipped. Null when there is no such resource.
+        /// </summary>
+        public List<string[]> GetDataLines(string path)
+        {
+            return GetText(path)?.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")).Select(l => l.Split(';')).ToList();
         }
 
         public Sprite GetSprite(string path)

@@ -28,11 +28,8 @@ namespace QuateVia.game
 
         CardsMap()
         {
-            foreach (string line in Resources.Load<TextAsset>(CardsFile).text.Split('\n'))
+            foreach (string[] f in ResourceList.Instance.GetDataLines(CardsFile))
             {
-                string l = line.Trim();
-                if (l.Length == 0 || l.StartsWith("#")) continue;
-                string[] f = l.Split(';');
                 var card = new CardInfo
                 {
                     prefabID = int.Parse(f[0]),

@@ -23,11 +23,8 @@ namespace QuateVia.game
 
         ColorsMap()
         {
-            foreach (string line in Resources.Load<TextAsset>(ColorsFile).text.Split('\n'))
+            foreach (string[] f in ResourceList.Instance.GetDataLines(ColorsFile))
             {
-                string l = line.Trim();
-                if (l.Length == 0 || l.StartsWith("#")) continue;
-                string[] f = l.Split(';');
                 int rgb = System.Convert.ToInt32(f[2], 16);
                 var color = new ColorCardInfo
                 {

@@ -24,25 +24,20 @@ namespace QuateVia.levels
         public static void CreateInstance()
         {
             Instance = new GameLevels();
-            string text = ResourceList.Instance.GetText(LevelsResourcePath);
-            if (text == null)
+            List<string[]> lines = ResourceList.Instance.GetDataLines(LevelsResourcePath);
+            if (lines == null)
             {
                 Debug.LogError("No levels file " + LevelsResourcePath);
                 return;
             }
-            foreach (string line in text.Split('\n'))
-            {
-                string l = line.Trim();
-                if (l.Length > 0 && !l.StartsWith("#")) Instance.levels.Add(ParseLevel(l));
-            }
+            foreach (string[] fields in lines) Instance.levels.Add(ParseLevel(fields));
         }
 
         /// <summary>
         /// A level with the defaults of its module and of the running game's profile.
         /// </summary>
-        private static GameLevel ParseLevel(string line)
+        private static GameLevel ParseLevel(string[] fields)
         {
-            string[] fields = line.Split(';');
             GameLevel level = new GameLevel(fields[0].Trim());
             level.settings.SetBaseSettings((IngameModule)Enum.Parse(typeof(IngameModule), fields[1].Trim()));
             level.settings.SetGameSettings(LaunchConfig.Instance.gameID);
