@@ -45,10 +45,6 @@ namespace Prime31.GoKitLite
         {
             return Add(trans, duration, t => { Vector3 from = trans.position, to = isRelative ? from + target : target; t.apply = f => trans.position = Vector3.LerpUnclamped(from, to, f); });
         }
-        public Tween localPositionTo(Transform trans, float duration, Vector3 target, bool isRelative)
-        {
-            return Add(trans, duration, t => { Vector3 from = trans.localPosition, to = isRelative ? from + target : target; t.apply = f => trans.localPosition = Vector3.LerpUnclamped(from, to, f); });
-        }
         /// <summary>Moves the Euler angles, so a relative (0, 0, 720) spins twice.</summary>
         public Tween rotationTo(Transform trans, float duration, Vector3 target, bool isRelative)
         {
@@ -92,8 +88,6 @@ namespace Prime31.GoKitLite
         {
             return Add(trans, duration, property.Begin);
         }
-
-        public bool isTweenActive(int id) { return tweens.Exists(t => t.id == id); }
         public void stopTween(int id) { stopTween(id, false); }
         public void stopTween(int id, bool bringToCompletion)
         {

@@ -13,20 +13,16 @@ namespace UnityEngine
             if (!ids.TryGetValue(name, out int id)) ids[name] = id = ids.Count + 1;
             return id;
         }
-        public static Shader Find(string name) { return new Shader { name = name }; }
     }
 
     public class MaterialPropertyBlock
     {
         internal readonly Dictionary<int, object> values = new Dictionary<int, object>();
         public void SetFloat(int id, float value) { values[id] = value; }
-        public void SetFloat(string name, float value) { SetFloat(Shader.PropertyToID(name), value); }
         public float GetFloat(int id) { return values.TryGetValue(id, out object v) && v is float f ? f : 0; }
         public float GetFloat(string name) { return GetFloat(Shader.PropertyToID(name)); }
         public void SetColor(int id, Color value) { values[id] = value; }
-        public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
         public Color GetColor(int id) { return values.TryGetValue(id, out object v) && v is Color c ? c : default(Color); }
-        public void Clear() { values.Clear(); }
         internal void CopyTo(MaterialPropertyBlock other) { other.values.Clear(); foreach (var p in values) other.values[p.Key] = p.Value; }
     }
 
@@ -38,15 +34,8 @@ namespace UnityEngine
         public Material(Material source) { shader = source.shader; name = source.name; color = source.color; renderQueue = source.renderQueue; foreach (var p in source.values) values[p.Key] = p.Value; }
         public Color color { get; set; } = Color.white;
         public int renderQueue { get; set; } = 2000;
-        public Texture mainTexture { get; set; }
-        public void SetFloat(int id, float value) { values[id] = value; }
-        public void SetFloat(string name, float value) { SetFloat(Shader.PropertyToID(name), value); }
-        public float GetFloat(int id) { return values.TryGetValue(id, out object v) && v is float f ? f : 0; }
-        public float GetFloat(string name) { return GetFloat(Shader.PropertyToID(name)); }
         public void SetColor(string name, Color value) { values[Shader.PropertyToID(name)] = value; }
         public Color GetColor(string name) { return values.TryGetValue(Shader.PropertyToID(name), out object v) && v is Color c ? c : default(Color); }
-        public void SetTexture(string name, Texture value) { values[Shader.PropertyToID(name)] = value; }
-        public bool HasProperty(string name) { return values.ContainsKey(Shader.PropertyToID(name)); }
     }
 
     public class Texture : Object
@@ -54,23 +43,20 @@ namespace UnityEngine
         public virtual int width { get; set; }
         public virtual int height { get; set; }
     }
-    public enum TextureFormat { ARGB32, RGB24, RGBA32 }
+    public enum TextureFormat { ARGB32}
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; name = ""; }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
         public void Apply() { }
-        public byte[] EncodeToPNG() { return new byte[0]; }
-        public bool LoadImage(byte[] data) { return data != null; }
         public void ReadPixels(Rect source, int destX, int destY) { }
     }
-    public enum RenderTextureFormat { ARGB32, Depth, Default }
+    public enum RenderTextureFormat { ARGB32}
     public class RenderTexture : Texture
     {
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { }
         public static RenderTexture active { get; set; }
-        public void Release() { }
     }
 
     public class Sprite : Object
@@ -83,19 +69,6 @@ namespace UnityEngine
         {
             return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture?.name ?? "" };
         }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return Create(texture, rect, pivot); }
-    }
-
-    public class Mesh : Object
-    {
-        public Vector3[] vertices { get; set; } = new Vector3[0];
-        public Bounds bounds { get; set; } = new Bounds(Vector3.zero, Vector3.one);
-        public int blendShapeCount { get; set; }
-    }
-    public class MeshFilter : Component
-    {
-        public Mesh mesh { get; set; } = new Mesh();
-        public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
     }
 
     public class Renderer : Component
@@ -103,9 +76,7 @@ namespace UnityEngine
         [NonSerialized] Material instanceMaterial;
         internal MaterialPropertyBlock block = new MaterialPropertyBlock();
         public bool enabled { get; set; } = true;
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
         public Material sharedMaterial { get; set; } = new Material((Shader)null);
-        public Material[] sharedMaterials { get { return new[] { sharedMaterial }; } set { sharedMaterial = value.Length > 0 ? value[0] : null; } }
 
         /// <summary>As in Unity, reading this gives a per-object copy of the shared material.</summary>
         public Material material
@@ -117,9 +88,6 @@ namespace UnityEngine
             }
             set { instanceMaterial = value; sharedMaterial = value; }
         }
-        public Material[] materials { get { return new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
         public void SetPropertyBlock(MaterialPropertyBlock properties) { properties.CopyTo(block); }
         public void GetPropertyBlock(MaterialPropertyBlock dest) { block.CopyTo(dest); }
@@ -129,28 +97,17 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-    }
-    public class LineRenderer : Renderer
-    {
-        public int positionCount { get; set; }
-        public void SetPosition(int index, Vector3 position) { }
     }
     public class SkinnedMeshRenderer : Renderer
     {
         readonly Dictionary<int, float> blendShapes = new Dictionary<int, float>();
-        public Mesh sharedMesh { get; set; } = new Mesh();
         public void SetBlendShapeWeight(int index, float value) { blendShapes[index] = value; }
         public float GetBlendShapeWeight(int index) { return blendShapes.TryGetValue(index, out float v) ? v : 0; }
     }
-
-    public enum LightType { Spot, Directional, Point, Area }
     public class Light : Behaviour
     {
         public float intensity { get; set; } = 1;
         public Color color { get; set; } = Color.white;
-        public float range { get; set; } = 10;
-        public LightType type { get; set; } = LightType.Directional;
     }
 
     /// <summary>The scene's lighting settings, as state.</summary>
@@ -158,8 +115,6 @@ namespace UnityEngine
     {
         public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f);
     }
-
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
     public class Camera : Behaviour
     {
         public static Camera main
@@ -174,14 +129,8 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5;
         public bool orthographic { get; set; }
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000;
-        public Color backgroundColor { get; set; }
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public int cullingMask { get; set; } = -1;
-        public float depth { get; set; }
         public RenderTexture targetTexture { get; set; }
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
         public float aspect { get { return (float)Screen.width / Screen.height; } }
         public void Render() { }
 
@@ -201,30 +150,21 @@ namespace UnityEngine
             return new Vector3((l.x / d / (2 * h * aspect) + 0.5f) * Screen.width, (l.y / d / (2 * h) + 0.5f) * Screen.height, l.z);
         }
         public Vector3 ScreenToWorldPoint(Vector3 p) { return ScreenPointToRay(p).GetPoint(p.z); }
-        public Vector3 WorldToViewportPoint(Vector3 w) { Vector3 s = WorldToScreenPoint(w); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
-        public Vector3 ViewportToWorldPoint(Vector3 v) { return ScreenToWorldPoint(new Vector3(v.x * Screen.width, v.y * Screen.height, v.z)); }
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceOverlay}
     public class Canvas : Behaviour
     {
         public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
         public Camera worldCamera { get; set; }
-        public float scaleFactor { get; set; } = 1;
-        public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
-        public Canvas rootCanvas { get { Canvas c = this; foreach (Canvas p in GetComponentsInParent<Canvas>()) c = p; return c; } }
         public static void ForceUpdateCanvases() { }
     }
     public class CanvasGroup : Behaviour
     {
         public float alpha { get; set; } = 1;
-        public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 
-    public enum AvatarIKGoal { LeftFoot, RightFoot, LeftHand, RightHand }
-    public enum HumanBodyBones { Hips, Head, LeftHand, RightHand, LeftFoot, RightFoot, Neck, Spine, Chest }
+    public enum AvatarIKGoal { LeftHand, RightHand }
 
     /// <summary>Stores its parameters, the state it was asked to play and the IK values it was given.</summary>
     public class Animator : Behaviour
@@ -232,9 +172,6 @@ namespace UnityEngine
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         readonly Dictionary<AvatarIKGoal, (Vector3 pos, Quaternion rot, float posWeight, float rotWeight)> ik = new Dictionary<AvatarIKGoal, (Vector3, Quaternion, float, float)>();
         public string playingState { get; private set; }
-        public float speed { get; set; } = 1;
-        public bool applyRootMotion { get; set; }
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public Vector3 lookAtPosition { get; private set; }
         public float lookAtWeight { get; private set; }
 
@@ -245,28 +182,17 @@ namespace UnityEngine
         public void SetFloat(int id, float value) { parameters[Name(id)] = value; }
         public float GetFloat(int id) { return GetFloat(Name(id)); }
         public void SetBool(int id, bool value) { parameters[Name(id)] = value; }
-        public void SetTrigger(int id) { parameters[Name(id)] = true; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { normalizedTime = Time.time % 1 }; }
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
-        public void SetFloat(string name, float value, float dampTime, float deltaTime) { parameters[name] = value; }
         public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) && v is float f ? f : 0; }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
         public void SetTrigger(string name) { parameters[name] = true; }
         public void ResetTrigger(string name) { parameters.Remove(name); }
-        public bool IsTriggerSet(string name) { return GetBool(name); }
-        public void Play(string stateName) { playingState = stateName; }
-        public void Play(string stateName, int layer) { playingState = stateName; }
         public void Play(string stateName, int layer, float normalizedTime) { playingState = stateName; }
         public void CrossFade(string stateName, float duration) { playingState = stateName; }
-        public void Rebind() { parameters.Clear(); }
-        public Transform GetBoneTransform(HumanBodyBones bone) { return transform; }
 
         public void SetLookAtPosition(Vector3 position) { lookAtPosition = position; }
         public void SetLookAtWeight(float weight) { lookAtWeight = weight; }
-        public void SetLookAtWeight(float weight, float bodyWeight, float headWeight = 1, float eyesWeight = 0, float clampWeight = 0.5f) { lookAtWeight = weight; }
         (Vector3 pos, Quaternion rot, float posWeight, float rotWeight) IkValue(AvatarIKGoal g) { return ik.TryGetValue(g, out var v) ? v : (Vector3.zero, Quaternion.identity, 0f, 0f); }
         public void SetIKPosition(AvatarIKGoal goal, Vector3 p) { var v = IkValue(goal); v.pos = p; ik[goal] = v; }
         public void SetIKRotation(AvatarIKGoal goal, Quaternion r) { var v = IkValue(goal); v.rot = r; ik[goal] = v; }
@@ -280,17 +206,15 @@ namespace UnityEngine
     public class RuntimeAnimatorController : Object { }
     public struct AnimatorStateInfo { public float normalizedTime; }
 
-    public class AnimationClip : Object { public float length { get; set; } = 1; }
+    public class AnimationClip : Object { }
     public class Animation : Behaviour
     {
         public AnimationClip clip { get; set; }
-        public bool isPlaying { get { return playCount > 0 && Time.time < playedAt + (clip?.length ?? 1); } }
         public int playCount { get; private set; }
         public string lastPlayed { get; private set; }
         float playedAt;
         public bool Play() { return Play(clip?.name); }
         public bool Play(string animation) { playCount++; lastPlayed = animation; playedAt = Time.time; return true; }
-        public void Stop() { playedAt = float.NegativeInfinity; }
     }
 
     public class AudioClip : Object
@@ -313,17 +237,12 @@ namespace UnityEngine
         public float volume { get; set; } = 1;
         public float pitch { get; set; } = 1;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
-        public float spatialBlend { get; set; }
         public int playCount { get; private set; }
         public bool isPlaying { get { return clip != null && (loop ? startedAt > float.NegativeInfinity : Time.time < startedAt + clip.length / Math.Max(Math.Abs(pitch), 0.01f)); } }
         public float time { get { return isPlaying ? Time.time - startedAt : 0; } set { startedAt = Time.time - value; } }
         public void Play() { startedAt = Time.time; playCount++; }
-        public void Play(ulong delay) { Play(); }
         public void PlayDelayed(float delay) { startedAt = Time.time + delay; playCount++; }
         public void PlayOneShot(AudioClip oneShot) { playCount++; }
-        public void PlayOneShot(AudioClip oneShot, float volumeScale) { playCount++; }
         float pausedAt = float.NaN;
         public void Stop() { startedAt = float.NegativeInfinity; pausedAt = float.NaN; }
         /// <summary>Stops, keeping the play position for UnPause.</summary>
@@ -352,20 +271,16 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         internal float startSizeMultiplier = 1, startSpeedMultiplier = 1, gravityModifierMultiplier = 1, startLifetimeMultiplier = 1;
-        internal MinMaxCurve startLifetime = 5, startSize = 1, startSpeed = 5;
+        internal MinMaxCurve startLifetime = 5;
         internal MinMaxGradient startColor = Color.white;
-        internal float duration = 5;
         internal int maxParticles = 1000;
-        internal bool loop = true, noiseEnabled;
+        internal bool noiseEnabled;
         internal float octaveMultiplier = 1, strengthMultiplier = 1;
         bool playing;
         public int emitted { get; private set; }
-        public int particleCount { get { return emitted; } }
         public bool isPlaying { get { return playing; } }
-        public bool isStopped { get { return !playing; } }
         public MainModule main { get { return new MainModule(this); } }
         public NoiseModule noise { get { return new NoiseModule(this); } }
-        public EmissionModule emission { get { return new EmissionModule(this); } }
         public void Play() { Play(true); }
         public void Play(bool withChildren)
         {
@@ -378,18 +293,7 @@ namespace UnityEngine
             playing = false;
             if (withChildren) foreach (ParticleSystem child in GetComponentsInChildren<ParticleSystem>()) child.playing = false;
         }
-        public void Clear() { emitted = 0; }
         public void Emit(int count) { emitted += count; }
-        public void Emit(EmitParams emitParams, int count) { emitted += count; }
-
-        public struct EmitParams
-        {
-            public Vector3 position { get; set; }
-            public Vector3 velocity { get; set; }
-            public Color32 startColor { get; set; }
-            public float startSize { get; set; }
-            public float startLifetime { get; set; }
-        }
         public struct MainModule
         {
             readonly ParticleSystem ps;
@@ -399,11 +303,7 @@ namespace UnityEngine
             public float gravityModifierMultiplier { get { return ps.gravityModifierMultiplier; } set { ps.gravityModifierMultiplier = value; } }
             public float startLifetimeMultiplier { get { return ps.startLifetimeMultiplier; } set { ps.startLifetimeMultiplier = value; } }
             public MinMaxCurve startLifetime { get { return ps.startLifetime; } set { ps.startLifetime = value; } }
-            public MinMaxCurve startSize { get { return ps.startSize; } set { ps.startSize = value; } }
-            public MinMaxCurve startSpeed { get { return ps.startSpeed; } set { ps.startSpeed = value; } }
             public MinMaxGradient startColor { get { return ps.startColor; } set { ps.startColor = value; } }
-            public float duration { get { return ps.duration; } set { ps.duration = value; } }
-            public bool loop { get { return ps.loop; } set { ps.loop = value; } }
             public int maxParticles { get { return ps.maxParticles; } set { ps.maxParticles = value; } }
         }
         public struct NoiseModule
@@ -413,12 +313,6 @@ namespace UnityEngine
             public bool enabled { get { return ps.noiseEnabled; } set { ps.noiseEnabled = value; } }
             public float octaveMultiplier { get { return ps.octaveMultiplier; } set { ps.octaveMultiplier = value; } }
             public float strengthMultiplier { get { return ps.strengthMultiplier; } set { ps.strengthMultiplier = value; } }
-        }
-        public struct EmissionModule
-        {
-            readonly ParticleSystem ps;
-            internal EmissionModule(ParticleSystem ps) { this.ps = ps; }
-            public bool enabled { get; set; }
         }
     }
     public class ParticleSystemRenderer : Renderer { }

@@ -10,13 +10,6 @@ namespace UnityEngine.SceneManagement
         public Scene(string name) { this.name = name ?? ""; }
         public string name { get; }
         public bool isLoaded { get { string n = name; return Host.loadedScenes.Contains(n); } }
-        public bool IsValid() { return !string.IsNullOrEmpty(name); }
-        public int buildIndex { get { string n = name; return Host.loadedScenes.IndexOf(n); } }
-        public GameObject[] GetRootGameObjects()
-        {
-            string n = name;
-            return Host.SceneObjects().Where(g => g.transform.parent == null && g.sceneName == n).ToArray();
-        }
         public static bool operator ==(Scene a, Scene b) { return a.name == b.name; }
         public static bool operator !=(Scene a, Scene b) { return a.name != b.name; }
         public override bool Equals(object o) { return o is Scene s && s == this; }
@@ -26,14 +19,8 @@ namespace UnityEngine.SceneManagement
     /// <summary>A load is carried out at the end of the frame, as Unity does; the host builds the scene.</summary>
     public static class SceneManager
     {
-        public static int sceneCount { get { return Host.loadedScenes.Count; } }
-        public static Scene GetActiveScene() { return new Scene(Host.activeScene); }
-        public static bool SetActiveScene(Scene scene) { if (!scene.isLoaded) return false; Host.activeScene = scene.name; return true; }
-        public static Scene GetSceneAt(int index) { return new Scene(Host.loadedScenes[index]); }
         public static Scene GetSceneByName(string name) { return new Scene(Host.loadedScenes.Contains(name) ? name : null); }
         public static void LoadScene(string sceneName) { Host.QueueScene(sceneName, LoadSceneMode.Single); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { Host.QueueScene(sceneName, mode); }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return Host.QueueScene(sceneName, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return Host.QueueScene(sceneName, mode); }
         public static AsyncOperation UnloadSceneAsync(string sceneName) { Host.UnloadScene(sceneName); return new AsyncOperation(); }
         public static AsyncOperation UnloadSceneAsync(Scene scene) { return UnloadSceneAsync(scene.name); }
@@ -42,5 +29,5 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+    public enum ShadowCastingMode { }
 }

@@ -10,9 +10,6 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public enum TextAlignmentOptions { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight, Midline, Justified }
-    [Flags] public enum FontStyles { Normal = 0, Bold = 1, Italic = 2, Underline = 4, LowerCase = 8, UpperCase = 16, SmallCaps = 32 }
-    public class TMP_FontAsset : ScriptableObject { }
 
     public struct TMP_LinkInfo
     {
@@ -20,7 +17,6 @@ namespace TMPro
         public int linkIdFirstCharacterIndex, linkIdLength, linkTextfirstCharacterIndex, linkTextLength;
         internal string id, linkText;
         public string GetLinkID() { return id; }
-        public string GetLinkText() { return linkText; }
     }
 
     public class TMP_TextInfo
@@ -28,7 +24,6 @@ namespace TMPro
         public TMP_LinkInfo[] linkInfo = new TMP_LinkInfo[0];
         public int linkCount;
         public int characterCount;
-        public int lineCount;
         public TMP_Text textComponent;
     }
 
@@ -40,22 +35,11 @@ namespace TMPro
 
         public virtual string text { get { return raw; } set { raw = value ?? ""; info = null; } }
         public float fontSize { get; set; } = 36;
-        public FontStyles fontStyle { get; set; }
-        public TextAlignmentOptions alignment { get; set; }
-        public TMP_FontAsset font { get; set; }
-        public bool enableWordWrapping { get; set; } = true;
-        public bool richText { get; set; } = true;
-        public Color faceColor { get { return color; } set { color = value; } }
-        public string GetParsedText() { return TextInfo.characterCount >= 0 ? Parse(out _) : ""; }
-        public void SetText(string value) { text = value; }
         /// <summary>Puts the number in for {0}, or {0:d} with d decimals.</summary>
         public void SetText(string format, float arg0)
         {
             text = System.Text.RegularExpressions.Regex.Replace(format, @"\{0(?::(\d))?\}", m => arg0.ToString("F" + (m.Groups[1].Success ? m.Groups[1].Value : "0"), System.Globalization.CultureInfo.InvariantCulture));
         }
-        public void ForceMeshUpdate() { info = null; }
-        public float preferredWidth { get { return GetParsedText().Length * CellWidth; } }
-        public float preferredHeight { get { return LineHeight; } }
 
         internal float CellWidth { get { return fontSize * 0.5f; } }
         internal float LineHeight { get { return fontSize; } }
@@ -128,7 +112,6 @@ namespace TMPro
     }
 
     public class TextMeshProUGUI : TMP_Text { }
-    public class TextMeshPro : TMP_Text { }
 
     public static class TMP_TextUtilities
     {
@@ -144,36 +127,5 @@ namespace TMPro
                     return i;
             return -1;
         }
-    }
-
-    public class TMP_InputField : Selectable
-    {
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
-        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
-        public SubmitEvent onEndEdit = new SubmitEvent();
-        public SubmitEvent onSubmit = new SubmitEvent();
-        public OnChangeEvent onValueChanged = new OnChangeEvent();
-        string current = "";
-        public string text { get { return current; } set { value = value ?? ""; if (value != current) { current = value; onValueChanged.Invoke(value); } } }
-        public TMP_Text textComponent { get; set; }
-        public Graphic placeholder { get; set; }
-        public int characterLimit { get; set; }
-        public bool isFocused { get; set; }
-        public void ActivateInputField() { isFocused = true; }
-        public void DeactivateInputField() { isFocused = false; }
-        public void Select() { isFocused = true; }
-    }
-
-    public class TMP_Dropdown : Selectable
-    {
-        [Serializable] public class DropdownEvent : UnityEvent<int> { }
-        public class OptionData { public string text; public OptionData(string text) { this.text = text; } }
-        public DropdownEvent onValueChanged = new DropdownEvent();
-        public List<OptionData> options = new List<OptionData>();
-        int current;
-        public int value { get { return current; } set { if (value != current) { current = value; onValueChanged.Invoke(value); } } }
-        public void ClearOptions() { options.Clear(); }
-        public void AddOptions(List<string> items) { foreach (string s in items) options.Add(new OptionData(s)); }
-        public void RefreshShownValue() { }
     }
 }
