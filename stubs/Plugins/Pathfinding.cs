@@ -12,7 +12,6 @@ namespace Pathfinding
     public class GraphNode
     {
         public bool Walkable = true;
-        public Vector3 position;
     }
 
     public struct NNInfo
@@ -49,7 +48,7 @@ namespace Pathfinding
         {
             RaycastHit hit;
             if (Physics.Raycast(position + Vector3.up * 1000, Vector3.down, out hit, 2000, LayerMask.GetMask("Terrain"))) position = hit.point;
-            return new NNInfo { node = new GraphNode { position = position }, clampedPosition = position };
+            return new NNInfo { node = new GraphNode(), clampedPosition = position };
         }
     }
 

@@ -161,7 +161,6 @@ namespace UnityEngine
         internal readonly MonoBehaviour owner;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
-        internal string methodName;
         object waitingFor;
         float resumeAt;
         int resumeFrame;
@@ -170,7 +169,6 @@ namespace UnityEngine
         {
             this.owner = owner;
             stack.Push(routine);
-            methodName = routine.GetType().Name.Split('>')[0].TrimStart('<');
         }
 
         /// <summary>True when the thing it waits for lets it go on in this phase of the frame.</summary>
@@ -181,9 +179,7 @@ namespace UnityEngine
             {
                 case WaitForEndOfFrame _: return endOfFrame;
                 case WaitForSeconds w: return !endOfFrame && Time.time >= resumeAt - 1e-5f;
-                case WaitForSecondsRealtime w: return !endOfFrame && Time.realtimeSinceStartup >= resumeAt - 1e-5f;
                 case Coroutine c: return !endOfFrame && c.done;
-                case CustomYieldInstruction y: return !endOfFrame && !y.keepWaiting;
                 case AsyncOperation a: return !endOfFrame && a.isDone;
                 default: return !endOfFrame && Time.frameCount > resumeFrame;
             }
@@ -214,8 +210,6 @@ namespace UnityEngine
                     waitingFor = y;
                     resumeFrame = Time.frameCount;
                     if (y is WaitForSeconds w) resumeAt = Time.time + w.seconds;
-                    if (y is WaitForSecondsRealtime wr) resumeAt = Time.realtimeSinceStartup + wr.waitTime;
-                    if (y is CustomYieldInstruction cy && !cy.keepWaiting) continue;
                     if (y is Coroutine co && co.done) continue;
                     return;
                 }
@@ -236,19 +230,7 @@ namespace UnityEngine
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        public float waitTime { get; set; }
-        public override bool keepWaiting { get { return false; } }
-    }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public void Reset() { }
-    }
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; } = true;

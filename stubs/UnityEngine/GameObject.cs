@@ -15,7 +15,6 @@ namespace UnityEngine
         internal string sceneName;
         Transform transformComponent;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
         public GameObject(string name, params Type[] components) : this(name, false)
         {
@@ -151,17 +150,14 @@ namespace UnityEngine
             return Host.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
         public static GameObject FindGameObjectWithTag(string tag) { return Host.SceneObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy); }
-        public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
+        public void SendMessageUpwards(string methodName)
         {
             bool received = false;
             for (Transform t = transform; t != null; t = t.parent)
                 foreach (Component c in t.gameObject.components.ToList())
-                    if (c is MonoBehaviour mb) received |= Messages.Send(mb, methodName, value);
-            if (!received && options == SendMessageOptions.RequireReceiver)
+                    if (c is MonoBehaviour mb) received |= Messages.Send(mb, methodName);
+            if (!received)
                 Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
         }
     }
-
-    public enum SendMessageOptions { RequireReceiver}
 }

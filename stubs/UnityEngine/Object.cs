@@ -9,7 +9,7 @@ using System.Reflection;
 namespace UnityEngine
 {
     [Flags]
-    public enum HideFlags { HideInHierarchy = 1}
+    public enum HideFlags { HideInHierarchy = 1 }
 
     public class Object
     {

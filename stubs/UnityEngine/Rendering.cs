@@ -43,7 +43,7 @@ namespace UnityEngine
         public virtual int width { get; set; }
         public virtual int height { get; set; }
     }
-    public enum TextureFormat { ARGB32}
+    public enum TextureFormat { ARGB32 }
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; name = ""; }
@@ -51,7 +51,7 @@ namespace UnityEngine
         public void Apply() { }
         public void ReadPixels(Rect source, int destX, int destY) { }
     }
-    public enum RenderTextureFormat { ARGB32}
+    public enum RenderTextureFormat { ARGB32 }
     public class RenderTexture : Texture
     {
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
@@ -61,13 +61,11 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
         public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / 100f, rect.height / 100f, 0)); } }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture?.name ?? "" };
+            return new Sprite { rect = rect, name = texture?.name ?? "" };
         }
     }
 
@@ -152,7 +150,7 @@ namespace UnityEngine
         public Vector3 ScreenToWorldPoint(Vector3 p) { return ScreenPointToRay(p).GetPoint(p.z); }
     }
 
-    public enum RenderMode { ScreenSpaceOverlay}
+    public enum RenderMode { ScreenSpaceOverlay }
     public class Canvas : Behaviour
     {
         public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
@@ -211,21 +209,16 @@ namespace UnityEngine
     {
         public AnimationClip clip { get; set; }
         public int playCount { get; private set; }
-        public string lastPlayed { get; private set; }
-        float playedAt;
         public bool Play() { return Play(clip?.name); }
-        public bool Play(string animation) { playCount++; lastPlayed = animation; playedAt = Time.time; return true; }
+        public bool Play(string animation) { playCount++; return true; }
     }
 
     public class AudioClip : Object
     {
         public float length { get; private set; }
-        public int samples { get; private set; }
-        public int channels { get; private set; } = 1;
-        public int frequency { get; private set; } = 44100;
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = (float)lengthSamples / frequency };
+            return new AudioClip { name = name, length = (float)lengthSamples / frequency };
         }
     }
 

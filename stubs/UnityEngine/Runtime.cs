@@ -85,24 +85,20 @@ namespace UnityEngine
         public static void OpenURL(string url) { openedURLs.Add(url); Debug.Log("OpenURL " + url); }
         public static void Quit() { quitRequested = true; Debug.Log("Application.Quit"); }
     }
-    public enum NetworkReachability { NotReachable}
+    public enum NetworkReachability { NotReachable }
 
     public static class Screen
     {
         public static int width { get; set; } = 1920;
         public static int height { get; set; } = 1080;
-        public static bool fullScreen { get; set; }
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+        public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
     }
 
-    public enum KeyCode { }
-
-    /// <summary>Input as the host sets it: the mouse position, and buttons and keys held or pressed this frame.</summary>
+    /// <summary>Input as the host sets it: the mouse position, and buttons held or pressed this frame.</summary>
     public static class Input
     {
         public static Vector3 mousePosition { get; set; }
         static readonly HashSet<int> held = new HashSet<int>(), down = new HashSet<int>(), up = new HashSet<int>();
-        static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
 
         /// <summary>The host presses (true) or releases (false) a mouse button for the next frame.</summary>
         public static void SetMouseButton(int button, bool pressed)
@@ -110,8 +106,8 @@ namespace UnityEngine
             if (pressed) { held.Add(button); down.Add(button); }
             else { held.Remove(button); up.Add(button); }
         }
-        internal static void EndFrame() { down.Clear(); up.Clear(); keysDown.Clear(); }
-        internal static void Reset() { EndFrame(); held.Clear(); keysHeld.Clear(); mousePosition = Vector3.zero; }
+        internal static void EndFrame() { down.Clear(); up.Clear(); }
+        internal static void Reset() { EndFrame(); held.Clear(); mousePosition = Vector3.zero; }
 
         public static bool GetMouseButton(int button) { return held.Contains(button); }
         public static bool GetMouseButtonDown(int button) { return down.Contains(button); }
@@ -198,7 +194,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] data;
-        public TextAsset() : this("") { }
         public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text); }
         internal TextAsset(byte[] bytes) { data = bytes; }
         public string text { get { return Encoding.UTF8.GetString(data); } }

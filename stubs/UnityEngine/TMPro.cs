@@ -10,21 +10,16 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-
     public struct TMP_LinkInfo
     {
-        public TMP_Text textComponent;
-        public int linkIdFirstCharacterIndex, linkIdLength, linkTextfirstCharacterIndex, linkTextLength;
-        internal string id, linkText;
+        public int linkTextfirstCharacterIndex, linkTextLength;
+        internal string id;
         public string GetLinkID() { return id; }
     }
 
     public class TMP_TextInfo
     {
         public TMP_LinkInfo[] linkInfo = new TMP_LinkInfo[0];
-        public int linkCount;
-        public int characterCount;
-        public TMP_Text textComponent;
     }
 
     public class TMP_Text : MaskableGraphic
@@ -55,8 +50,7 @@ namespace TMPro
             {
                 if (info != null) return info;
                 Parse(out List<TMP_LinkInfo> links);
-                info = new TMP_TextInfo { textComponent = this, linkInfo = links.ToArray(), linkCount = links.Count };
-                info.characterCount = Parse(out _).Length;
+                info = new TMP_TextInfo { linkInfo = links.ToArray() };
                 return info;
             }
         }
@@ -76,13 +70,12 @@ namespace TMPro
                 if (m.Groups[2].Value != "link") continue;
                 if (m.Groups[1].Value == "")
                 {
-                    open = new TMP_LinkInfo { textComponent = this, id = m.Groups[3].Value, linkIdFirstCharacterIndex = m.Index + 6, linkIdLength = m.Groups[3].Length, linkTextfirstCharacterIndex = visible.Length };
+                    open = new TMP_LinkInfo { id = m.Groups[3].Value, linkTextfirstCharacterIndex = visible.Length };
                     inLink = true;
                 }
                 else if (inLink)
                 {
                     open.linkTextLength = visible.Length - open.linkTextfirstCharacterIndex;
-                    open.linkText = visible.ToString(open.linkTextfirstCharacterIndex, open.linkTextLength);
                     links.Add(open);
                     inLink = false;
                 }

@@ -6,7 +6,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-
     public class Transform : Component, IEnumerable
     {
         internal readonly List<Transform> children = new List<Transform>();

@@ -61,7 +61,7 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left}
+        public enum InputButton { Left }
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position { get; set; }
         public InputButton button { get; set; }
@@ -163,11 +163,10 @@ namespace UnityEngine.UI
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
         Vector2 position = new Vector2(0, 1);
         public RectTransform content { get; set; }
-        public Vector2 velocity { get; set; }
         public Vector2 normalizedPosition { get { return position; } set { if (value != position) { position = value; onValueChanged.Invoke(value); } } }
         public float horizontalNormalizedPosition { get { return position.x; } set { normalizedPosition = new Vector2(value, position.y); } }
         public float verticalNormalizedPosition { get { return position.y; } set { normalizedPosition = new Vector2(position.x, value); } }
-        public void StopMovement() { velocity = Vector2.zero; }
+        public void StopMovement() { }
     }
 
     public abstract class LayoutGroup : UIBehaviour
