@@ -1,4 +1,4 @@
-// Stand-in for Unity's math types: Vector2/3/4, Quaternion, Mathf, Color, Color32, Rect, Bounds,
+// Stand-in for Unity's math types: Vector2/3, Quaternion, Mathf, Color, Color32, Rect, Bounds,
 // Ray. Real arithmetic.
 using System;
 

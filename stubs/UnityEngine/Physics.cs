@@ -1,5 +1,5 @@
 // Stand-in for Unity physics: colliders are boxes (their bounds), and Physics.Raycast hits the
-// colliders' bounds and nothing else. Rigidbody and CharacterController keep state.
+// colliders' bounds and nothing else. Rigidbody keeps state.
 using System.Linq;
 
 namespace UnityEngine
@@ -33,9 +33,7 @@ namespace UnityEngine
         public Vector3 size { get; set; } = Vector3.one;
         public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(transform.lossyScale, size)); } }
     }
-    public class CharacterController : Collider
-    {
-    }
+    public class CharacterController : Collider { }
 
     public class Rigidbody : Component
     {

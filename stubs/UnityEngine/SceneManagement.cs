@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.SceneManagement: scenes are built by the host's scene table when loaded.
-using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {

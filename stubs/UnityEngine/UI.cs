@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Events, UnityEngine.EventSystems and UnityEngine.UI: events and their
 // listeners, the pointer and drag interfaces, and the UI components as state (Button.onClick and
-// interactable, Image.sprite, text, sliders, scroll positions, layout values); a grid layout places
+// interactable, Image.sprite, sliders, scroll positions, layout values); a grid layout places
 // its children in its cells.
 using System;
 using System.Collections.Generic;
@@ -43,16 +43,11 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
-    public interface IEventSystemHandler { }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { }
-    public interface IPointerEnterHandler : IEventSystemHandler { }
-    public interface IPointerExitHandler : IEventSystemHandler { }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-    public interface ISubmitHandler : IEventSystemHandler { }
+    public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IBeginDragHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler { void OnEndDrag(PointerEventData eventData); }
 
     public class BaseEventData
     {
@@ -97,23 +92,20 @@ namespace UnityEngine.UI
         public virtual Color color { get; set; } = Color.white;
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
     }
-    public abstract class MaskableGraphic : Graphic
-    {
-    }
 
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public Sprite sprite { get; set; }
     }
 
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
+    public class Selectable : UIBehaviour, IPointerDownHandler
     {
         public bool interactable { get; set; } = true;
         public virtual bool IsInteractable() { return interactable && isActiveAndEnabled; }
         public virtual void OnPointerDown(PointerEventData eventData) { }
     }
 
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Button : Selectable, IPointerClickHandler
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
@@ -207,17 +199,12 @@ namespace UnityEngine.UI
             }
         }
     }
-    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
-    {
-    }
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+    public class HorizontalLayoutGroup : LayoutGroup { }
     public class LayoutElement : UIBehaviour
     {
         public float preferredWidth { get; set; } = -1;
     }
-    public class ContentSizeFitter : UIBehaviour
-    {
-    }
+    public class ContentSizeFitter : UIBehaviour { }
     public class GraphicRaycaster : UIBehaviour { }
 
     public static class LayoutRebuilder
