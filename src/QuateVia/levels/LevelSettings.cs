@@ -29,20 +29,39 @@ namespace QuateVia.levels
         {
             public IngameModule gameModule;
             public int maxItemsOnScreen;
-            private readonly Dictionary<Enum, object> moduleParams = new Dictionary<Enum, object>();
+            private readonly Params moduleParams = new Params();
 
             public void AddModuleParam<T>(Enum key, T value)
             {
-                moduleParams[key] = value;
+                moduleParams.Add(key, value);
+            }
+
+            public T GetModuleParam<T>(Enum key, T defaultValue)
+            {
+                return moduleParams.Get(key, defaultValue);
+            }
+        }
+
+        /// <summary>
+        /// Parameters under the enum keys of the modules and adaptations.
+        /// </summary>
+        private class Params
+        {
+            private readonly Dictionary<Enum, object> values = new Dictionary<Enum, object>();
+
+            public void Add<T>(Enum key, T value)
+            {
+                values[key] = value;
             }
 
             /// <summary>
-            /// The stored value, or defaultValue when none of type T is stored.
+            /// The stored value (the very object for reference types), or defaultValue when none
+            /// of type T is stored.
             /// </summary>
-            public T GetModuleParam<T>(Enum key, T defaultValue)
+            public T Get<T>(Enum key, T defaultValue)
             {
                 object value;
-                return moduleParams.TryGetValue(key, out value) && value is T ? (T)value : defaultValue;
+                return values.TryGetValue(key, out value) && value is T ? (T)value : defaultValue;
             }
         }
 
@@ -65,21 +84,16 @@ namespace QuateVia.levels
             public int maximumTrialCount;
             public int practiceTrialsInBeginning;
             public bool CountOnlyCorrectTrialsForLevelEnding;
-            private readonly Dictionary<Enum, object> adaptationParams = new Dictionary<Enum, object>();
+            private readonly Params adaptationParams = new Params();
 
             public void AddAdaptationParam<T>(Enum key, T value)
             {
-                adaptationParams[key] = value;
+                adaptationParams.Add(key, value);
             }
 
-            /// <summary>
-            /// The stored value (the very object for reference types), or defaultValue when none
-            /// of type T is stored.
-            /// </summary>
             public T GetAdaptationParam<T>(Enum key, T defaultValue)
             {
-                object value;
-                return adaptationParams.TryGetValue(key, out value) && value is T ? (T)value : defaultValue;
+                return adaptationParams.Get(key, defaultValue);
             }
         }
 
