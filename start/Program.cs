@@ -12,7 +12,8 @@ namespace QuateVia.Start
     /// calls that public method on the active component of that type, then frames run on.
     /// `wait SECONDS` runs frames for that long; `show` lists the active objects; `level NAME` starts
     /// that level of the levels file; `tap THING` clicks the active object of that name, text or
-    /// sprite, and `drag THING THING` drags the first onto the second. End of input quits.
+    /// sprite, `drag THING THING` drags the first onto the second, and `type FIELD TEXT` sets the active
+    /// input field of that name. End of input quits.
     /// </summary>
     public static class Program
     {
@@ -36,10 +37,11 @@ namespace QuateVia.Start
                 else if (words[0] == "level") { StartLevel(line.Substring(5).Trim()); Host.Run(0.5f, FrameTime); }
                 else if (words[0] == "tap" && words.Length == 2) { Tap(words[1]); Host.Run(0.5f, FrameTime); }
                 else if (words[0] == "drag" && words.Length == 3) { Drag(words[1], words[2]); Host.Run(0.5f, FrameTime); }
+                else if (words[0] == "type" && words.Length >= 2) Type(words[1], string.Join(" ", words.Skip(2)));
                 else { Click(words); Host.Run(0.5f, FrameTime); }
             }
             Application.Quit();
-            return 0;
+            return Environment.ExitCode;
         }
 
         /// <summary>Prints the active objects, each under its parent, with its components and text.</summary>
@@ -94,6 +96,14 @@ namespace QuateVia.Start
             Input.SetMouseButton(0, true);
             Host.Frame(FrameTime);
             Input.SetMouseButton(0, false);
+        }
+
+        /// <summary>Types the text into the active input field of that name.</summary>
+        static void Type(string field, string text)
+        {
+            TMPro.TMP_InputField input = UnityEngine.Object.FindObjectsOfType<TMPro.TMP_InputField>().FirstOrDefault(f => f.name == field);
+            if (input == null) Console.WriteLine("No active input field " + field);
+            else input.text = text;
         }
 
         /// <summary>Presses on the first thing, drags it with the pointer onto the second and lets go.</summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using QuateVia.avatar;
+using QuateVia.connection;
 using QuateVia.game;
 using QuateVia.ingame;
 using QuateVia.login;
@@ -58,6 +59,7 @@ namespace QuateVia.Start
         /// <summary>What a scene or prefab holds beyond its component's own fields.</summary>
         static readonly Dictionary<string, Action<Component>> sceneContents = new Dictionary<string, Action<Component>>
         {
+            { nameof(SceneName.Login), c => Host.Build(typeof(UserLogin), "userLogin", ((LoginScreen)c).loginUserGroup.transform) },
             { nameof(SceneName.PlayerSelector), c => PlayerSelectorScene((PlayerSelector)c) },
             { nameof(SceneName.Menu), LevelSelectorScene },
             { nameof(SceneName.TempleGame), c => TempleGameScene((TempleGame)c) },
@@ -127,19 +129,20 @@ namespace QuateVia.Start
             selector.gameObject.AddComponent<GameWorldState>();
         }
 
-        /// <summary>Builds the first scene, the menu manager and the game's start component for the given game ID
-        /// (a name or number; EkapeliRibbit when none is given).</summary>
+        /// <summary>Builds the first scene, the menu manager and the game's start component with the connection
+        /// check for the given game ID (a name or number; EkapeliRibbit when none is given).</summary>
         public static void StartGame(string gameID)
         {
             GameID id = GameID.EkapeliRibbit;
             if (gameID != null && !Enum.TryParse(gameID, true, out id))
             {
                 Debug.LogError("Unknown game ID " + gameID + "; known: " + string.Join(", ", Enum.GetNames(typeof(GameID))));
+                Environment.ExitCode = 1;
                 Application.Quit();
                 return;
             }
             Host.Build(typeof(MenuManager), "MenuManager");
-            Host.Build(typeof(Ekapeli), "Game", null, c => ((Ekapeli)c).gameID = id);
+            Host.Build(typeof(Ekapeli), "Game", null, c => { ((Ekapeli)c).gameID = id; c.gameObject.AddComponent<CheckConnection>(); });
         }
 
         public static bool BuildScene(string name)

@@ -1,6 +1,7 @@
 // Stands in for the game's sign-in server (AuthServer). It never connects: every call answers
 // NoConnection, so the game takes its offline paths.
 using System;
+using QuateVia.user;
 
 namespace QuateVia.connection
 {
@@ -16,6 +17,12 @@ namespace QuateVia.connection
         public void CheckPassword(string userName, string password, Action<ZalnenorStatusCode> callback)
         {
             callback(ZalnenorStatusCode.NoConnection);
+        }
+
+        /// <summary>Signs the user in and answers with the user; answers NoConnection.</summary>
+        public void Login(string userName, string password, Action<ZalnenorStatusCode, User> callback)
+        {
+            callback(ZalnenorStatusCode.NoConnection, null);
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for TextMesh Pro: text components as state, <link> tags parsed into textInfo, and a
+// Stand-in for TextMesh Pro: text components and input fields as state, <link> tags parsed into textInfo, and a
 // plain fixed-grid layout (one cell per visible character) so a point can be hit-tested.
 using System;
 using System.Collections.Generic;
@@ -104,6 +104,11 @@ namespace TMPro
     }
 
     public class TextMeshProUGUI : TMP_Text { }
+
+    public class TMP_InputField : Selectable
+    {
+        public string text { get; set; } = "";
+    }
 
     public static class TMP_TextUtilities
     {

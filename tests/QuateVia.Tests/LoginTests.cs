@@ -79,6 +79,25 @@ namespace QuateVia.Tests
         }
 
         [Fact]
+        public void SignInRefusesAnEmptyFieldAndAnswersNoConnection()
+        {
+            StartGame(GameID.EkapeliRibbit);
+            UserLogin form = Object.FindObjectOfType<UserLogin>();
+            form.userNameField.text = "teacher";
+            form.Login();
+            MessageDialog error = Object.FindObjectOfType<MessageDialog>();
+            Assert.Equal("Type your user name and password.", error.messageText.text);
+            error.Answer(true);
+            Host.Frame();
+
+            form.passwordField.text = "secret";
+            form.Login();
+            Assert.Equal("The sign-in failed:\nNoConnection", Object.FindObjectOfType<MessageDialog>().messageText.text);
+            Assert.True(UserHandler.Instance.CurrentUser.isLocal);
+            Assert.Equal(new[] { "Login" }, loadedScenes);
+        }
+
+        [Fact]
         public void ManageLoginsOpensOnlyWhenThePasswordCheckIsOK()
         {
             StartGame(GameID.EkapeliRibbit);

@@ -135,6 +135,15 @@ namespace QuateVia.Tests
         }
 
         [Fact]
+        public void APlayerPickedUnderALadderProfileOpensTheIslands()
+        {
+            StartGame(GameID.SARA);
+            SaveGroup(SavePlayer(1, "Anna"));
+            Card(Open(), "Anna").OnClick();
+            RunUntil(() => loadedScenes.Last() == "Menu");
+        }
+
+        [Fact]
         public void ADeletedPlayersCardGoesAway()
         {
             StartGame(GameID.EkapeliRibbit);

@@ -28,7 +28,7 @@ namespace QuateVia.levelselector
         /// </summary>
         public static bool PrepareImmigrantContent(Player player)
         {
-            var chooser = GameSettings.levelSelection.levelChooser as EkapeliMaahanmuuttajaLevelChooser;
+            var chooser = GameSettings.levelSelection?.levelChooser as EkapeliMaahanmuuttajaLevelChooser;
             if (chooser == null || player.progress.GetSetting<List<string>>(ProgressID.levelQueue) != null) return false;
             if (GameLevels.Instance == null) GameLevels.CreateInstance();
             player.progress.SetSetting(ProgressID.levelQueue,
