@@ -1,5 +1,6 @@
-// Stand-in for TextMesh Pro: text components and input fields as state, <link> tags parsed into textInfo, and a
-// plain fixed-grid layout (one cell per visible character) so a point can be hit-tested.
+// Stand-in for TextMesh Pro: text components and input fields as state, <link> tags parsed into
+// textInfo, and a plain fixed-grid layout (one cell per visible character) so a point can be
+// hit-tested.
 using System;
 using System.Collections.Generic;
 using System.Text;
