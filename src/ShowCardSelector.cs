@@ -61,6 +61,7 @@ public class ShowCardSelector : MonoBehaviour
     {
         shopCards.ShopCardClickedListeners += CardClicked;
         PlayerHandler.CurrentPlayer.progress.CoinCountChangeListener += CoinsChanged;
+        UpdateBuyButton();
     }
 
     void OnDestroy()

@@ -161,9 +161,9 @@ namespace QuateVia.Start
             return true;
         }
 
-        /// <summary>The shop's scene: the shop screen with its sound source, and the card grid with its layout
-        /// and no children (its card prefab, a button itself, and helpers lie beside it). The cards' parts lie
-        /// four references deep.</summary>
+        /// <summary>The shop's scene: the shop screen with its sound source, the card grid with its layout
+        /// and no children (its card prefab, a button itself, and helpers lie beside it), and the inventory
+        /// in its hidden panel, its card button prefab an image. The cards' parts lie four references deep.</summary>
         static void BuildShop()
         {
             Host.BuildDepth = 4;
@@ -177,6 +177,10 @@ namespace QuateVia.Start
                 foreach (Transform child in grid.Cast<Transform>().ToList()) child.SetParent(grid.parent, false);
                 ShopCard card = grid.parent.Find("m_cardPrefab").GetComponent<ShopCard>();
                 card.button = card.gameObject.AddComponent<Button>();
+                ShopScreen shop = (ShopScreen)c;
+                shop.inventory.cardButtonPrefab.gameObject.AddComponent<Image>();
+                shop.inventory.transform.SetParent(shop.inventoryActivator.inventoryPanel.transform, false);
+                shop.inventoryActivator.inventoryPanel.SetActive(false);
             });
             Host.BuildDepth = 3;
         }

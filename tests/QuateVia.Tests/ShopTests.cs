@@ -7,13 +7,14 @@ using QuateVia.levelselector.map;
 using QuateVia.player;
 using QuateVia.ui.menus;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace QuateVia.Tests
 {
     public class ShopTests : GameTest
     {
-        const int Cap = 900802951, Crown = 900802955, MoneyBag = 900802926, Compass = 900802941;
+        const int Cap = 900802951, Crown = 900802955, MoneyBag = 900802926, Compass = 900802941, Purple = 7, Star = 500001;
 
         static PlayerProgress Progress { get { return PlayerHandler.CurrentPlayer.progress; } }
 
@@ -108,6 +109,9 @@ namespace QuateVia.Tests
             ShopCard cap = Cards(shop).Single(c => c.Card.prefabID == Cap);
             ShopCard moneyBag = Cards(shop).Single(c => c.Card.prefabID == MoneyBag);
             Assert.True(cap.TooExpensive);
+            // With no card shown the buy button is off from the start and does nothing.
+            Assert.False(selector.buyButton.interactable);
+            selector.Buy();
 
             shop.ProcessModuleCheat();
             Assert.False(cap.TooExpensive);
@@ -142,7 +146,7 @@ namespace QuateVia.Tests
         {
             StartGame(GameID.EkapeliRibbit);
             PlayerHandler.SetTestPlayer();
-            Give(Compass, Cap);
+            Give(Compass, Cap, Compass, Purple, Star);
             ShopScreen shop = OpenShop("All", CardCategory.ALL);
 
             shop.OpenMenu();
@@ -158,13 +162,20 @@ namespace QuateVia.Tests
             Assert.Null(shop.cardSelector.SelectedShopCard);
             Assert.DoesNotContain("Menu", loadedScenes);
 
-            // With a shop card shown, the inventory opens over it; the cap cannot be used, the compass goes to the map.
+            // With a shop card shown, the inventory opens over it with a button per owned card; the cap, a colour
+            // and a sticker cannot be used, the compass goes to the map.
             Cards(shop)[0].button.onClick.Invoke();
             shop.inventoryActivator.OpenInventory();
             Assert.Equal(ShowCardSelector.CardState.HIDDEN, shop.cardSelector.State);
-            shop.inventory.SelectCard(Cap);
-            Assert.False(shop.inventory.selectedCard.EnableSelecting);
-            shop.inventory.SelectCard(Compass);
+            Button[] owned = shop.inventory.cardsHolder.GetComponentsInChildren<Button>();
+            Assert.Equal(new[] { "Compass", "Cap", "Purple", "sticker_star" }, owned.Select(b => b.GetComponent<Image>().sprite.name));
+            foreach (Button button in owned.Skip(1))
+            {
+                button.onClick.Invoke();
+                Assert.Equal(button.GetComponent<Image>().sprite.name, shop.inventory.selectedCard.picture.sprite.name);
+                Assert.False(shop.inventory.selectedCard.EnableSelecting);
+            }
+            owned[0].onClick.Invoke();
             shop.inventory.UseSelectedCard();
             Assert.Equal(Compass, MapScreen.UseCardQueue.prefabID);
             Host.Frame();

@@ -45,6 +45,9 @@ namespace QuateVia.Tests
             var menu = MenuManager.Instance.GetComponentInChildren<TreasureCardsMenu>();
             TreasureCard[] cards = menu.cardsHolder.GetComponentsInChildren<TreasureCard>();
             Assert.Equal(3, cards.Length);
+            // The chest's third card is a sticker: it shows the sticker's sprite and title.
+            Assert.Equal("sticker_star", QuateVia.Start.SceneTable.Get<Image>(cards[2], "picture").sprite.name);
+            Assert.Equal("Star sticker", QuateVia.Start.SceneTable.Get<TMPro.TMP_Text>(cards[2], "title").text);
 
             // Each card can be tapped after its appear animation; a tap (the prefab's button calls
             // RevealCard, then the chest's listener) puts it in the inventory.
