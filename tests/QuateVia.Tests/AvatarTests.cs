@@ -6,6 +6,7 @@ using QuateVia.avatar.items;
 using QuateVia.game;
 using QuateVia.levelselector.map;
 using QuateVia.player;
+using QuateVia.playerselector;
 using QuateVia.sound;
 using UnityEngine;
 using Xunit;
@@ -13,7 +14,7 @@ using Xunit;
 namespace QuateVia.Tests
 {
     /// <summary>The avatars: saved looks, models, expressions, footsteps, IK and walking to a press.</summary>
-    public class AvatarTests : EngineTest
+    public class AvatarTests : GameTest
     {
         const int OtherHairID = 99;
 
@@ -110,6 +111,34 @@ namespace QuateVia.Tests
             Assert.True(Worn(npc, DefaultItems.DEFAULT_HAIR_MALE) && !Worn(npc, OtherHairID));
             npc.npcAvatarSettings.PantsColor = Color.green;
             Assert.Equal(Color.green, ModelColor(npc, "_PantsColor"));
+        }
+
+        [Fact]
+        public void ACheatPlayersAvatarWearsItsCardsItemsOnTheDefaultSkin()
+        {
+            StartGame(GameID.EkapeliRibbit);
+            PlayerSelector.StartPlayerSelector();
+            Host.Run(0.5f);
+            Object.FindObjectOfType<PlayerSelector>().CreateCheatPlayer();
+
+            // One of the cards' items in each of their slots (the hats share one), as saved; no card is left at the root.
+            PlayerAvatar avatar = Object.FindObjectOfType<PlayerAvatar>();
+            WearableItem[] worn = avatar.ModelInstance.GetComponentsInChildren<WearableItem>();
+            Assert.Equal(new[] { AvatarSlot.feet, AvatarSlot.hair, AvatarSlot.shirt }, worn.Select(i => i.slot).OrderBy(s => s));
+            Assert.Equal(worn.Select(i => i.itemID).OrderBy(i => i), PlayerAvatarSettings.LoadFromFile(avatar.playerAvatarSettings.PlayerID).EquippedItems.OrderBy(i => i));
+            Assert.Equal((Color)new Color32(208, 169, 98, 255), ModelColor(avatar, "_SkinColor"));
+            Assert.Null(GameObject.Find("/Cap"));
+        }
+
+        [Fact]
+        public void AColourCardsColourShowsOnTheAvatar()
+        {
+            GameSettings.LoadSettings(GameID.QuateVia);
+            var settings = new PlayerAvatarSettings(7);
+            PlayerAvatar avatar = BuildPlayerAvatar(settings);
+            ColorCardInfo colour = ColorsMap.Instance.GetColors().First();
+            settings.ClothesColorUnlock = new ColorUnlock { prefabID = colour.prefabID };
+            Assert.Equal(colour.color, ModelColor(avatar, "_ClothesColor"));
         }
 
         [Fact]

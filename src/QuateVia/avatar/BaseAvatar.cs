@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using QuateVia.avatar.items;
+using QuateVia.game;
 using QuateVia.player;
 using UnityEngine;
 
@@ -64,10 +65,18 @@ namespace QuateVia.avatar
             }
         }
 
-        /// <summary>Shows the model's equipped items, and the slot's default item in each slot with none.</summary>
+        /// <summary>
+        /// Shows the model's equipped items, and the slot's default item in each slot with none. An
+        /// equipped item the model lacks is put on it from its card's definition.
+        /// </summary>
         protected void WearItems()
         {
             List<int> equipped = avatarCustomization.EquippedItems ?? new List<int>();
+            foreach (int id in equipped.Except(ModelInstance.GetComponentsInChildren<WearableItem>(true).Select(i => i.itemID)).ToList())
+            {
+                WearableItem definition = CardsMap.Instance.GetItemDefinition(id);
+                if (definition != null) Instantiate(definition.gameObject, ModelInstance.transform);
+            }
             WearableItem[] items = ModelInstance.GetComponentsInChildren<WearableItem>(true);
             var worn = new HashSet<AvatarSlot>(items.Where(i => equipped.Contains(i.itemID)).Select(i => i.slot));
             foreach (WearableItem item in items)

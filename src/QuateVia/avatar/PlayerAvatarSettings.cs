@@ -100,8 +100,8 @@ namespace QuateVia.avatar
         public Color SkinColor
         {
             // Stored as a signed int and cast back to uint, so ARGB values above int.MaxValue come
-            // back negative on disk but round-trip unchanged.
-            get { return ColorExtensions.ARGBUIntToColor((uint)protoData.skinColor); }
+            // back negative on disk but round-trip unchanged. Unset (0) gives the NPCs' default skin.
+            get { return protoData.skinColor == 0 ? new Color32(208, 169, 98, 255) : ColorExtensions.ARGBUIntToColor((uint)protoData.skinColor); }
             set
             {
                 protoData.skinColor = (int)ColorExtensions.ColorToARGBUInt(value);

@@ -1,12 +1,14 @@
 using System.Collections.Generic;
+using System.Linq;
 using QuateVia.treasure;
 using UnityEngine;
 
 namespace QuateVia.game
 {
     /// <summary>
-    /// The avatar colours that cards unlock, read once from Resources/cards/colors.txt: one colour
-    /// a line, "prefabID;name;RRGGBB;reward;price" (reward is true or false).
+    /// The avatar colours, read once from Resources/cards/colors.txt: one colour a line,
+    /// "prefabID;name;RRGGBB;reward;price" (reward is true or false). The defaults cost 0 and need
+    /// no card; cards unlock the others.
     /// </summary>
     public class ColorsMap
     {
@@ -43,9 +45,15 @@ namespace QuateVia.game
             return colors.ContainsKey(prefabID);
         }
 
+        /// <summary>The colours that cards unlock.</summary>
         public IEnumerable<ColorCardInfo> GetColors()
         {
-            return colors.Values;
+            return colors.Values.Where(c => c.price > 0);
+        }
+
+        public Color GetColor(int prefabID)
+        {
+            return colors[prefabID].color;
         }
 
         /// <summary>The card of the colour the card entry names.</summary>
