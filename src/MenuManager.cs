@@ -14,7 +14,6 @@ public class MenuManager : MonoBehaviour
 	static MenuManager instance;
 
 	readonly List<GameObject> openMenus = new List<GameObject>();
-	bool closing;
 
 	/// <summary>Called with the first menu opened over the module.</summary>
 	public event Action<GameObject> OnEnteringMenusListener;
@@ -49,7 +48,7 @@ public class MenuManager : MonoBehaviour
 			Debug.LogError("No menu " + menuName);
 			return null;
 		}
-		if (openMenus.Count > 0) Hide(openMenus[openMenus.Count - 1]);
+		if (openMenus.Count > 0) openMenus[openMenus.Count - 1].SetActive(false);
 		GameObject menu = Instantiate(prefab, transform);
 		menu.name = menuName;
 		openMenus.Add(menu);
@@ -59,18 +58,16 @@ public class MenuManager : MonoBehaviour
 		return menu;
 	}
 
-	/// <summary>Closes the top menu and shows the one under it, if any. A menu that goes back from
-	/// its own OnHideMenu while it is being closed closes only itself.</summary>
+	/// <summary>Closes the top menu and shows again the one it covered, if any. A covered menu is
+	/// hidden, so a menu going back from its own OnHideMenu closes only itself.</summary>
 	public void BackToPreviousMenu()
 	{
-		if (openMenus.Count == 0 || closing) return;
+		if (openMenus.Count == 0 || !openMenus[openMenus.Count - 1].activeSelf) return;
 		GameObject menu = openMenus[openMenus.Count - 1];
 		openMenus.RemoveAt(openMenus.Count - 1);
-		closing = true;
-		try { Hide(menu); }
-		finally { closing = false; }
+		Hide(menu);
 		Destroy(menu);
-		if (openMenus.Count > 0) Show(openMenus[openMenus.Count - 1]);
+		if (openMenus.Count > 0) openMenus[openMenus.Count - 1].SetActive(true);
 		else OnLeavingMenusListener?.Invoke(menu);
 	}
 

@@ -68,6 +68,29 @@ namespace QuateVia.Tests
         }
 
         [Fact]
+        public void ADialogOverTheInstructionsLeavesThemAndTheLevelPlaysOneTrialAtATime()
+        {
+            GameHandler.Instance.StartLevel(StartGame(GameID.QuateVia, "Practice:Temple 1"));
+            Host.Run(0.5f);
+            var instructions = Object.FindObjectOfType<LevelInstructions>();
+            Ekapeli.EkapeliInstance.DiskSpaceWarning();
+            MenuManager.Instance.BackToPreviousMenu();
+            var game = Object.FindObjectOfType<TempleGame>();
+            Assert.True(instructions.gameObject.activeSelf);
+            Assert.Null(SceneTable.Get<object>(game, "activeTrial"));
+            instructions.BackToPreviousMenu();
+
+            for (int trial = 0; SceneTable.Get<object>(game, "activeTrial") != null; trial++)
+            {
+                Assert.True(trial < 10);
+                Host.Run(1.5f);
+                MiniGameTests.Click((TempleTrialObject)SceneTable.Get<TrialItemFactory>(game, "trialItemFactory").Items.Single(o => o.Item.isTarget));
+                Host.Run(5);
+            }
+            Assert.True(Host.RunUntil(() => GameHandler.Instance.UseLastFinishedLevelInfo() != null, 10, 0.1f));
+        }
+
+        [Fact]
         public void ALevelBelowItsPassPercentageFailsWithoutCoins()
         {
             GameLevel level = StartGame(GameID.QuateVia, "Practice:Kuvat 2");
@@ -80,6 +103,7 @@ namespace QuateVia.Tests
             LevelSummary summary = Play(Object.FindObjectOfType<PictureMatchingGame>(), trial => trial % 2 == 1);
             Assert.Equal("Level failed", SceneTable.Get<TMP_Text>(summary, "passedText").text);
             Assert.Equal("50%", SceneTable.Get<TMP_Text>(summary, "percentageText").text);
+            Assert.Equal("Too few right answers.", SceneTable.Get<TMP_Text>(summary, "failReason").text);
             Assert.Equal(0, PlayerHandler.CurrentPlayer.progress.CoinCount);
             Assert.Equal(0, PlayerHandler.CurrentPlayer.playedLevels.GetTimesPassed());
             Assert.False(GameHandler.Instance.UseLastFinishedLevelInfo().result.levelPassed);

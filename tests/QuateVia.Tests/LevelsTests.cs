@@ -61,7 +61,7 @@ namespace QuateVia.Tests
                 Assert.Equal("Practice:Temple 1", first.FullName);
                 Assert.Equal(AdaptationType.TempleGameAdaptation, first.settings.adaptationSettings.adaptation);
                 Assert.Equal(GameSettings.defaultSoundFolder, first.settings.trialSettings.soundFolder);
-                Assert.Equal(new[] { "worm", "apple", "umbrella", "ball", "sun", "hammer" }, first.contentRawData);
+                Assert.Equal(new[] { "worm", "apple", "umbrella", "ball", "sun", "hammer", "bee" }, first.contentRawData);
                 Assert.Contains(GameLevels.Instance.levels, l => l.settings.moduleSettings.gameModule == IngameModule.PictureLocationGame);
 
                 GameSettings.dimensionSettings.triggers.Find(t => t.name == "FluencyContents").Enable(PlayerHandler.CurrentPlayer.progress);

@@ -36,7 +36,7 @@ namespace QuateVia.Tests
         }
 
         /// <summary>A mouse click on the symbol's billboard, through the main camera.</summary>
-        static void Click(TempleTrialObject symbol)
+        internal static void Click(TempleTrialObject symbol)
         {
             Input.mousePosition = Camera.main.WorldToScreenPoint(SceneTable.Get<Transform>(symbol, "symbolBillboard").position);
             Input.SetMouseButton(0, true);

@@ -260,7 +260,8 @@ namespace QuateVia.ingame
 
         /// <summary>
         /// The level's result: passed by the level's pass rule, the share of trials correct on the
-        /// first try, and the reward coins of a passed level, added to the player's coins.
+        /// first try, and the reward coins of a passed level, added to the player's coins; a failed
+        /// level gets the reason its pass rule gives.
         /// </summary>
         LevelResultStats MakeResult()
         {
@@ -292,6 +293,7 @@ namespace QuateVia.ingame
                 }
                 PlayerHandler.CurrentPlayer.progress.ChangeCoinCount(stats.rewardCoins);
             }
+            else stats.failReason = Language.Get("level_failReason_" + pass.levelPassType);
             return stats;
         }
 
