@@ -83,8 +83,6 @@ namespace Pathfinding
         public Transform target;
         public float speed = 3;
         public float endReachedDistance = 0.2f;
-        public bool canMove = true;
-        public bool canSearch = true;
         public bool targetReached { get; private set; }
 
         protected Seeker seeker;
@@ -99,14 +97,14 @@ namespace Pathfinding
 
         protected virtual void Update()
         {
-            if (target != null && canSearch && (path == null || (target.position - lastTargetPosition).sqrMagnitude > 1e-6f))
+            if (target != null && (path == null || (target.position - lastTargetPosition).sqrMagnitude > 1e-6f))
             {
                 lastTargetPosition = target.position;
                 targetReached = false;
                 path = null;
                 seeker.StartPath(transform.position, lastTargetPosition, p => { path = p; waypoint = 1; });
             }
-            if (path == null || targetReached || !canMove) return;
+            if (path == null || targetReached) return;
             Vector3 goal = path.vectorPath[waypoint];
             transform.position = Vector3.MoveTowards(transform.position, goal, speed * Time.deltaTime);
             if ((transform.position - goal).sqrMagnitude > endReachedDistance * endReachedDistance) return;

@@ -33,7 +33,7 @@ namespace QuateVia.connection
             callback(ZalnenorStatusCode.NoConnection, new List<Player>());
         }
 
-        /// <summary>Registers a player in the groups; answers with the player's ID kept.</summary>
+        /// <summary>Answers NoConnection, with the player's ID as it was.</summary>
         public void RegisterPlayer(Player player, string researchCode, List<long> groupIDs, Action<ZalnenorStatusCode, long> callback)
         {
             callback(ZalnenorStatusCode.NoConnection, player.playerID);

@@ -1,5 +1,6 @@
 // Stand-in for Component, Behaviour and MonoBehaviour: Unity's messages in Unity's order
-// (Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy) and coroutines.
+// (Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy), coroutines and their yield
+// instructions (WaitForSeconds, WaitForEndOfFrame, AsyncOperation).
 using System;
 using System.Collections;
 using System.Collections.Generic;

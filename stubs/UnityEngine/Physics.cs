@@ -1,5 +1,6 @@
-// Stand-in for Unity physics: colliders are boxes (their bounds), and Physics.Raycast hits the
-// colliders' bounds and nothing else. Rigidbody keeps state.
+// Stand-in for Unity physics: layer masks, colliders as boxes (their bounds), and Physics.Raycast
+// hitting the colliders' bounds and nothing else; Rigidbody keeps state. Also the engine's curve and
+// gradient values (AnimationCurve, Keyframe, Gradient) and ShaderVariantCollection.
 using System.Linq;
 
 namespace UnityEngine

@@ -1,5 +1,6 @@
-// Stand-in for rendering, animation, audio and particles: they keep state only (what Unity would
-// draw, play or simulate), so the game's logic can be followed and checked.
+// Stand-in for rendering (materials, textures, sprites, renderers, lights, cameras, canvases),
+// animation, audio and particles: they keep state only (what Unity would draw, play or simulate),
+// so the game's logic can be followed and checked.
 using System;
 using System.Collections.Generic;
 
@@ -270,7 +271,6 @@ namespace UnityEngine
         internal bool noiseEnabled;
         internal float octaveMultiplier = 1, strengthMultiplier = 1;
         bool playing;
-        public int emitted { get; private set; }
         public bool isPlaying { get { return playing; } }
         public MainModule main { get { return new MainModule(this); } }
         public NoiseModule noise { get { return new NoiseModule(this); } }
@@ -286,7 +286,7 @@ namespace UnityEngine
             playing = false;
             if (withChildren) foreach (ParticleSystem child in GetComponentsInChildren<ParticleSystem>()) child.playing = false;
         }
-        public void Emit(int count) { emitted += count; }
+        public void Emit(int count) { }
         public struct MainModule
         {
             readonly ParticleSystem ps;

@@ -16,26 +16,20 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float maximumDeltaTime { get; set; } = 1 / 3f;
-        public static float timeScale { get; set; } = 1;
         public static int frameCount { get; private set; }
 
         internal static void Advance(float dt)
         {
             frameCount++;
             unscaledDeltaTime = dt;
-            deltaTime = dt * timeScale;
+            deltaTime = dt;
             time += deltaTime;
-            unscaledTime += dt;
-            realtimeSinceStartup += dt;
         }
         internal static void Reset()
         {
-            deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0;
-            timeScale = 1;
+            deltaTime = unscaledDeltaTime = time = 0;
             fixedDeltaTime = 0.02f;
             maximumDeltaTime = 1 / 3f;
             frameCount = 0;
@@ -205,7 +199,7 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly string[] textExtensions = { ".txt", ".csv", ".json", ".xml", ".bytes", ".tsv", "" };
-        public static string Root { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+        public static string Root { get; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
         public static Object Load(string path) { return Load(path, typeof(Object)); }

@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.SceneManagement: scenes are built by the host's scene table when loaded.
+// Also UnityEngine.Rendering's ShadowCastingMode.
 
 namespace UnityEngine.SceneManagement
 {

@@ -1,9 +1,6 @@
 namespace QuateVia.RobotRunner
 {
-    /// <summary>
-    /// Runs the test robot over a batch of levels; while a batch runs, the player selector keeps
-    /// the test robot playing.
-    /// </summary>
+    /// <summary>The flag of a running test robot batch, which the player selector reads.</summary>
     public static class RobotBatchRunner
     {
         public static bool isRunning;

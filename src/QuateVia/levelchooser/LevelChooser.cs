@@ -1,6 +1,6 @@
 namespace QuateVia.levelchooser
 {
-    /// <summary>Picks the next level from the profile's level streams.</summary>
+    /// <summary>Base of a profile's level chooser, which names the profile's level streams.</summary>
     public abstract class LevelChooser
     {
     }
