@@ -19,7 +19,7 @@ namespace QuateVia.Tests
         }
 
         /// <summary>
-        /// A level of the module with the content, its adaptation started as a module starts it.
+        /// A level of the module with the content, its adaptation made as the module makes it.
         /// </summary>
         static AdaptationBase StartLevel(IngameModule module, Action<LevelSettings> settings, params string[] content)
         {
@@ -28,10 +28,7 @@ namespace QuateVia.Tests
             level.settings.trialSettings.soundFolder = GameSettings.defaultSoundFolder;
             settings?.Invoke(level.settings);
             level.contentRawData.AddRange(content);
-            AdaptationBase adaptation = AdaptationFactory.Create(level);
-            adaptation.SetupAdaptation();
-            adaptation.SetContent(level.contentRawData);
-            return adaptation;
+            return AdaptationFactory.Create(level);
         }
 
         [Fact]

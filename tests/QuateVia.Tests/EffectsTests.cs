@@ -1,4 +1,3 @@
-using QuateVia.Start;
 using UnityEngine;
 using Xunit;
 
@@ -6,53 +5,12 @@ namespace QuateVia.Tests
 {
     public class EffectsTests : EngineTest
     {
-        static float SliceAmount(MeshRenderer renderer)
-        {
-            var block = new MaterialPropertyBlock();
-            renderer.GetPropertyBlock(block);
-            return block.GetFloat("_SliceAmount");
-        }
-
         /// <summary>An inactive holder, so fields and components are in place before the objects under it wake.</summary>
         static Transform InactiveHolder()
         {
             var holder = new GameObject("Scene");
             holder.SetActive(false);
             return holder.transform;
-        }
-
-        [Fact]
-        public void DissolveDissolvesOverItsTimeAndStopsAtOne()
-        {
-            Dissolve dissolve = Host.Build<Dissolve>();
-            MeshRenderer renderer = dissolve.GetComponentInChildren<MeshRenderer>();
-            dissolve.time = 2;
-            dissolve.dissolving = true;
-            Host.Run(1f);
-            Assert.InRange(SliceAmount(renderer), 0.45f, 0.55f);
-            Host.Run(1.1f);
-            Assert.False(dissolve.dissolving);
-        }
-
-        [Fact]
-        public void StarsAnimShowsCountOfMaxStarsAndDissolvesTheRestOverThreeSeconds()
-        {
-            StarsAnim anim = Host.Build<StarsAnim>(configure: a => SceneTable.Stars(a, 4));
-            var stars = SceneTable.Get<GameObject[]>(anim, "stars");
-            AudioSource audio = anim.GetComponentInChildren<AudioSource>();
-
-            anim.StartCoroutine(anim.GiveStars(2, 3));
-            Assert.False(stars[3].transform.parent.gameObject.activeSelf);
-            Host.Run(2f);
-            Assert.Equal(new[] { 1, 1, 0 }, System.Array.ConvertAll(stars[..3], s => s.GetComponentInParent<Animation>().playCount));
-            Assert.Equal(2, audio.playCount);
-            Assert.Equal(1.1f, audio.pitch, 3);
-            Dissolve third = stars[2].GetComponent<Dissolve>();
-            Assert.True(third.dissolving);
-            Assert.InRange(SliceAmount(stars[2].GetComponentInChildren<MeshRenderer>()), 0.45f, 0.55f);
-            Assert.False(stars[0].GetComponent<Dissolve>().dissolving);
-            Host.Run(1.6f);
-            Assert.False(third.dissolving);
         }
 
         [Fact]

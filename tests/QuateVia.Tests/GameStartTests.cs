@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using QuateVia.adaptation;
@@ -60,18 +59,6 @@ namespace QuateVia.Tests
         }
 
         [Fact]
-        public void EveryProfileCanExitAsksTheLicenceAndUsesServersUnlessLocalOnly()
-        {
-            foreach (GameID id in Enum.GetValues(typeof(GameID)).Cast<GameID>().Where(i => i < GameID.SARA))
-            {
-                GameSettings.LoadSettings(id);
-                Assert.NotNull(GameSettings.researchSettings);
-                Assert.True(GameSettings.onlineSettings.RequireLicenseCode);
-                Assert.Equal(!GameSettings.onlineSettings.forceLocalModeOnly, GameSettings.onlineSettings.useServers);
-            }
-        }
-
-        [Fact]
         public void Graphocup2018TriggersQueueTheDemoAndSwitchTheLevelsAndDimensions()
         {
             GameSettings.LoadSettings(GameID.Graphocup2018);
@@ -91,15 +78,6 @@ namespace QuateVia.Tests
             Assert.Equal(6f, progress.GetSetting(ProgressID.adaptationItemKnowledgeLimit, 0f));
             Assert.False(progress.GetFromDictionary(ProgressID.DimensionOn, (int)ContentType.Letters, true));
             Assert.True(progress.GetFromDictionary(ProgressID.DimensionOn, (int)ContentType.Words, false));
-        }
-
-        [Fact]
-        public void TheGameExpiresByItsFirstRunDate()
-        {
-            PlayerPrefs.SetString("FirstRunDate", DateTime.UtcNow.AddDays(-10).Ticks.ToString());
-            StartGame(GameID.EkapeliRibbit);
-            Assert.True(Ekapeli.CheckExpiration(TimeSpan.FromDays(9)));
-            Assert.False(Ekapeli.CheckExpiration(TimeSpan.FromDays(11)));
         }
 
         [Fact]

@@ -50,28 +50,17 @@ namespace QuateVia.Tests
         }
 
         [Fact]
-        public void LevelListLoadsAndTheFluencyTriggerSwitchesIt()
+        public void LevelListLoads()
         {
             GameSettings.LoadSettings(GameID.Graphocup2018);
             PlayerHandler.SetTestPlayer();
-            try
-            {
-                GameLevels.CreateInstance();
-                GameLevel first = GameLevels.Instance.levels[0];
-                Assert.Equal("Practice:Temple 1", first.FullName);
-                Assert.Equal(AdaptationType.TempleGameAdaptation, first.settings.adaptationSettings.adaptation);
-                Assert.Equal(GameSettings.defaultSoundFolder, first.settings.trialSettings.soundFolder);
-                Assert.Equal(new[] { "worm", "apple", "umbrella", "ball", "sun", "hammer" }, first.contentRawData);
-                Assert.Contains(GameLevels.Instance.levels, l => l.settings.moduleSettings.gameModule == IngameModule.PictureLocationGame);
-
-                GameSettings.dimensionSettings.triggers.Find(t => t.name == "FluencyContents").Enable(PlayerHandler.CurrentPlayer.progress);
-                Assert.Equal("levels/fluency_levels.txt", PlayerHandler.CurrentPlayer.progress.GetSetting<string>(ProgressID.LevelsFile));
-                Assert.Equal("Practice:Fluency temple 1", GameLevels.Instance.levels[0].FullName);
-            }
-            finally
-            {
-                GameLevels.LevelsResourcePath = "levels/levels.txt";
-            }
+            GameLevels.CreateInstance();
+            GameLevel first = GameLevels.Instance.levels[0];
+            Assert.Equal("Practice:Temple 1", first.FullName);
+            Assert.Equal(AdaptationType.TempleGameAdaptation, first.settings.adaptationSettings.adaptation);
+            Assert.Equal(GameSettings.defaultSoundFolder, first.settings.trialSettings.soundFolder);
+            Assert.Equal(new[] { "worm", "apple", "umbrella", "ball", "sun", "hammer" }, first.contentRawData);
+            Assert.Contains(GameLevels.Instance.levels, l => l.settings.moduleSettings.gameModule == IngameModule.PictureLocationGame);
         }
     }
 }

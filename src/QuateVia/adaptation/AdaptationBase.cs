@@ -7,9 +7,9 @@ namespace QuateVia.adaptation
 {
     /// <summary>
     /// Turns a level's content into trials and follows the answers. The module gets one from
-    /// AdaptationFactory, calls SetupAdaptation and then SetContent with the level's content lines,
-    /// then GetNextTrial until it gives null (or no trials are left), TrialFinished after each
-    /// trial, and EndAdaptation at the level's end.
+    /// AdaptationFactory, which calls SetupAdaptation and then SetContent with the level's content
+    /// lines; the module calls GetNextTrial until it gives null (or no trials are left),
+    /// TrialFinished after each trial, and EndAdaptation at the level's end.
     /// </summary>
     public abstract class AdaptationBase
     {

@@ -9,8 +9,8 @@ namespace QuateVia.adaptation
     public static class AdaptationFactory
     {
         /// <summary>
-        /// A new adaptation for the level, its level and levelSettings set; throws for a type
-        /// this game has no adaptation for.
+        /// A new adaptation for the level, its level and levelSettings set, set up and given the
+        /// level's content; throws for a type this game has no adaptation for.
         /// </summary>
         public static AdaptationBase Create(GameLevel level)
         {
@@ -37,6 +37,8 @@ namespace QuateVia.adaptation
             }
             adaptation.level = level;
             adaptation.levelSettings = level.settings;
+            adaptation.SetupAdaptation();
+            adaptation.SetContent(level.contentRawData);
             return adaptation;
         }
     }

@@ -85,8 +85,6 @@ namespace QuateVia.ingame
                 level.settings.SetBaseSettings((IngameModule)Enum.Parse(typeof(IngameModule), GetType().Name));
             }
             adaptation = AdaptationFactory.Create(level);
-            adaptation.SetupAdaptation();
-            adaptation.SetContent(level.contentRawData);
         }
 
         protected virtual void Update()
