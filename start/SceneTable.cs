@@ -53,6 +53,9 @@ namespace QuateVia.Start
             { "Pause Menu", typeof(PauseMenu) },
             { "TreasureCardsMenu", typeof(TreasureCardsMenu) },
             { "GenericStickerCard", typeof(StickerCard) },
+            { "Fireworks", typeof(Fireworks) },
+            { "Resolution Menu", typeof(BaseMenu) },
+            { "PlayerAdopter", typeof(BaseMenu) },
         };
 
         /// <summary>What a scene or prefab holds beyond its component's own fields.</summary>
@@ -66,6 +69,7 @@ namespace QuateVia.Start
             { nameof(SceneName.FireworksReward), c => FireworksRewardScene((FireworksReward)c) },
             { "LevelInstructions", c => { c.gameObject.AddComponent<LayoutElement>(); Get<GameObject>(c, "smallSpeakerIcon").AddComponent<Animator>(); } },
             { "TreasureCardsMenu", c => TreasureCardsMenuContents((TreasureCardsMenu)c) },
+            { "Fireworks", c => { c.gameObject.AddComponent<MapScreenCameraZoom>(); ((Fireworks)c).fireworkPrefab = Rocket(); } },
         };
 
         /// <summary>

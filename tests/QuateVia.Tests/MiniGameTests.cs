@@ -189,7 +189,7 @@ namespace QuateVia.Tests
         public void ResolutionButtonHidesInAGameSceneAndOpensTheResolutionMenuElsewhere()
         {
             var opened = new List<string>();
-            Host.AssetLoader = (path, type) => { opened.Add(path); return SceneTable.LoadAsset(path, type) ?? Host.BuildAsset(typeof(QuateVia.ui.menus.BaseMenu)).gameObject; };
+            Host.AssetLoader = (path, type) => { opened.Add(path); return SceneTable.LoadAsset(path, type); };
             ResolutionButton menuButton = Host.Build<ResolutionButton>();
             Assert.True(menuButton.gameObject.activeSelf);
             menuButton.OnClick();

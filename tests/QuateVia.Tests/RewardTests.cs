@@ -14,14 +14,13 @@ namespace QuateVia.Tests
 {
     public class RewardTests : GameTest
     {
-        /// <summary>The start's rocket, its burst in the given colour with a one-second trail.</summary>
-        static GameObject RocketPrefab(Color color)
+        /// <summary>The rocket of the start's fireworks prefab, its burst in the given colour with a one-second trail.</summary>
+        static void ColorRockets(Color color)
         {
-            GameObject rocket = Rocket();
-            var main = rocket.GetComponent<Firework>().explosionPrefabs[0].GetComponent<FireworkExplosion>().trailExplosion.main;
+            var fireworks = (Fireworks)LoadAsset("Fireworks", typeof(Fireworks));
+            var main = fireworks.fireworkPrefab.GetComponent<Firework>().explosionPrefabs[0].GetComponent<FireworkExplosion>().trailExplosion.main;
             main.startColor = color;
             main.startLifetime = 1;
-            return rocket;
         }
 
         static PlayerAvatar Avatar(Vector3 at)
@@ -106,12 +105,7 @@ namespace QuateVia.Tests
                 map.transform.Find("SkyGradient").gameObject.SetActive(false);
                 Host.Build<MapLevel>(parent: map.levelCreator.transform).levels.gameObject.AddComponent<MeshRenderer>();
             }
-            GameObject rocket = RocketPrefab(Color.blue);
-            Host.AssetLoader = (path, type) => path != "Fireworks" ? null : Host.BuildAsset(typeof(Fireworks), "Fireworks", c =>
-            {
-                c.gameObject.AddComponent<MapScreenCameraZoom>();
-                ((Fireworks)c).fireworkPrefab = rocket;
-            }).gameObject;
+            ColorRockets(Color.blue);
 
             Host.Build<FireworksStarter>().StartFireworks();
             Fireworks fireworks = Object.FindObjectOfType<Fireworks>();
