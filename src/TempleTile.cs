@@ -1,3 +1,4 @@
+using Prime31;
 using UnityEngine;
 
 public class TempleTile : MonoBehaviour
