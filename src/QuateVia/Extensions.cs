@@ -6,14 +6,14 @@ using System.Collections.Generic;
 /// </summary>
 public static class StringExtensions
 {
-	public static bool EqualsIgnoreCase(this string a, string b)
-	{
-		return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
-	}
+    public static bool EqualsIgnoreCase(this string a, string b)
+    {
+        return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
+    }
 
-	/// <summary>The items joined by the separator; a null list gives "null".</summary>
-	public static string ListToString(this List<int> list, string separator)
-	{
-		return list == null ? "null" : string.Join(separator, list);
-	}
+    /// <summary>The items joined by the separator; a null list gives "null".</summary>
+    public static string ListToString(this List<int> list, string separator)
+    {
+        return list == null ? "null" : string.Join(separator, list);
+    }
 }
