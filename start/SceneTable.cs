@@ -54,6 +54,7 @@ namespace QuateVia.Start
             { "Pause Menu", typeof(PauseMenu) },
             { "TreasureCardsMenu", typeof(TreasureCardsMenu) },
             { "GenericStickerCard", typeof(StickerCard) },
+            { "TreasureCard", typeof(TreasureCard) },
             { "Fireworks", typeof(Fireworks) },
             { "Resolution Menu", typeof(BaseMenu) },
             { "PlayerAdopter", typeof(BaseMenu) },
@@ -71,6 +72,7 @@ namespace QuateVia.Start
             { nameof(SceneName.FireworksReward), c => FireworksRewardScene((FireworksReward)c) },
             { "LevelInstructions", c => { c.gameObject.AddComponent<LayoutElement>(); Get<GameObject>(c, "smallSpeakerIcon").AddComponent<Animator>(); } },
             { "TreasureCardsMenu", c => TreasureCardsMenuContents((TreasureCardsMenu)c) },
+            { "TreasureCard", TreasureCardContents },
             { "Fireworks", c => { c.gameObject.AddComponent<MapScreenCameraZoom>(); ((Fireworks)c).fireworkPrefab = Rocket(); } },
         };
 
@@ -123,6 +125,14 @@ namespace QuateVia.Start
             menu.cardsHolder.gameObject.AddComponent<HorizontalLayoutGroup>();
             menu.cardsHolder = menu.cardsHolder.gameObject.transform;
             menu.closeButton.gameObject.SetActive(false);
+        }
+
+        /// <summary>The treasure card: its button, the first child, which the card looks for.</summary>
+        static void TreasureCardContents(Component card)
+        {
+            Transform button = new GameObject("Button", typeof(Button)).transform;
+            button.SetParent(card.transform, false);
+            button.SetAsFirstSibling();
         }
 
         /// <summary>The level selector's scene: the islands map selector with the islands it knows, and the world state.</summary>

@@ -21,10 +21,7 @@ namespace QuateVia.Tests
             UnityEngine.Random.InitState(3);
             var avatarButton = new GameObject("AvatarButton");
             avatarButton.transform.position = new Vector3(50, 20, 0);
-            // The card prefab's first child is its button.
-            GameObject cardPrefab = Host.BuildAsset(typeof(TreasureCard), "TreasureCard", c =>
-                new GameObject("Button", typeof(Button)).transform.SetParent(c.transform, false)).gameObject;
-            cardPrefab.transform.Find("Button").SetAsFirstSibling();
+            var cardPrefab = (GameObject)QuateVia.Start.SceneTable.LoadAsset("TreasureCard", typeof(GameObject));
             var contents = new TreasureContents { predeterminedCards = new[] { CardsMap.Instance.GetCard(Cap), CardsMap.Instance.GetCard(Compass) }, totalCards = 3 };
             TreasureChest chest = Host.Build<TreasureChest>("Chest", null, c =>
             {
