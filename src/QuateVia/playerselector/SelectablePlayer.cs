@@ -5,15 +5,13 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace QuateVia.playerselector
-{
+namespace QuateVia.playerselector {
 	/// <summary>
 	/// A player's card in the player selector: the avatar in its holder and the name. A click on
 	/// the card's button goes to the selector.
 	/// </summary>
 	[RequireComponent(typeof(Button))]
-	public class SelectablePlayer : MonoBehaviour
-	{
+	public class SelectablePlayer : MonoBehaviour {
 		public Transform avatarHolder;
 		public TMP_Text playerName;
 
@@ -25,26 +23,22 @@ namespace QuateVia.playerselector
 
 		public RectTransform rectTrans { get { return (RectTransform)transform; } }
 
-		void Awake()
-		{
+		void Awake() {
 			GetComponent<Button>().onClick.AddListener(OnClick);
 		}
 
-		public void OnClick()
-		{
+		public void OnClick() {
 			playerSelector.PlayerClicked(this);
 		}
 
 		/// <summary>Plays or stops the avatar's animation.</summary>
-		public void EnableAnimation(bool enable)
-		{
+		public void EnableAnimation(bool enable) {
 			Animator animator = avatarHolder.GetComponentInChildren<Animator>(true);
 			if (animator != null) animator.enabled = enable;
 		}
 
 		/// <summary>Shows or hides the avatar.</summary>
-		public void setVisible(bool visible)
-		{
+		public void setVisible(bool visible) {
 			avatarHolder.gameObject.SetActive(visible);
 		}
 	}
