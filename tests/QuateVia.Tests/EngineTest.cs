@@ -28,8 +28,9 @@ namespace QuateVia.Tests
             Host.AssetLoader = SceneTable.LoadAsset;
             Debug.Lines.Clear();
             QuateVia.levels.GameLevels.LevelsResourcePath = "levels/levels.txt";
-            // A level a test started and left unfinished is not the next test's.
+            // A level a test started and left unfinished, and the modules queued after it, are not the next test's.
             typeof(GameHandler).GetProperty(nameof(GameHandler.CurrentLevel)).SetValue(GameHandler.Instance, null);
+            GameHandler.Instance.moduleQueue.Clear();
         }
 
         public virtual void Dispose()
