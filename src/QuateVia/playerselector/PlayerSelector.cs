@@ -274,6 +274,8 @@ namespace QuateVia.playerselector {
 					StartCoroutine(UpdatePlayerProfilesFromServer2(onlinePlayers, 0));
 				} else {
 					Debug.Log("All profiles up to date");
+					loadingStatus = LoadingStatus.Loaded;
+					ShowNewPlayerHint();
 				}
 
 				if (!UserHandler.Instance.CurrentUser.isLocal) {
@@ -884,7 +886,7 @@ namespace QuateVia.playerselector {
 			for (int i = 0; i < list.Count; i++) {
 				Player player = list[i];
 				// Matching is a case-insensitive substring match using invariant upper-casing.
-				string playerName = player.playerName.ToUpperInvariant();
+				string playerName = (player.playerName ?? "").ToUpperInvariant();
 				string searchString = searchTerm.ToUpperInvariant();
 				if (playerName.Contains(searchString)) {
 					searchedPlayers.Add(player);
@@ -944,8 +946,6 @@ namespace QuateVia.playerselector {
 		}
 
 		internal void PlayerSelected(SelectablePlayer selectedPlayer, bool codeOK) {
-			StopCoroutine(PlayerCreationCoroutine);
-
 			// Profiles saved with a server data version above 1 cannot be handled here and are
 			// refused before any PIN prompt.
 			if (selectedPlayer.PlayerData.CurrentKnownServerDataVersion > 1) {
@@ -977,6 +977,7 @@ namespace QuateVia.playerselector {
 				return;
 			}
 
+			StopCoroutine(PlayerCreationCoroutine);
 			selectedPlayer.enabled = false;
 			selectedPlayer.GetComponent<Button>().enabled = false;
 			searchField.SetActive(false);
@@ -1030,8 +1031,10 @@ namespace QuateVia.playerselector {
 						if (PlayerHandler.CurrentPlayer.CurrentKnownServerDataVersion > 1) {
 							Debug.Log("Player data is newer than we can handle");
 							selectedPlayerDataLoaded = PlayerDataLoadedState.failed;
-							MenuManager.Instance.ShowErrorDialog(null, Language.Get("playerProfileIsTooNew", "ZalnenorUnity"), delegate {
-								StartPlayerSelector();
+							Loom.QueueOnMainThread(delegate {
+								MenuManager.Instance.ShowErrorDialog(null, Language.Get("playerProfileIsTooNew", "ZalnenorUnity"), delegate {
+									StartPlayerSelector();
+								});
 							});
 						} else if(!succeeded) {
 							Debug.LogWarning("Player load failed from server");
@@ -1267,7 +1270,7 @@ namespace QuateVia.playerselector {
 					waitSecondsBeforeSendingMore -= Time.unscaledDeltaTime;
 				}
 			} else {
-				UnableToSendPlayerDataToServer = false;
+				UnableToSendPlayerDataToServer = playersWithDataToSend.Count > 0;
 			}
 		}
 
@@ -1303,11 +1306,13 @@ namespace QuateVia.playerselector {
 							UnableToSendLogDataToServer = true;
 						}
 					}
-				} else {
+				} else if (playersWithDataToSend.Count == 0) {
+					// With game data queued, SendPendingGameData already counts the shared delay
+					// down this frame.
 					waitSecondsBeforeSendingMore -= Time.unscaledDeltaTime;
 				}
 			} else {
-				UnableToSendLogDataToServer = false;
+				UnableToSendLogDataToServer = playersWithLogsToSend.Count > 0;
 			}
 		}
 
