@@ -198,6 +198,28 @@ namespace QuateVia.Tests
         }
 
         [Fact]
+        public void AWalkerStandingOnItsFirstWaypointWalksTheWholePath()
+        {
+            var ground = new GameObject("Ground", typeof(BoxCollider)) { layer = LayerMask.NameToLayer("Terrain") };
+            ground.transform.position = new Vector3(0, -0.5f, 0);
+            ground.transform.localScale = new Vector3(40, 1, 40);
+            var avatar = new GameObject("Avatar", typeof(Rigidbody), typeof(Seeker), typeof(Animator));
+            SeekerMove walker = avatar.AddComponent<SeekerMove>();
+            walker.body = avatar.GetComponent<Rigidbody>();
+            walker.seeker = avatar.GetComponent<Seeker>();
+            walker.hitLayer = LayerMask.GetMask("Terrain");
+            walker.nextWaypointDistance = 0.3f;
+            int arrived = 0;
+            Host.Frame();
+
+            walker.Move(new Vector3(4, 0, 0), () => arrived++);
+            Assert.True(Host.RunUntil(() => arrived > 0, 10));
+            Assert.True((walker.transform.position - new Vector3(4, 0.001f, 0)).magnitude < 0.3f);
+            Host.Run(0.5f);
+            Assert.Equal(1, arrived);
+        }
+
+        [Fact]
         public void AfterTheLevelItsSpotIsFinishedAndSavedAndWhenAllAreFinishedAllOpenAgain()
         {
             islandContent = TwoSpots;

@@ -32,6 +32,11 @@ namespace QuateVia.Tests
             camera.transform.position = new Vector3(20, 0, 10);
             Host.Frame();
             AssertNear(Vector3.left, plane.transform.forward);
+            // Above the ground, under a camera higher still, it stays upright.
+            plane.transform.position = new Vector3(10, 5, 10);
+            camera.transform.position = new Vector3(20, 10, 10);
+            Host.Frame();
+            AssertNear(Vector3.left, plane.transform.forward);
         }
 
         [Fact]

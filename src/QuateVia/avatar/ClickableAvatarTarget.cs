@@ -35,8 +35,8 @@ namespace QuateVia.avatar
 
         void Start()
         {
-            // The first camera that renders this object is used for raycasts; with none it stays
-            // null.
+            // The first camera that renders this object is used for raycasts; with none the main
+            // camera is.
             List<Camera> renderingCameras = gameObject.RenderingCameras();
             renderingCamera = renderingCameras.Count > 0 ? renderingCameras[0] : null;
             gameObject.AddEventListener<MouseEvent>(HandleMouseOver);
@@ -72,7 +72,7 @@ namespace QuateVia.avatar
             var upNormal = Vector3.up;
             var offset = Vector3.zero;
 
-            var ray = renderingCamera.ScreenPointToRay(new Vector3(screenPosition.x, screenPosition.y, 0));
+            var ray = (renderingCamera != null ? renderingCamera : Camera.main).ScreenPointToRay(new Vector3(screenPosition.x, screenPosition.y, 0));
             RaycastHit hit;
             // The avatar's own layer is masked out so a ray cannot land on the avatar itself.
             if (Physics.Raycast(ray, out hit, float.PositiveInfinity, ~(1 << this.avatar.gameObject.layer)))

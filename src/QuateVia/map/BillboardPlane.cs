@@ -20,8 +20,8 @@ namespace QuateVia.map {
             if (facingCamera != null)
             {
                 Vector3 v = this.transform.position - facingCamera.transform.position;
-                v.y = this.transform.position.y;
-                // Forward points from the camera towards the plane.
+                v.y = 0;
+                // Forward points from the camera towards the plane, level with the ground.
                 this.transform.forward = v;
             }
         }

@@ -17,7 +17,7 @@ namespace QuateVia.map
 
         /// <summary>
         /// Fires the events for state 0 at Awake so the scene matches the default before any save
-        /// is applied. At least one event is required.
+        /// is applied. A state with no event of its own fires nothing.
         /// </summary>
         private void Awake()
         {
@@ -29,8 +29,8 @@ namespace QuateVia.map
         {
             Debug.Log(string.Format("Set quest {0} state to {1}", name, value), this);
             currentState = value;
-            // value must be a valid index into questStateEvents.
-            questStateEvents[value].Invoke();
+            if (value < questStateEvents.Length)
+                questStateEvents[value].Invoke();
         }
 
         public override void DeserializeBytes(byte[] bytes)

@@ -71,9 +71,11 @@ namespace QuateVia.map
 
             // Calculate vector from current position to the target
             Vector3 toTarget = path.vectorPath[currentWaypoint] - transform.position;
+            // Standing on the waypoint reaches it.
             if (toTarget.sqrMagnitude <= 0f)
             {
-                FinishPath();
+                currentWaypoint++;
+                return;
             }
 
             Vector3 dir = toTarget;
