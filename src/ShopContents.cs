@@ -17,7 +17,7 @@ public class ShopContents : MonoBehaviour
 
     [System.NonSerialized] public ShopInventory inventoryPrefab;
 
-    public List<ShopCard> currentCards { get; private set; }   //Reference to the generated items in shop
+    public List<ShopCard> currentCards { get; private set; } = new List<ShopCard>();   //Reference to the generated items in shop
     public AvatarSyncWithScrollBar avatarSync;
 
     private HashRandom random;
@@ -502,6 +502,7 @@ public class ShopContents : MonoBehaviour
         //Reset layouts to update to new position/size. Disable first, wait 1 frame, then enable -> layouts
         //have a 1 frame lag after setting new item prefabs and size changes
         yield return StartCoroutine(SetLayoutsEnabled(false));
+        yield return StartCoroutine(SetLayoutsEnabled(true));
     }
 
 

@@ -82,9 +82,11 @@ public class ShopScreen : GameModule
 
     private void OnDestroy()
     {
-        // Clears the LogicPause cause when the screen goes away. Menu pauses are cleared in
-        // MenusClosed.
+        // Clears the LogicPause cause when the screen goes away, and the menu pause and its
+        // listener when it goes away under its pause menu.
         Game.SetPaused(false, PauseCause.LogicPause);
+        MenuManager.Instance.OnLeavingMenusListener -= MenusClosed;
+        Game.SetPaused(false, PauseCause.MenuPause);
     }
     public void OpenMenu()
     {

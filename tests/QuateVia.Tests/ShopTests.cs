@@ -181,6 +181,33 @@ namespace QuateVia.Tests
             Host.Frame();
             Assert.Equal("Menu", loadedScenes.Last());
             Assert.False(shop);
+
+            // A shop left under its pause menu lets go of the pause and of the menu.
+            shop = OpenShop("All", CardCategory.ALL);
+            shop.OpenMenu();
+            Close(shop);
+            Assert.False(Game.Paused);
+            MenuManager.Instance.BackToPreviousMenu();
+            Assert.False(MenuManager.Instance.InMenus());
+        }
+
+        [Fact]
+        public void CoinsBeforeTheCardsAreMadeAndASecondLoadKeepTheGridWorking()
+        {
+            StartGame(GameID.EkapeliRibbit);
+            PlayerHandler.SetTestPlayer();
+            ShopScreen.shopInventory = Host.Build<ShopInventory>("All", null, i => i.categories = CardCategory.ALL);
+            QuateVia.Start.SceneTable.BuildScene(nameof(SceneName.Shop));
+            ShopScreen shop = UnityEngine.Object.FindObjectOfType<ShopScreen>();
+            // The coin cheat while the first cards are still being made.
+            shop.ProcessModuleCheat();
+            Host.Run(1);
+            Assert.All(Cards(shop), c => Assert.False(c.TooExpensive));
+
+            // A second load lays its new cards out in the grid's cells.
+            shop.cardSelector.ShopCards.Reload();
+            Host.Run(1);
+            Assert.Equal(Cards(shop).Count, Cards(shop).Select(c => c.transform.localPosition).Distinct().Count());
         }
     }
 }

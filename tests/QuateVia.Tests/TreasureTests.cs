@@ -76,6 +76,33 @@ namespace QuateVia.Tests
         }
 
         [Fact]
+        public void AnEmptyPredeterminedSlotIsSkippedAndTheChestStillCloses()
+        {
+            GameSettings.LoadSettings(GameID.EkapeliRibbit);
+            PlayerHandler.SetTestPlayer();
+            var contents = new TreasureContents { predeterminedCards = new[] { CardsMap.Instance.GetCard(Cap), null }, totalCards = 2 };
+            TreasureChest chest = Host.Build<TreasureChest>("Chest", null, c =>
+            {
+                c.gameObject.AddComponent<TestRobotClickable>();
+                c.cardPrefab = (GameObject)QuateVia.Start.SceneTable.LoadAsset("TreasureCard", typeof(GameObject));
+                QuateVia.Start.SceneTable.Set(c, "treasureContents", contents);
+            });
+            TreasureChest closed = null;
+            chest.ClosedListeners += c => closed = c;
+
+            chest.GiveCards();
+            Host.Run(2.3f);
+            var menu = MenuManager.Instance.GetComponentInChildren<TreasureCardsMenu>();
+            TreasureCard card = menu.cardsHolder.GetComponentsInChildren<TreasureCard>().Single();
+            card.RevealCard();
+            card.transform.GetChild(0).GetComponent<Button>().onClick.Invoke();
+            Assert.True(menu.closeButton.gameObject.activeSelf);
+            menu.InvokeCloseListener();
+            Host.Run(2.5f);
+            Assert.Same(chest, closed);
+        }
+
+        [Fact]
         public void StickersMapReadsItsStickersAndFindsThemByIDAndSprite()
         {
             StickersMap map = StickersMap.Instance;

@@ -60,7 +60,8 @@ namespace QuateVia.game
                 // A missing asset leaves an empty list, not null, so callers can iterate it.
                 stickers = new List<StickerInfo>();
             }
-            Resources.UnloadAsset(textAsset);
+            if (textAsset != null)
+                Resources.UnloadAsset(textAsset);
         }
 
         public StickerInfo GetStickerInfo(int prefabID)

@@ -102,12 +102,13 @@ namespace QuateVia.treasure {
                 {
                     Card predefinedCard = treasureContents.predeterminedCards[i];
                     possibleRewards.Add(predefinedCard);
-                    Debug.Log("Added predetermined reward card " + predefinedCard.prefabID);
+                    if (predefinedCard != null)
+                        Debug.Log("Added predetermined reward card " + predefinedCard.prefabID);
                 }
             }
 
             //Color cards
-            if (Random.value < 0.07f) //7% chance
+            if (possibleRewards.Count < totalCardsInChest && Random.value < 0.07f) //7% chance
             {
                 ColorCardInfo colorInfo = GetRandomColorCard();
                 // A prefabID of 0 means no colour was available, and nothing is added.
@@ -119,8 +120,8 @@ namespace QuateVia.treasure {
                 }
             }
 
-            // Item and money rolls only run while slots remain; the item roll is skipped when a
-            // candidate list is empty via prefabID 0.
+            // Colour, item and money rolls only run while slots remain; the item roll is skipped when
+            // a candidate list is empty via prefabID 0.
             if (possibleRewards.Count < totalCardsInChest)
                 //Item cards
                 if (Random.value < 0.13f) //13% chance

@@ -102,8 +102,12 @@ namespace QuateVia.treasure {
             for (int c = 0; c < cards.Count; c++)
             {
                 Card card = cards[c];
+                // An empty slot has nothing to reveal, so it counts as revealed at once.
                 if (card == null)
+                {
+                    CardRevealed();
                     continue;
+                }
 
                 GameObject cardInstance = (GameObject)Instantiate(cardPrefab);
                 cardInstance.transform.SetParent(cardsMenu.cardsHolder, false);
@@ -125,8 +129,8 @@ namespace QuateVia.treasure {
 
         void CardRevealed()
         {
-            // Counts every prepared entry; the close button appears only after the count reaches
-            // zero.
+            // Counts every prepared entry, empty ones as they are dealt; the close button appears
+            // only after the count reaches zero.
             unrevealedCardsCount--;
 
             if (unrevealedCardsCount <= 0)
@@ -201,6 +205,8 @@ namespace QuateVia.treasure {
             {
 
                 TreasureCard treasureCard = treasureCards[c];
+                if (treasureCard == null)
+                    continue;
                 treasureCard.HideCard(targetPos);
 
                 yield return waitFor;
