@@ -34,6 +34,7 @@ public class Dissolve : MonoBehaviour {
             value += Time.deltaTime / time;
             if (value >= 1) {
                 dissolving = false;
+                SetDissolveValue(1);
                 return;
             }
             SetDissolveValue(value);

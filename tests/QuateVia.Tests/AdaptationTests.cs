@@ -51,6 +51,27 @@ namespace QuateVia.Tests
                 Assert.True(char.IsUpper(hint[0]), hint);
                 temple.TrialFinished(TrialResult.CorrectOnFirst, 1);
             }
+
+            // Of the animals set only the worm is among these items: its hint takes the apple too.
+            var pair = (TempleGameAdaptation)StartLevel(IngameModule.TempleGame, null, "worm", "apple");
+            for (int i = 0; i < 100; i++)
+            {
+                Trial trial = pair.GetNextTrial();
+                Assert.Equal(new[] { "apple", "worm" }, trial.Items.Select(item => item.name).Distinct().OrderBy(n => n));
+                Assert.DoesNotContain("{", pair.GetCurrentHintText(trial.firstTarget, trial.Items.Where(item => !item.isTarget).ToList()));
+            }
+        }
+
+        [Fact]
+        public void ItemNamesEndAtATabAsAtASpace()
+        {
+            PlayerHandler.CurrentPlayer.progress.SetSetting(ProgressID.letterCase, ItemCase.LowerCase);
+            var matching = StartLevel(IngameModule.PictureMatchingGame, null, "kissa\tcat");
+            TrialItem cat = Assert.Single(matching.GetNextTrial().Items);
+            Assert.Equal(("kissa", "graphics/picturematching/kissa", "sound/picturematching/kissa"), (cat.name, cat.Image, cat.ItemSound));
+
+            var temple = (TempleGameAdaptation)StartLevel(IngameModule.TempleGame, null, "worm");
+            Assert.Equal(new[] { "bee", "worm" }, temple.ParseItemList(new[] { "bee\tmehiläinen", "worm" }).Select(i => i.name));
         }
 
         [Fact]
@@ -115,7 +136,7 @@ namespace QuateVia.Tests
             Assert.Equal("sinä|olet|ulkona", trial.trialName);
             Assert.True(trial.IsMultipleChoice);
             Assert.Equal(ItemType.MODEL, trial.Items.Single(i => i.name == "[puu]").itemType);
-            Assert.Equal(3, freestyle.GetTrialsLeft());
+            Assert.Equal(2, freestyle.GetTrialsLeft());
 
             freestyle.TrialFinished(TrialResult.CorrectOnFirst, 1);
             Assert.Same(trial, freestyle.GetNextTrial());
@@ -130,6 +151,7 @@ namespace QuateVia.Tests
             Assert.Equal("hän|on|kotona", freestyle.GetNextTrial().trialName);
             freestyle.readyForNewTrial = true;
             freestyle.TrialFinished(TrialResult.CorrectOnFirst, 1);
+            Assert.Equal(0, freestyle.GetTrialsLeft());
             Assert.Null(freestyle.GetNextTrial());
         }
 

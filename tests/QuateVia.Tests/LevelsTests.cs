@@ -28,7 +28,7 @@ namespace QuateVia.Tests
 
             var demo = new LevelSettings();
             demo.SetBaseSettings(IngameModule.StoryDemo);
-            Assert.Equal((IngameModule.StoryGame, AdaptationType.StoryDemoAdaptation, LevelIntention.DEMO, "LevelIcons/StoryGame"),
+            Assert.Equal((IngameModule.StoryGame, AdaptationType.StoryDemoAdaptation, LevelIntention.DEMO, "LevelIcons/StoryGame.png"),
                 (demo.moduleSettings.gameModule, demo.adaptationSettings.adaptation, demo.analysisSettings.levelIntention, demo.levelIcon));
 
             // SARA picks its own adaptation only for a level whose module left it undefined; its

@@ -138,6 +138,21 @@ namespace QuateVia.Tests
         }
 
         [Fact]
+        public void PictureMatchingButtonsWithoutAPictureShowTheirWordOverTheWholeCell()
+        {
+            SceneTable.BuildScene(nameof(PictureMatchingGame));
+            var game = Object.FindObjectOfType<PictureMatchingGame>();
+            SceneTable.Get<UITrialObject>(SceneTable.Get<TrialItemFactory>(game, "trialItemFactory"), "itemPrefab").itemImage = null;
+            Host.Run(0.3f);
+            MenuManager.Instance.BackToPreviousMenu();
+            Host.Run(0.5f);
+
+            List<UITrialObject> shown = TrialObjects<UITrialObject>(game);
+            Assert.Equal(7, shown.Count);
+            Assert.All(shown, o => Assert.Equal((o.Item.name, new Vector2(25, 25)), (o.text.text, o.text.rectTransform.offsetMin)));
+        }
+
+        [Fact]
         public void PictureLocationPlacesItemsSwapsOnADropAndEndsATrialOnTheNamedPlace()
         {
             PictureLocationGame game = Scene<PictureLocationGame>();

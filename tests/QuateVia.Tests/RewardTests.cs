@@ -186,6 +186,9 @@ namespace QuateVia.Tests
             Assert.Equal(new[] { 1, 1, 0 }, stars.Select(s => s.transform.parent.GetComponent<Animation>().playCount));
             Host.Run(2);
             Assert.False(stars[2].GetComponent<Dissolve>().dissolving);
+            var dissolved = new MaterialPropertyBlock();
+            Get<MeshRenderer>(stars[2].GetComponent<Dissolve>(), "meshRenderer").GetPropertyBlock(dissolved);
+            Assert.Equal(1, dissolved.GetFloat("_SliceAmount"));
 
             summary.ShowReward(0, 3, new LevelResultStats { levelPassed = false, correctPercentage = float.NaN, failReason = "Too many mistakes" });
             Assert.Equal("Level failed", passed.text);

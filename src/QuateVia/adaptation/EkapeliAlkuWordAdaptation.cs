@@ -104,9 +104,9 @@ namespace QuateVia.adaptation
 				count = defaultDistractorCount;
 			}
 
-            if(maxDistractors >= 0)
+            if(MaxDistractors >= 0)
             {
-                count = Mathf.Min(count, maxDistractors);
+                count = Mathf.Min(count, MaxDistractors);
             }
 
             int doubleLetterDistractors = 0;

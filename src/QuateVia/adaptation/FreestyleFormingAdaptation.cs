@@ -77,8 +77,8 @@ namespace QuateVia.adaptation
 			if (trialsLeft >= 0)
 				return trialsLeft;
 
-			// With no fixed count, reports all sets plus any pending repeat.
-			int left = this.itemSets.Count;
+			// With no fixed count, reports the sets from the current one on plus any pending repeat.
+			int left = this.itemSets.Count - this.trialIndex;
 			if (this.forcedNextTrial != null)
 				left++;
 

@@ -152,7 +152,7 @@ namespace QuateVia.adaptation
                 // neither appears.
                 end = s.IndexOf(' ');
                 int tab = s.IndexOf('\t');
-                if (tab < end && tab >= 0)
+                if (tab >= 0 && (tab < end || end < 0))
                     end = tab;
             }
 

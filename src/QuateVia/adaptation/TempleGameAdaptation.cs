@@ -306,8 +306,8 @@ namespace QuateVia.adaptation
             currentHint = PickNextHintText(numDistractors);
             if (currentHint != null && !String.IsNullOrEmpty(currentHint.SymbolSet))
             {
-                // An unknown set only logs an error and the full item list stays in use; a set
-                // with fewer than 2 items is logged but still used.
+                // An unknown set, or one with fewer than 2 of the items, only logs an error and
+                // the full item list stays in use.
                 if (!symbolSets.TryGetValue(currentHint.SymbolSet, out symbolSet))
                 {
                     Debug.LogError("Invalid symbol set: " + currentHint.SymbolSet);
@@ -328,6 +328,7 @@ namespace QuateVia.adaptation
                     if (itemPool.Count < 2)
                     {
                         Debug.LogError("Too few items in symbol set: " + symbolSet.Name);
+                        itemPool = trialItems;
                     }
                 }
             }
@@ -943,7 +944,7 @@ namespace QuateVia.adaptation
                 // ignored.
                 end = s.IndexOf(' ');
                 int tabIndex = s.IndexOf('\t');
-                if (tabIndex < end && tabIndex >= 0)
+                if (tabIndex >= 0 && (tabIndex < end || end < 0))
                 {
                     end = tabIndex;
                 }

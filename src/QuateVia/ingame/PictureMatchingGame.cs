@@ -117,10 +117,10 @@ namespace QuateVia.ingame
 				// A previous fade leaves images transparent and disabled, so colour and enabled
 				// state are restored on every trial.
 				trialImage.color = Color.white;
-				trialObject.itemImage.enabled = true;
-				trialObject.itemImage.color = Color.white;
 
 				if (trialObject.itemImage != null) {
+					trialObject.itemImage.enabled = true;
+					trialObject.itemImage.color = Color.white;
 					trialObject.itemImage.gameObject.SetActive(itemType != MatchingItemType.Text);
 				}
 

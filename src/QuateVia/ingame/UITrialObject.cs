@@ -23,7 +23,7 @@ namespace QuateVia.ingame
                 base.Item = value;
                 if (value == null) return;
                 text.text = value.RichText;
-                itemImage.sprite = value.Image != null ? Resources.Load<Sprite>(value.Image) : null;
+                if (itemImage != null) itemImage.sprite = value.Image != null ? Resources.Load<Sprite>(value.Image) : null;
             }
         }
 

@@ -25,7 +25,7 @@ namespace QuateVia.levels
             switch (gameModule)
             {
                 case IngameModule.StoryDemo:
-                    return "LevelIcons/StoryGame";
+                    return "LevelIcons/StoryGame.png";
                 case IngameModule.LadderGameClassic:
                 case IngameModule.LadderGameModern:
                     return "LevelIcons/LadderGame.png";
@@ -681,7 +681,7 @@ namespace QuateVia.levels
                     // Unlisted profiles keep the module defaults unchanged. Only debug builds
                     // report this.
                     if (Game.IsDebugBuild) {
-                        Debug.LogWarning("No default level settings for game ID " + LaunchConfig.Instance.gameID);
+                        Debug.LogWarning("No default level settings for game ID " + gameID);
                     }
                     break;
             }

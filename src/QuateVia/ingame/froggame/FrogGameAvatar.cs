@@ -27,8 +27,8 @@ namespace QuateVia.ingame.froggame
             animator.SetBool(SMALL, true);
             if (smallReaction == 0) animator.SetBool(SMALL, false);
             var reaction = answerCorrect ? CORRECT : WRONG;
-            // Clears any still-pending trigger from an earlier answer before firing this one.
-            animator.ResetTrigger(reaction);
+            // Clears the other trigger, still pending from an earlier answer, before firing this one.
+            animator.ResetTrigger(answerCorrect ? WRONG : CORRECT);
             animator.SetTrigger(reaction);
         }
 
