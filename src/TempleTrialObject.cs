@@ -96,7 +96,7 @@ public class TempleTrialObject : TrialObject
         symbolRenderer.transform.localScale = new Vector3(scale, scale, scale);
         symbolBillboard.localScale = new Vector3(scale * billboardSize, scale * billboardSize, scale * billboardSize);
         BoxCollider collider = symbolBillboard.GetComponent<BoxCollider>();
-        collider.size = colliderSize * (1.0f / scale * billboardSize);
+        collider.size = colliderSize * (1.0f / (scale * billboardSize));
         ShowSymbol = true;
     }
 
