@@ -28,21 +28,21 @@ public class PictureLocationContents : UIBehaviour {
 	internal void Fit () {
 		RectTransform rActual;
 		float screenAspect;
-		int ap;
+		int activeCount;
 
 		rActual = (RectTransform)this.transform;
 		screenAspect = rActual.rect.width / rActual.rect.height; // Aspect ratio
 
 		// Where we keep the active amount of grid elements
-		ap = 0;
+		activeCount = 0;
 		// Check each grid element
 		for (int i = 0; i < grid.transform.childCount; i++) {
 			// If it's active, increment our counter
-			if (grid.transform.GetChild(i).gameObject.activeInHierarchy) ap++;
+			if (grid.transform.GetChild(i).gameObject.activeInHierarchy) activeCount++;
 		}
 
 		int x, y;
-		GuessGridCount(ap, out x, out y);
+		GuessGridCount(activeCount, out x, out y);
 
 		// Set our variables
 		grid.constraintCount = x;
@@ -54,10 +54,10 @@ public class PictureLocationContents : UIBehaviour {
 		
 		
 		// Math operations to set the correct cell size for all the Game Block items
-		float sikaDicksizeMikaTekeeMitaSL4 = Mathf.Min(rActual.rect.height/y, rActual.rect.width/x);
+		float cellSide = Mathf.Min(rActual.rect.height/y, rActual.rect.width/x);
 
 		// The side is the smaller of the two fits so that x by y square cells fit both ways. For
 		// 800x600 at 4x3, min(200, 200) = 200.
-		grid.cellSize = new Vector2(sikaDicksizeMikaTekeeMitaSL4, sikaDicksizeMikaTekeeMitaSL4);
+		grid.cellSize = new Vector2(cellSide, cellSide);
 	}
 }
