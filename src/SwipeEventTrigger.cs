@@ -77,12 +77,12 @@ public class SwipeEventTrigger : MonoBehaviour, IDragHandler, IEndDragHandler, I
 
         dir.Normalize();
 
-        // These names are swapped: a small x component means the swipe is mostly vertical, a small
-        // y component mostly horizontal.
-        bool horizontal = Mathf.Abs(dir.x) < 0.333f;
-        bool vertical = Mathf.Abs(dir.y) < 0.333f;
+        // A small x component means the swipe is mostly vertical, a small y component mostly
+        // horizontal.
+        bool mostlyVertical = Mathf.Abs(dir.x) < 0.333f;
+        bool mostlyHorizontal = Mathf.Abs(dir.y) < 0.333f;
 
-        if (vertical)
+        if (mostlyHorizontal)
         {
             if (dir.x < 0.0f)
             {
@@ -91,7 +91,7 @@ public class SwipeEventTrigger : MonoBehaviour, IDragHandler, IEndDragHandler, I
             {
                 swipeDirection = SwipeDirection.RIGHT;
             }
-        } else if (horizontal)
+        } else if (mostlyVertical)
         {
             if (dir.y < 0.0f)
             {
