@@ -72,7 +72,7 @@ public class ShopContents : MonoBehaviour
 
         //Do the dynamic shop choose-which-cards-to-be-shown-stuff
 
-        var ret = new List<CardInfo>(inventoryPrefab.FilteredNonSortedCards);
+        var shopCards = new List<CardInfo>(inventoryPrefab.FilteredNonSortedCards);
         // Result list. It stays empty when progressType is none of the handled types.
         List<CardInfo> ownShopCardInfo = new List<CardInfo>();
 
@@ -94,12 +94,12 @@ public class ShopContents : MonoBehaviour
 
             // Sorted by unscaled price, cheapest first. The picks below rely on cheap cards at the
             // front and expensive ones at the back of each category.
-            ret.Sort((c1, c2) => { return c1.price.CompareTo(c2.price); });
+            shopCards.Sort((c1, c2) => { return c1.price.CompareTo(c2.price); });
 
             //Convert prices
-            ConvertCardPrices(ret);
+            ConvertCardPrices(shopCards);
 
-            int totalShopCards = ret.Count;
+            int totalShopCards = shopCards.Count;
             // The stock grows with progress, e.g. progress 1 gives 3 cards and progress 4 gives 6.
             int targetSellableCardsCount = 2 + shopProgress;
 
@@ -128,7 +128,7 @@ public class ShopContents : MonoBehaviour
             foreach (int cardID in validSellableCards)
             {
                 // Stored IDs that this shop's filter no longer yields are logged and skipped.
-                int originalCardIndex = ret.FindIndex(c => c.prefabID == cardID);
+                int originalCardIndex = shopCards.FindIndex(c => c.prefabID == cardID);
 
                 //Error case
                 if (originalCardIndex < 0)
@@ -137,7 +137,7 @@ public class ShopContents : MonoBehaviour
                     continue;
                 }
 
-                CardInfo card = ret[originalCardIndex];
+                CardInfo card = shopCards[originalCardIndex];
 
                 // Owned permanent items are hidden, but they still count toward the stock size, so
                 // buying one does not pull in a replacement.
@@ -170,7 +170,7 @@ public class ShopContents : MonoBehaviour
 
                 // Candidates exclude stocked and owned permanent cards, and each bucket keeps
                 // price order.
-                foreach (CardInfo cardInfo in ret)
+                foreach (CardInfo cardInfo in shopCards)
                 {
                     if (validSellableCards.Contains(cardInfo.prefabID))
                         continue; //This exists in stock already
@@ -183,11 +183,11 @@ public class ShopContents : MonoBehaviour
 
                 // Only non-empty categories take part in the rotation. If none do, the while loop
                 // exits after one pass because cardsLeft is 0.
-                List<CardCategory> enoughItemCards = new List<CardCategory>();
+                List<CardCategory> nonEmptyCategories = new List<CardCategory>();
                 foreach (CardCategory category in categories)
                 {
                     if (cardCategories[category].Count > 0)
-                        enoughItemCards.Add(category);
+                        nonEmptyCategories.Add(category);
                 }
 
 
@@ -198,12 +198,12 @@ public class ShopContents : MonoBehaviour
                 int initialCategoryIndex = shopProgress - 1;
                 while (currentSellableCards < targetSellableCardsCount)
                 {
-                    for (int i = 0; i < enoughItemCards.Count; i++)
+                    for (int i = 0; i < nonEmptyCategories.Count; i++)
                     {
                         if (currentSellableCards >= targetSellableCardsCount)
                             break;
 
-                        CardCategory category = enoughItemCards[(i + initialCategoryIndex) % enoughItemCards.Count];
+                        CardCategory category = nonEmptyCategories[(i + initialCategoryIndex) % nonEmptyCategories.Count];
                         List<CardInfo> cards = cardCategories[category];
                         if (cards.Count <= 0)
                             continue;
@@ -264,9 +264,9 @@ public class ShopContents : MonoBehaviour
 
             if (QuateVia.game.GameSettings.shopSettings.showLockedItems)
             {
-                for (int i = 0; i < ret.Count; i++)
+                for (int i = 0; i < shopCards.Count; i++)
                 {
-                    CardInfo card = ret[i];
+                    CardInfo card = shopCards[i];
                     // Already stocked cards are kept as they are, because the add skips their IDs.
                     // Every other shop card follows them as locked.
                     card.locked = true;
@@ -277,10 +277,10 @@ public class ShopContents : MonoBehaviour
         else if (QuateVia.game.GameSettings.shopSettings.progressType == QuateVia.game.ShopSettings.ProgressType.MagicNumber ||
       QuateVia.game.GameSettings.shopSettings.progressType == QuateVia.game.ShopSettings.ProgressType.PassedLevelCountPercentage)
         {
-            ret.Sort((c1, c2) => { return c1.price.CompareTo(c2.price); });
+            shopCards.Sort((c1, c2) => { return c1.price.CompareTo(c2.price); });
 
             //Convert prices
-            ConvertCardPrices(ret);
+            ConvertCardPrices(shopCards);
 
             float progress = 0.0f;
             if (QuateVia.game.GameSettings.shopSettings.progressType == QuateVia.game.ShopSettings.ProgressType.MagicNumber)
@@ -298,7 +298,7 @@ public class ShopContents : MonoBehaviour
             // 0.5.
             float percentage = progress / QuateVia.game.GameSettings.shopSettings.dynamicLimit;
 
-            int initialLength = ret.Count;
+            int initialLength = shopCards.Count;
 
 			if (QuateVia.Game.IsDebugBuild)
 			{
@@ -312,7 +312,7 @@ public class ShopContents : MonoBehaviour
                 categoryCards.Clear();
                 for (int i = 0; i < initialLength; i++)
                 {
-                    CardInfo card = ret[i];
+                    CardInfo card = shopCards[i];
                     if (card.cardCategory != category)
                         continue;
 
