@@ -27,11 +27,9 @@ public class PictureLocationContents : UIBehaviour {
 
 	internal void Fit () {
 		RectTransform rActual;
-		float screenAspect;
 		int activeCount;
 
 		rActual = (RectTransform)this.transform;
-		screenAspect = rActual.rect.width / rActual.rect.height; // Aspect ratio
 
 		// Where we keep the active amount of grid elements
 		activeCount = 0;

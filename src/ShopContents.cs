@@ -334,7 +334,7 @@ public class ShopContents : MonoBehaviour
                             // Rises with i, so once a card is locked every later card in the
                             // category is too. The break below depends on this. E.g. 5 cards at
                             // 0.5: 0.25 and 0.5 stay open, 0.75 and 1 lock.
-                            float cardPercentage = (float)i / (float)(catLength - 1);
+                            float cardPercentage = (float)i / (catLength - 1);
                             card.locked = cardPercentage > percentage;
                         }
 
