@@ -272,15 +272,15 @@ namespace QuateVia.Tests
         [Fact]
         public void DefaultItemsGiveEachSlotsDefaultForBoysAndGirls()
         {
-            Assert.Equal(DefaultItems.DEFAULT_HAIR_MALE, DefaultItems.GetDefaulSlotItemID(AvatarSlot.hair, Gender.boy));
-            Assert.Equal(DefaultItems.DEFAULT_HAIR_FEMALE, DefaultItems.GetDefaulSlotItemID(AvatarSlot.hair, Gender.girl));
+            Assert.Equal(DefaultItems.DEFAULT_HAIR_MALE, DefaultItems.GetDefaultSlotItemID(AvatarSlot.hair, Gender.boy));
+            Assert.Equal(DefaultItems.DEFAULT_HAIR_FEMALE, DefaultItems.GetDefaultSlotItemID(AvatarSlot.hair, Gender.girl));
             foreach (Gender gender in new[] { Gender.boy, Gender.girl })
             {
-                Assert.Equal(DefaultItems.DEFAULT_FEET, DefaultItems.GetDefaulSlotItemID(AvatarSlot.feet, gender));
-                Assert.Equal(DefaultItems.DEFAULT_HANDS, DefaultItems.GetDefaulSlotItemID(AvatarSlot.hands, gender));
-                Assert.Equal(DefaultItems.DEFAULT_PANTS, DefaultItems.GetDefaulSlotItemID(AvatarSlot.pants, gender));
-                Assert.Equal(DefaultItems.DEFAULT_SHIRT, DefaultItems.GetDefaulSlotItemID(AvatarSlot.shirt, gender));
-                Assert.Equal(-1, DefaultItems.GetDefaulSlotItemID((AvatarSlot)99, gender));
+                Assert.Equal(DefaultItems.DEFAULT_FEET, DefaultItems.GetDefaultSlotItemID(AvatarSlot.feet, gender));
+                Assert.Equal(DefaultItems.DEFAULT_HANDS, DefaultItems.GetDefaultSlotItemID(AvatarSlot.hands, gender));
+                Assert.Equal(DefaultItems.DEFAULT_PANTS, DefaultItems.GetDefaultSlotItemID(AvatarSlot.pants, gender));
+                Assert.Equal(DefaultItems.DEFAULT_SHIRT, DefaultItems.GetDefaultSlotItemID(AvatarSlot.shirt, gender));
+                Assert.Equal(-1, DefaultItems.GetDefaultSlotItemID((AvatarSlot)99, gender));
             }
         }
     }

@@ -81,7 +81,7 @@ namespace QuateVia.avatar
             var worn = new HashSet<AvatarSlot>(items.Where(i => equipped.Contains(i.itemID)).Select(i => i.slot));
             foreach (WearableItem item in items)
                 item.gameObject.SetActive(equipped.Contains(item.itemID)
-                    || !worn.Contains(item.slot) && item.itemID == DefaultItems.GetDefaulSlotItemID(item.slot, avatarCustomization.Gender));
+                    || !worn.Contains(item.slot) && item.itemID == DefaultItems.GetDefaultSlotItemID(item.slot, avatarCustomization.Gender));
         }
     }
 }

@@ -22,7 +22,7 @@ namespace QuateVia.avatar.items
         /// <summary>
         /// Returns -1 for slots with no default, including any slot not listed here.
         /// </summary>
-        public static int GetDefaulSlotItemID(AvatarSlot avatarSlot, Gender gender)
+        public static int GetDefaultSlotItemID(AvatarSlot avatarSlot, Gender gender)
         {
             switch (avatarSlot)
             {
