@@ -221,14 +221,14 @@ namespace QuateVia.map
         }
 
         /// <summary>
-        /// When keepKurrentWorldSave is false and a world is loaded, the stored save for worldName
+        /// When keepCurrentWorldSave is false and a world is loaded, the stored save for worldName
         /// is discarded, so that island starts as authored.
         /// </summary>
-        public void ChangeWorld(string worldName, bool keepKurrentWorldSave)
+        public void ChangeWorld(string worldName, bool keepCurrentWorldSave)
         {
             Debug.Log("<color=orange>Loading world</color> " + worldName);
 
-            if (!keepKurrentWorldSave)
+            if (!keepCurrentWorldSave)
             {
                 // Remove the existing save for the world, the game is read-only.             
 
