@@ -28,18 +28,18 @@ namespace QuateVia.treasure {
             // Requires a current player; unlocked IDs are compared against each colour's prefabID.
             IList<int> unlockedColorIDs = player.PlayerHandler.CurrentPlayer.avatarColors.GetUnlockedColorIDs();
 
-            List<ColorCardInfo> unlockedRewardColorCards = new List<ColorCardInfo>();
+            List<ColorCardInfo> lockedRewardColorCards = new List<ColorCardInfo>();
             //Get any available colors
             foreach (ColorCardInfo ci in ColorsMap.Instance.GetColors())
             {
                 // Only reward colours the player has not unlocked yet are candidates.
                 if (ci.rewardColor && !unlockedColorIDs.Contains(ci.prefabID))
-                    unlockedRewardColorCards.Add(ci);
+                    lockedRewardColorCards.Add(ci);
             }
 
             //Pick a random color rewards
-            if (unlockedRewardColorCards.Count > 0)
-                return unlockedRewardColorCards[UnityEngine.Random.Range(0, unlockedRewardColorCards.Count)];
+            if (lockedRewardColorCards.Count > 0)
+                return lockedRewardColorCards[UnityEngine.Random.Range(0, lockedRewardColorCards.Count)];
             else
                 return ColorCardInfo.defaultCard;
         }
