@@ -9,10 +9,10 @@ namespace QuateVia.map.serialization.testing
             foreach (SaveableMapObject smo in (SaveableMapObject[])Resources.FindObjectsOfTypeAll(typeof(SaveableMapObject)))
             {
                 // insideUnitCircle is 2D, so z is always 0.
-                Vector3 randomPositionInsideUnitSphere = Random.insideUnitCircle;
+                Vector3 randomPositionInsideUnitCircle = Random.insideUnitCircle;
                 // Offset 2 along its own direction puts objects 2 to 3 from the origin: (0.5,0)
                 // gives (2.5,0,0).
-                smo.transform.position = randomPositionInsideUnitSphere.normalized * 2.0f + randomPositionInsideUnitSphere;
+                smo.transform.position = randomPositionInsideUnitCircle.normalized * 2.0f + randomPositionInsideUnitCircle;
                 smo.transform.rotation = Quaternion.Euler(Random.insideUnitSphere * 360.0f);
             }
         }
