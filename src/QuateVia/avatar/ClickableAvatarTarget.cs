@@ -83,10 +83,8 @@ namespace QuateVia.avatar
                 offset = transform.InverseTransformPoint(hit.point);
             }
 
-            MonoBehaviour component;
-            component = highlightObject;
-            component.transform.forward = -upNormal;
-            component.transform.localPosition = offset;
+            highlightObject.transform.forward = -upNormal;
+            highlightObject.transform.localPosition = offset;
         }
 
         #region event listeners

@@ -216,8 +216,7 @@ namespace QuateVia.map
 
             // The int overload of Random.Range excludes its upper bound, so with 3 names the index
             // is 0, 1 or 2.
-            string next = worldNames[UnityEngine.Random.Range(0, worldNames.Count)];
-            return next;
+            return worldNames[UnityEngine.Random.Range(0, worldNames.Count)];
         }
 
         /// <summary>

@@ -163,9 +163,8 @@ namespace QuateVia.treasure {
                 stickerCardPrefab = Resources.Load<GameObject>("GenericStickerCard");
 
             GameObject cardGO = Instantiate(stickerCardPrefab);
-            HideFlags flags = HideFlags.HideInHierarchy;
             // Sticker card instances live at the scene root, hidden from the Hierarchy window.
-            cardGO.hideFlags = flags;
+            cardGO.hideFlags = HideFlags.HideInHierarchy;
 
             Card card = cardGO.GetComponent<Card>();
             card.name = "StickerCard_" + stickerInfo.spriteName;

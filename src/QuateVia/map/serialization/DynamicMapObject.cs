@@ -69,8 +69,7 @@ namespace QuateVia.map.serialization
 
                 // The initializer runs while the instance is inactive, so prefabPath and saved
                 // data are set before Awake registers the object.
-                PreAwakeDelegate initializer = InitObject;
-                GameObject dynamicObject = Instantiate(prefab, data, initializer);
+                GameObject dynamicObject = Instantiate(prefab, data, InitObject);
 
                 obj = dynamicObject.GetComponent<DynamicMapObject>();
             }

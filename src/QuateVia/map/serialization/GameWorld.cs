@@ -257,8 +257,7 @@ namespace QuateVia.map.serialization
                 {
                     for (int i = 0; i < deletedKeys.Count; i++)
                     {
-                        int keyToClear = deletedKeys[i];
-                        sceneObjects.Remove(keyToClear);
+                        sceneObjects.Remove(deletedKeys[i]);
                     }
                 }
             }
