@@ -109,7 +109,7 @@ namespace QuateVia.treasure {
                     continue;
                 }
 
-                GameObject cardInstance = (GameObject)Instantiate(cardPrefab);
+                GameObject cardInstance = Instantiate(cardPrefab);
                 cardInstance.transform.SetParent(cardsMenu.cardsHolder, false);
                 TreasureCard treasureCard = cardInstance.GetComponent<TreasureCard>();
                 treasureCard.SetCard(card);
