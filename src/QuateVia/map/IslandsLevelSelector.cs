@@ -216,19 +216,18 @@ namespace QuateVia.map
 
             // The int overload of Random.Range excludes its upper bound, so with 3 names the index
             // is 0, 1 or 2.
-            string next = worldNames[UnityEngine.Random.Range(0, worldNames.Count)];
-            return next;
+            return worldNames[UnityEngine.Random.Range(0, worldNames.Count)];
         }
 
         /// <summary>
-        /// When keepKurrentWorldSave is false and a world is loaded, the stored save for worldName
+        /// When keepCurrentWorldSave is false and a world is loaded, the stored save for worldName
         /// is discarded, so that island starts as authored.
         /// </summary>
-        public void ChangeWorld(string worldName, bool keepKurrentWorldSave)
+        public void ChangeWorld(string worldName, bool keepCurrentWorldSave)
         {
             Debug.Log("<color=orange>Loading world</color> " + worldName);
 
-            if (!keepKurrentWorldSave)
+            if (!keepCurrentWorldSave)
             {
                 // Remove the existing save for the world, the game is read-only.             
 
