@@ -271,7 +271,7 @@ namespace QuateVia.playerselector {
 
 				if (onlinePlayers.Count > 0) {
 					Debug.Log("Updating " + onlinePlayers.Count + " player profiles");
-					StartCoroutine(UpdatePlayerProfilesFromServer2(onlinePlayers, 0));
+					StartCoroutine(LoadPlayerProfilesFromServer(onlinePlayers, 0));
 				} else {
 					Debug.Log("All profiles up to date");
 					loadingStatus = LoadingStatus.Loaded;
@@ -281,10 +281,10 @@ namespace QuateVia.playerselector {
 				if (!UserHandler.Instance.CurrentUser.isLocal) {
 					// Group players not yet registered on the server are registered now, and their
 					// data is sent once registration succeeds.
-					foreach (Player weirdPlayer in UserHandler.Instance.CurrentUser.CurrentGroup.iterablePlayers) {
-						if (!weirdPlayer.IsRegistered) {
-							weirdPlayer.LoadLocalData();
-							PlayerHandler.RegisterLocalPlayer(weirdPlayer, weirdPlayer.playerID, weirdPlayer.ResearchCode, AutoRegisterLocalPlayerCallback);
+					foreach (Player groupPlayer in UserHandler.Instance.CurrentUser.CurrentGroup.iterablePlayers) {
+						if (!groupPlayer.IsRegistered) {
+							groupPlayer.LoadLocalData();
+							PlayerHandler.RegisterLocalPlayer(groupPlayer, groupPlayer.playerID, groupPlayer.ResearchCode, AutoRegisterLocalPlayerCallback);
 						}
 					}
 					PlayerAdopter.OpenPlayerAdopterIfRequired(onlinePlayers.Count);
@@ -294,7 +294,7 @@ namespace QuateVia.playerselector {
 			}
 		}
 
-		private IEnumerator UpdatePlayerProfilesFromServer2(List<Player> playersToUpdate, int tryCount) {
+		private IEnumerator LoadPlayerProfilesFromServer(List<Player> playersToUpdate, int tryCount) {
 			float waitSeconds = tryCount * tryCount;
 			while (waitSeconds > 0) {
 				yield return new WaitForSeconds(1f);
@@ -322,7 +322,7 @@ namespace QuateVia.playerselector {
 							Ekapeli.EkapeliInstance.ActivateModule(SceneName.Login);
 						} else if (result == ZalnenorStatusCode.UnknownError) {
 							loadingStatus = LoadingStatus.FailedFromServer;
-							StartCoroutine(UpdatePlayerProfilesFromServer2(playersToUpdate, tryCount + 1));
+							StartCoroutine(LoadPlayerProfilesFromServer(playersToUpdate, tryCount + 1));
 							UnableToLoadPlayerProfilesFromServer = true;
 						} else {
 							Debug.LogError("Failed to load player profiles! " + result);
@@ -332,7 +332,7 @@ namespace QuateVia.playerselector {
 					});
 				}, 10);
 			} else {
-				StartCoroutine(UpdatePlayerProfilesFromServer2(playersToUpdate, tryCount + 1));
+				StartCoroutine(LoadPlayerProfilesFromServer(playersToUpdate, tryCount + 1));
 			}
 		}
 
@@ -716,10 +716,10 @@ namespace QuateVia.playerselector {
 			if(playerData.progressOverview == null) {
 				playerData.LoadLocalProgressOverview(true);
 			}
-			StartCoroutine(UpdateThumbnail2(playerData, selectablePlayer.playerAvatar));
+			StartCoroutine(DelayedUpdateThumbnail(playerData, selectablePlayer.playerAvatar));
 		}
 
-		private IEnumerator UpdateThumbnail2(Player playerData, PlayerAvatar playerAvatar) {
+		private IEnumerator DelayedUpdateThumbnail(Player playerData, PlayerAvatar playerAvatar) {
 			// The thumbnail is rendered two frames later.
 			yield return null;
 			yield return null;
@@ -1229,7 +1229,7 @@ namespace QuateVia.playerselector {
 
 		private void SendPendingPlayerData() {
 			SendPendingGameData();
-			SendPendinLogData();
+			SendPendingLogData();
 		}
 
 		private void SendPendingGameData() {
@@ -1247,10 +1247,10 @@ namespace QuateVia.playerselector {
 					if (!SendingPlayerDataNow) {
 						if (AuthServer.ConnectionAvailable && GameServer.ConnectionAvailable) {
 							try {
-								Player playerToChange = playersWithDataToSend[0];
-								playerToChange.LoadLocalData();
-								Debug.Log("Sending player data for " + playerToChange.playerName);
-								PlayerHandler.SendPlayerData(playerToChange, false, PlayerDataSentCallback);
+								Player playerToSend = playersWithDataToSend[0];
+								playerToSend.LoadLocalData();
+								Debug.Log("Sending player data for " + playerToSend.playerName);
+								PlayerHandler.SendPlayerData(playerToSend, false, PlayerDataSentCallback);
 								SendingPlayerDataNow = true;
 							} catch(Exception e) {
 								Debug.LogError(e);
@@ -1274,7 +1274,7 @@ namespace QuateVia.playerselector {
 			}
 		}
 
-		private void SendPendinLogData() {
+		private void SendPendingLogData() {
 			if (playersWithLogsToSend.Count > 0 && playerDataSendFailedCount < MAX_TEXTLINE_CHARS) {
 				if (CheckConnection.InternetReachable && !internetReachableLastTime) {
 					waitSecondsBeforeSendingMore = 0;
@@ -1285,15 +1285,15 @@ namespace QuateVia.playerselector {
 					if (!SendingLogDataNow) {
 						if (LogServer.ConnectionAvailable) {
 							try {
-								Player playerToChange = playersWithLogsToSend[0];
-								Debug.Log("Sending log data for " + playerToChange.playerName);
+								Player playerToSend = playersWithLogsToSend[0];
+								Debug.Log("Sending log data for " + playerToSend.playerName);
 
 								LogServer.Instance.QueueNetworkCall(delegate () {
 									// LogDataSentCallback runs right after SendLogs in the same
 									// queued call. Success is judged only by whether unsynched
 									// logs remain.
-									LogServer.Instance.SendLogs(UserHandler.Instance.CurrentUser, playerToChange, null, true);
-									LogDataSentCallback(playerToChange);
+									LogServer.Instance.SendLogs(UserHandler.Instance.CurrentUser, playerToSend, null, true);
+									LogDataSentCallback(playerToSend);
 								}, 10);
 
 								SendingLogDataNow = true;
@@ -1368,11 +1368,11 @@ namespace QuateVia.playerselector {
 					float leftPlayerXPos = (visibleSelectablePlayers[0].rectTrans.position.x / (playersCamera.orthographicSize * playersCamera.aspect) + 1f) * 0.5f;
 					float rightPlayerXPos = (visibleSelectablePlayers[1].rectTrans.position.x / (playersCamera.orthographicSize * playersCamera.aspect) + 1f) * 0.5f;
 					float normalizedPlayerSpacing = (rightPlayerXPos - leftPlayerXPos);
-					int rendertStart = Mathf.Max(0, Mathf.FloorToInt(-leftPlayerXPos / normalizedPlayerSpacing));
+					int renderStart = Mathf.Max(0, Mathf.FloorToInt(-leftPlayerXPos / normalizedPlayerSpacing));
 					int renderEnd = Mathf.Min(visibleSelectablePlayers.Count, Mathf.CeilToInt((1 - leftPlayerXPos) / normalizedPlayerSpacing));
 					for (int i = 0; i < visibleSelectablePlayers.Count; i++) {
 						SelectablePlayer avatar = visibleSelectablePlayers[i];
-						if (i >= rendertStart && i <= renderEnd) {
+						if (i >= renderStart && i <= renderEnd) {
 							avatar.setVisible(true);
 							UpdateAvatarScale(avatar);
 						} else {
