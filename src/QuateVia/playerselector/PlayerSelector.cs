@@ -74,6 +74,7 @@ namespace QuateVia.playerselector {
 		public AudioClip chosenSound;
 		public RuntimeAnimatorController avatarAnimator;
 		private const int MAX_TEXTLINE_CHARS = 20;
+		private const int MAX_SEND_FAILURES = 20;
 
 		internal static bool highlightNewPlayer;
 
@@ -1233,9 +1234,9 @@ namespace QuateVia.playerselector {
 		}
 
 		private void SendPendingGameData() {
-			// Sending stops once 20 consecutive failures are counted (the value of
-			// MAX_TEXTLINE_CHARS). A successful data or log send resets the count.
-			if (playersWithDataToSend.Count > 0 && playerDataSendFailedCount < MAX_TEXTLINE_CHARS) {
+			// Sending stops once MAX_SEND_FAILURES consecutive failures are counted. A successful
+			// data or log send resets the count.
+			if (playersWithDataToSend.Count > 0 && playerDataSendFailedCount < MAX_SEND_FAILURES) {
 				if (CheckConnection.InternetReachable && !internetReachableLastTime) {
 					waitSecondsBeforeSendingMore = 0;
 				}
@@ -1275,7 +1276,7 @@ namespace QuateVia.playerselector {
 		}
 
 		private void SendPendingLogData() {
-			if (playersWithLogsToSend.Count > 0 && playerDataSendFailedCount < MAX_TEXTLINE_CHARS) {
+			if (playersWithLogsToSend.Count > 0 && playerDataSendFailedCount < MAX_SEND_FAILURES) {
 				if (CheckConnection.InternetReachable && !internetReachableLastTime) {
 					waitSecondsBeforeSendingMore = 0;
 				}
