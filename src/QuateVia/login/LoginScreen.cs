@@ -136,7 +136,7 @@ namespace QuateVia.login
             // Same steps as Logout in LoginDialog: clear the session, select local user 0, then
             // save it for auto-login.
             UserHandler.Instance.RemoveAutoLogin(true);
-            UserHandler.Instance.SelectUser(0L);
+            UserHandler.Instance.SelectUser(UserHandler.LocalUserID);
             UserHandler.Instance.SaveAutoLogin(UserHandler.Instance.CurrentUser);
             PlayerSelector.StartPlayerSelector();
         }

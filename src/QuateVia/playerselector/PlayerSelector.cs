@@ -352,7 +352,7 @@ namespace QuateVia.playerselector {
 		/// </summary>
 		private static void ConvertGrouplessPlayers() {
 			try {
-				User localUser = UserHandler.Instance.GetUser(0);
+				User localUser = UserHandler.Instance.GetUser(UserHandler.LocalUserID);
 				IList<long> allLocalPlayers = PlayerHandler.GetAllLocalPlayerIDs();
 				if (allLocalPlayers != null && allLocalPlayers.Count > 0) {
 					List<long> allPlayersInGroups = PlayerGroup.GetAllPlayerIDsInGroups();
