@@ -480,8 +480,7 @@ namespace QuateVia.playerselector {
 		private GameObject AddTutorialHint(RectTransform targetTrans) {
 			if (newPlayerTooltipPrefab != null) {
 				GameObject hintInstance = Instantiate(newPlayerTooltipPrefab);
-				RectTransform uIElement = hintInstance.transform as RectTransform;
-				uIElement.SetParent(targetTrans, false);
+				hintInstance.transform.SetParent(targetTrans, false);
 
 				return hintInstance;
 			}
@@ -583,7 +582,7 @@ namespace QuateVia.playerselector {
 				Transform cardTrans = visibleSelectablePlayers[0].avatarHolder;
 				GoKitLite.instance.scaleFrom(cardTrans, 0.2f, new Vector3(0.001f, 0.001f, 0.001f), false).setDelay(0.2f).setEaseFunction(
 					GoKitLiteEasing.Linear.EaseNone);
-				GameObject particlesInstance = (GameObject)Instantiate(newPlayerParticles);
+				GameObject particlesInstance = Instantiate(newPlayerParticles);
 				Destroy(particlesInstance, 5);
 
 				highlightNewPlayer = false;
@@ -935,9 +934,7 @@ namespace QuateVia.playerselector {
 			// index-aligned. Every add and remove must touch all three.
 			int index = playersList.IndexOf(player);
 			if (index >= 0) {
-				GameObject go = allSelectablePlayers[index].gameObject;
-
-				Destroy(go);
+				Destroy(allSelectablePlayers[index].gameObject);
 				allSelectablePlayers.RemoveAt(index);
 				playersList.RemoveAt(index);
 				playerAvatars.RemoveAt(index);
