@@ -497,9 +497,9 @@ namespace QuateVia.adaptation
                     continue;
                 }
 
-                int item = format[match.Index + 2] - '0';
+                int itemIndex = format[match.Index + 2] - '0';
 
-                TrialItem currentItem = substitutions[item];
+                TrialItem currentItem = substitutions[itemIndex];
                 ItemWithWordForms itemContent = GetItemWordForms(currentItem.name);
                 if (itemContent == null)
                 {
@@ -647,14 +647,14 @@ namespace QuateVia.adaptation
 
             // Goes false when a target parameter is present, which skips the slot-count and slot-0
             // checks below.
-            bool hasTargetParameter = true;
+            bool needsTargetSlot = true;
             if (paramsList != null)
             {
                 foreach (KeyValuePair<string, string> param in paramsList)
                 {
                     if (param.Key.EqualsIgnoreCase(Hint.PARAM_TARGET))
                     {
-                        hasTargetParameter = false;
+                        needsTargetSlot = false;
                         break;
                     }
                 }
@@ -662,7 +662,7 @@ namespace QuateVia.adaptation
 
             int numUniqueSlots = CountUniqueFormatSlots(line);
 
-            if (hasTargetParameter)
+            if (needsTargetSlot)
             {
                 if (numUniqueSlots <= 0 || numUniqueSlots > textPools.Length)
                 {
