@@ -297,13 +297,13 @@ namespace QuateVia.adaptation
             if (trialResult == TrialResult.CorrectOnFirst || continueOnWrong)
             {
                 index++;
-                Dictionary<string, int> indexLen = PlayerHandler.CurrentPlayer.progress.GetSetting<Dictionary<string, int>>(ProgressID.EkapeliAlkuWordAdaptationIndex);
-                if (indexLen == null)
+                Dictionary<string, int> indexes = PlayerHandler.CurrentPlayer.progress.GetSetting<Dictionary<string, int>>(ProgressID.EkapeliAlkuWordAdaptationIndex);
+                if (indexes == null)
                 {
-                    indexLen = new Dictionary<string, int>();
+                    indexes = new Dictionary<string, int>();
                 }
-                indexLen[indexName] = index;
-                PlayerHandler.CurrentPlayer.progress.SetSetting(ProgressID.EkapeliAlkuWordAdaptationIndex, indexLen, DataChangeImportance.Normal);
+                indexes[indexName] = index;
+                PlayerHandler.CurrentPlayer.progress.SetSetting(ProgressID.EkapeliAlkuWordAdaptationIndex, indexes, DataChangeImportance.Normal);
             }
 
             // A negative count never goes down. With CountOnlyCorrectTrialsForLevelEnding set,
@@ -332,19 +332,19 @@ namespace QuateVia.adaptation
             {
                 // Content lines are "key=value". Two passes load items before backgrounds whatever
                 // the line order, and a repeated key adds to the same lists.
-                string[] stuff = contentIn[i].Split('=');
-                if (stuff[0].Equals("items"))
+                string[] keyAndValue = contentIn[i].Split('=');
+                if (keyAndValue[0].Equals("items"))
                 {
-                    LoadItems(stuff[1]);
+                    LoadItems(keyAndValue[1]);
                 }
             }
 
             for (int i = 0; i < contentIn.Count; i++)
             {
-                string[] stuff = contentIn[i].Split('=');
-                if (stuff[0].Equals("backgrounds"))
+                string[] keyAndValue = contentIn[i].Split('=');
+                if (keyAndValue[0].Equals("backgrounds"))
                 {
-                    LoadBackgrounds(stuff[1]);
+                    LoadBackgrounds(keyAndValue[1]);
                 }
             }
 
