@@ -162,14 +162,14 @@ namespace QuateVia.Tests
             Assert.Equal(game.backs.Count, game.contentGrid.childCount);
             List<PictureLocationGameItem> items = game.backs.Where(b => b.itemInSlot != null).Select(b => b.itemInSlot).ToList();
             Assert.Equal(3, items.Count);
-            Assert.All(items, i => Assert.Same(i.slot.o.transform, i.transform.parent));
+            Assert.All(items, i => Assert.Same(i.slot.gameObject.transform, i.transform.parent));
 
             void Drag(PictureLocationGameItem item, PictureLocationGame.PictureLocationGameBackground onto)
             {
                 var data = new PointerEventData(null) { dragging = true };
                 Input.mousePosition = item.transform.position;
                 item.OnPointerDown(data);
-                Input.mousePosition = onto.o.transform.position + new Vector3(30, 20);
+                Input.mousePosition = onto.gameObject.transform.position + new Vector3(30, 20);
                 ((IDragHandler)item).OnDrag(data);
                 ((IEndDragHandler)item).OnEndDrag(data);
             }
@@ -187,9 +187,9 @@ namespace QuateVia.Tests
                 if (other.movable)
                 {
                     Assert.Same(namedSlot, other.slot);
-                    Assert.Same(namedSlot.o.transform, other.transform.parent);
+                    Assert.Same(namedSlot.gameObject.transform, other.transform.parent);
                 }
-                else Assert.Same(namedSlot.o.transform, named.transform.parent);
+                else Assert.Same(namedSlot.gameObject.transform, named.transform.parent);
                 Assert.True(game.TrialRunning);
 
                 Drag(named, place);

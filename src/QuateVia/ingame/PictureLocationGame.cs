@@ -53,7 +53,7 @@ namespace QuateVia.ingame
 
 		public class PictureLocationGameBackground{
 			public PictureLocationGameAdaptation.LocationBackground model;
-			public GameObject o;
+			public GameObject gameObject;
 
 			public PictureLocationGameItem itemInSlot;
 		}
@@ -109,7 +109,7 @@ namespace QuateVia.ingame
 				currentBackground.SetActive(true);
 				PictureLocationGameBackground bgGameObject = new PictureLocationGameBackground();
 				bgGameObject.model = background;
-				bgGameObject.o = currentBackground;
+				bgGameObject.gameObject = currentBackground;
 
 				backs.Add(bgGameObject);
 			}
@@ -161,14 +161,14 @@ namespace QuateVia.ingame
 				if(!swapItem.movable) { //If the other item is inmovable, leave the item in it's former position before beginning
 					// A fixed occupant sends the dragged item back to its own slot. This relies on
 					// item.slot already being set by the initial placement.
-					itemObject.transform.SetParent(item.slot.o.transform, true);
+					itemObject.transform.SetParent(item.slot.gameObject.transform, true);
 					itemObject.transform.position = itemObject.transform.parent.position;
 					return;
 				}
 			}
 
 			//Setup
-			item.transform.SetParent(back.o.transform);
+			item.transform.SetParent(back.gameObject.transform);
 			item.transform.localPosition = new Vector3(0f,0f,0f);
 			item.transform.localScale = new Vector3(1f, 1f, 1f);
 
@@ -187,7 +187,7 @@ namespace QuateVia.ingame
 			//Switch the slots for the previous item:
 			if(swapItem != null){
 				// The displaced item takes the slot the dragged item just left.
-				swapItem.transform.SetParent(formerSlot.o.transform);
+				swapItem.transform.SetParent(formerSlot.gameObject.transform);
 				swapItem.transform.localPosition = new Vector3(0f,0f,0f);
 
 				swapItem.slot = formerSlot;

@@ -62,7 +62,7 @@ namespace QuateVia.ingame{
 			float dist = 0f;
 			PictureLocationGame.PictureLocationGameBackground oCand = null;
 			foreach(PictureLocationGame.PictureLocationGameBackground back in gameModule.backs){
-				Vector2 bPos = GetWorldMiddle((RectTransform) back.o.transform);
+				Vector2 bPos = GetWorldMiddle((RectTransform) back.gameObject.transform);
 				// Squared distance is enough for comparing, so no square root is needed.
 				float d = (oPos - bPos).sqrMagnitude;
 				if(oCand == null || d < dist){
