@@ -107,11 +107,11 @@ namespace QuateVia.ingame
 				currentBackground.transform.SetParent(contentGrid);
 				currentBackground.transform.localScale = new Vector3(1f, 1f, 1f);
 				currentBackground.SetActive(true);
-				PictureLocationGameBackground bgGameObject = new PictureLocationGameBackground();
-				bgGameObject.model = background;
-				bgGameObject.gameObject = currentBackground;
+				PictureLocationGameBackground back = new PictureLocationGameBackground();
+				back.model = background;
+				back.gameObject = currentBackground;
 
-				backs.Add(bgGameObject);
+				backs.Add(back);
 			}
 
 			items.Shuffle();
@@ -200,7 +200,7 @@ namespace QuateVia.ingame
 
 
 			if(checkCorrect){
-				bool background = false;
+				bool backgroundCondition = false;
 
 				bool itemCondition = false;
 
@@ -209,7 +209,7 @@ namespace QuateVia.ingame
 				foreach(TrialItem trialItem in this.activeTrial.Items){
 					if(trialItem.isTarget){
 						if(trialItem.name == back.model.name) {
-							background = true;
+							backgroundCondition = true;
 						}
 
 						if(trialItem.name == item.itemModel.name) {
@@ -217,7 +217,7 @@ namespace QuateVia.ingame
 						}
 					}
 				}
-				if(background && itemCondition) {
+				if(backgroundCondition && itemCondition) {
 					Debug.Log("Correct!");
 					back.model.usedUp = true;
 					UpdateTrialResult(true);
