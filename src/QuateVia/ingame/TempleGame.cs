@@ -250,9 +250,9 @@ namespace QuateVia.ingame
 
 			// Update banner
 			TrialItem firstTarget = null;
-			List<TrialItem> targetInBanner = new List<TrialItem>();
+			List<TrialItem> distractors = new List<TrialItem>();
 			// Only the first target found goes into firstTarget. Every other item, including any
-			// further target, goes into targetInBanner.
+			// further target, goes into distractors.
 			foreach (TempleTrialObject item in trialSymbols)
             {
 				if (item.Item.isTarget && firstTarget == null)
@@ -261,11 +261,11 @@ namespace QuateVia.ingame
 				}
 				else
 				{
-					targetInBanner.Add(item.Item);
+					distractors.Add(item.Item);
 				}
 			}
 
-			bannerText.text = templeAdaptation.GetCurrentHintText(firstTarget, targetInBanner);
+			bannerText.text = templeAdaptation.GetCurrentHintText(firstTarget, distractors);
 			SetBannerVisible(true);
 
             return trialItems;
@@ -596,9 +596,9 @@ namespace QuateVia.ingame
 			// Make sure the starting tile under player is usable
 			if (GetTileForWorldPos(playerWrapper.position, out int tileX, out int tileY))
 			{
-				TempleTile h = GetTile(tileX, tileY);
-				h.Usable = true;
-				h.AnimationDelay = 0.0f;
+				TempleTile playerTile = GetTile(tileX, tileY);
+				playerTile.Usable = true;
+				playerTile.AnimationDelay = 0.0f;
 			}
 		}
 
@@ -677,9 +677,9 @@ namespace QuateVia.ingame
         private void FacePlayer(Vector3 target)
 		{
 			// Force to always face towards the target (even if not facing in player forward)
-			Vector3 tmp = target - playerWrapper.position;
-			tmp.y = 0.0f;
-			playerWrapper.forward = tmp.normalized;
+			Vector3 direction = target - playerWrapper.position;
+			direction.y = 0.0f;
+			playerWrapper.forward = direction.normalized;
 			playerAvatar.GetComponentInChildren<EyeFollower>().lookAtPosition = target;
 		}
 
