@@ -162,7 +162,7 @@ namespace QuateVia.adaptation
             }
 
 
-            string cs = s.Substring(start, end - start);
+            string itemName = s.Substring(start, end - start);
 
             switch (itemCase)
             {
@@ -171,10 +171,10 @@ namespace QuateVia.adaptation
                 case ItemCase.LowerAndUpperTogether:
                     break;
                 case ItemCase.LowerCase:
-                    cs = cs.ToLower();
+                    itemName = itemName.ToLower();
                     break;
                 case ItemCase.CapitalCase:
-                    cs = cs.ToUpper();
+                    itemName = itemName.ToUpper();
                     break;
             }
 
@@ -184,11 +184,11 @@ namespace QuateVia.adaptation
             // Paths always use the lowercase word whatever the case setting, so "Cat" maps to
             // "graphics/picturematching/cat".
             if (type != ingame.PictureMatchingGame.MatchingItemType.Text)
-                imagePath = "graphics/picturematching/" + cs.ToLower();
+                imagePath = "graphics/picturematching/" + itemName.ToLower();
 
-            string soundPath = "sound/picturematching/" + (cs.ToLower()); 
+            string soundPath = "sound/picturematching/" + (itemName.ToLower()); 
 
-            return new TrialItem(cs, cs, imagePath) { SoundFolder = soundFolder, presetSoundName = soundPath };
+            return new TrialItem(itemName, itemName, imagePath) { SoundFolder = soundFolder, presetSoundName = soundPath };
         }
 
     }
