@@ -117,11 +117,10 @@ namespace QuateVia.adaptation
             if (content == null) return null;
 
             List<TrialItem> items = new List<TrialItem>(content.Count);
-            ItemCase itemCase = this.trialItemCase;
 
             for (int i = 0; i < content.Count; ++i)
             {
-                TrialItem item = ParsePictureMatchingItem(content[i], itemCase, levelSettings.trialSettings.soundFolder);
+                TrialItem item = ParsePictureMatchingItem(content[i], trialItemCase, levelSettings.trialSettings.soundFolder);
                 if (item != null)
                     items.Add(item);
             }

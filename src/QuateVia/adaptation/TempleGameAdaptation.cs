@@ -737,8 +737,7 @@ namespace QuateVia.adaptation
 
                 string key = kvPair.Substring(0, eqIndex).Trim();
                 string value = kvPair.Substring(eqIndex + 1).Trim();
-                KeyValuePair<string, string> param = new KeyValuePair<string, string>(key, value);
-                paramsList.Add(param);
+                paramsList.Add(new KeyValuePair<string, string>(key, value));
             }
 
             return paramsList;
@@ -964,12 +963,10 @@ namespace QuateVia.adaptation
                 return null;
             }
 
-            TrialItem item = new TrialItem(itemName, itemName, null)
+            return new TrialItem(itemName, itemName, null)
             {
                 presetSoundName = null,
             };
-
-            return item;
         }
 
         public override bool IsTrialDifficultySupported()

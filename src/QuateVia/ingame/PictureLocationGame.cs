@@ -262,9 +262,7 @@ namespace QuateVia.ingame
 			
 			trialInstruction.text = activeTrial.TextInstruction;
 
-			List<TrialItem> trialItems = this.activeTrial.Items;
-
-			return trialItems;
+			return this.activeTrial.Items;
 		}
 
 		private void StopImageFadeTweens() {
