@@ -175,7 +175,7 @@ namespace QuateVia.adaptation
             // index 50 gives 0.4 - 0.1 - 0.1 = 0.2; a value of zero or below never triggers here.
             float p = (1f - WordCorrectAnswerPercentage) - 0.1f;
 
-            p -= ((float)index * 0.002f);
+            p -= index * 0.002f;
 
             if(Random.Range(0f, 1f) < p)
             {
@@ -414,7 +414,7 @@ namespace QuateVia.adaptation
                 answers = targetedAnswers;
             }
 
-            WordCorrectAnswerPercentage = (float)corrects / (float)answers;
+            WordCorrectAnswerPercentage = (float)corrects / answers;
         }
 
 		public override void EndAdaptation()
