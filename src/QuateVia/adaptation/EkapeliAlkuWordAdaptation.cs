@@ -432,12 +432,12 @@ namespace QuateVia.adaptation
 				return;
 			}
 
-            int distractorcount = defaultDistractorCount;
+            int distrCount = defaultDistractorCount;
             // On a miss, TryGetValue writes 0, so the default is reapplied. This key must match
             // the one used when the trial was built.
-            if (!distractorCount.TryGetValue(trial.firstTarget.PlainText.Length, out distractorcount))
+            if (!distractorCount.TryGetValue(trial.firstTarget.PlainText.Length, out distrCount))
             {
-                distractorcount = defaultDistractorCount;
+                distrCount = defaultDistractorCount;
             }
 
 
@@ -445,22 +445,22 @@ namespace QuateVia.adaptation
             // result removes one, never going below 1.
             if (trialResult == TrialResult.CorrectOnFirst)
             {
-                distractorcount++;
-                if(distractorcount > this.MaxDistractors)
+                distrCount++;
+                if(distrCount > this.MaxDistractors)
                 {
-                    distractorcount = MaxDistractors;
+                    distrCount = MaxDistractors;
                 }
             }
             else
             {
-                distractorcount--;
-                if (distractorcount < 1)
+                distrCount--;
+                if (distrCount < 1)
                 {
-                    distractorcount = 1;
+                    distrCount = 1;
                 }
             }
 
-            distractorCount[trial.firstTarget.PlainText.Length] = distractorcount;
+            distractorCount[trial.firstTarget.PlainText.Length] = distrCount;
             
 
             // The index moves on only after a first-try correct answer, unless continueOnWrong is
