@@ -22,10 +22,10 @@ namespace QuateVia.ingame.froggame
         {
             // Integer Random.Range excludes the upper bound, so this yields 0–3 and only 0, a
             // 1-in-4 chance, gives the big reaction.
-            var smallReaction = Random.Range(0, 4);
+            var reactionRoll = Random.Range(0, 4);
             // Set back to small every call, since a previous big reaction leaves the flag false.
             animator.SetBool(SMALL, true);
-            if (smallReaction == 0) animator.SetBool(SMALL, false);
+            if (reactionRoll == 0) animator.SetBool(SMALL, false);
             var reaction = answerCorrect ? CORRECT : WRONG;
             // Clears the other trigger, still pending from an earlier answer, before firing this one.
             animator.ResetTrigger(answerCorrect ? WRONG : CORRECT);
