@@ -497,9 +497,9 @@ namespace QuateVia.adaptation
                     continue;
                 }
 
-                int item = format[match.Index + 2] - '0';
+                int itemIndex = format[match.Index + 2] - '0';
 
-                TrialItem currentItem = substitutions[item];
+                TrialItem currentItem = substitutions[itemIndex];
                 ItemWithWordForms itemContent = GetItemWordForms(currentItem.name);
                 if (itemContent == null)
                 {
@@ -647,14 +647,14 @@ namespace QuateVia.adaptation
 
             // Goes false when a target parameter is present, which skips the slot-count and slot-0
             // checks below.
-            bool hasTargetParameter = true;
+            bool needsTargetSlot = true;
             if (paramsList != null)
             {
                 foreach (KeyValuePair<string, string> param in paramsList)
                 {
                     if (param.Key.EqualsIgnoreCase(Hint.PARAM_TARGET))
                     {
-                        hasTargetParameter = false;
+                        needsTargetSlot = false;
                         break;
                     }
                 }
@@ -662,7 +662,7 @@ namespace QuateVia.adaptation
 
             int numUniqueSlots = CountUniqueFormatSlots(line);
 
-            if (hasTargetParameter)
+            if (needsTargetSlot)
             {
                 if (numUniqueSlots <= 0 || numUniqueSlots > textPools.Length)
                 {
@@ -737,8 +737,7 @@ namespace QuateVia.adaptation
 
                 string key = kvPair.Substring(0, eqIndex).Trim();
                 string value = kvPair.Substring(eqIndex + 1).Trim();
-                KeyValuePair<string, string> param = new KeyValuePair<string, string>(key, value);
-                paramsList.Add(param);
+                paramsList.Add(new KeyValuePair<string, string>(key, value));
             }
 
             return paramsList;
@@ -964,12 +963,10 @@ namespace QuateVia.adaptation
                 return null;
             }
 
-            TrialItem item = new TrialItem(itemName, itemName, null)
+            return new TrialItem(itemName, itemName, null)
             {
                 presetSoundName = null,
             };
-
-            return item;
         }
 
         public override bool IsTrialDifficultySupported()
