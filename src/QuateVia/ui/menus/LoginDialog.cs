@@ -32,7 +32,7 @@ namespace QuateVia.ui.menus
             UserHandler.Instance.RemoveAutoLogin(true);
             // Selecting user 0 switches to the default local user, so offline play continues after
             // logout.
-            UserHandler.Instance.SelectUser(0L);
+            UserHandler.Instance.SelectUser(UserHandler.LocalUserID);
             // Saved after selecting, so the next start logs in as the local user, not the removed
             // account.
             UserHandler.Instance.SaveAutoLogin(UserHandler.Instance.CurrentUser);
